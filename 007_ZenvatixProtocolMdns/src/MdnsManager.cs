@@ -50,9 +50,6 @@ namespace Zenvatix.Protocol.Mdns
                 {
                     return;
                 }
-                // The flag is set before the interface scan, so finding no interface still counts
-                // as initialised and later calls do nothing.
-                _isInitialised = true;
                 _servers.Clear();
 
                 var interfaces = GetMdnsInterfaces();
@@ -68,6 +65,8 @@ namespace Zenvatix.Protocol.Mdns
                     server.MdnsUpdate += OnMdnsUpdate;
                     _servers.Add(server);
                 }
+                // Set only once every server is built, so a failed setup is tried again in full.
+                _isInitialised = true;
             }
         }
 

@@ -11,6 +11,21 @@ namespace midaLio
             return string.Format(fmt, args);
         }
 
+        /// <summary>
+        /// Falls back to the bare message when the line format cannot be decoded.
+        /// </summary>
+        private static string FormatLine(string encodedFormat, string module, string methodId, string message)
+        {
+            try
+            {
+                return string.Format(StringResolver.Decode(encodedFormat), module, methodId, message);
+            }
+            catch (System.FormatException)
+            {
+                return message;
+            }
+        }
+
         public static void WriteToAction(
             System.Action<string> writer,
             string module,
@@ -20,7 +35,7 @@ namespace midaLio
         )
         {
             var message = FormatMessage(fmt, args);
-            writer(string.Format(StringResolver.Decode("x71fty4i_A"), module, methodId, message));
+            writer(FormatLine("x71fty4i_A", module, methodId, message));
         }
 
         public static void NoticeIfEnabled(bool enabled, string module, string methodId, string fmt, object[] args)
@@ -28,25 +43,25 @@ namespace midaLio
             if (!enabled)
                 return;
             var message = FormatMessage(fmt, args);
-            ErrorLog.Notice(string.Format(StringResolver.Decode("x71fty4i_A"), module, methodId, message));
+            ErrorLog.Notice(FormatLine("x71fty4i_A", module, methodId, message));
         }
 
         public static void LogError(string module, string methodId, string fmt, object[] args)
         {
             var message = FormatMessage(fmt, args);
-            ErrorLog.Error(string.Format(StringResolver.Decode("d3lmVEZAWQ"), module, methodId, message));
+            ErrorLog.Error(FormatLine("d3lmVEZAWQ", module, methodId, message));
         }
 
         public static void LogWarning(string module, string methodId, string fmt, object[] args)
         {
             var message = FormatMessage(fmt, args);
-            ErrorLog.Warn(string.Format(StringResolver.Decode("d3lmVEZAWQ"), module, methodId, message));
+            ErrorLog.Warn(FormatLine("d3lmVEZAWQ", module, methodId, message));
         }
 
         public static void LogInfo(string module, string methodId, string fmt, object[] args)
         {
             var message = FormatMessage(fmt, args);
-            ErrorLog.Notice(string.Format(StringResolver.Decode("d3lmVEZAWQ"), module, methodId, message));
+            ErrorLog.Notice(FormatLine("d3lmVEZAWQ", module, methodId, message));
         }
 
         public static void LogDebug(string module, string methodId, string fmt, object[] args)

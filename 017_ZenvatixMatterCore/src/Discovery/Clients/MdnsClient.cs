@@ -27,7 +27,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
         /// </summary>
         private readonly object _lockObject = new object();
         /// <summary>
-        /// Keyed by DeviceId. One-shot browses attach the same OnMdnsUpdate handler, so they also
+        /// Keyed by instance name and address. One-shot browses attach the same OnMdnsUpdate handler, so they also
         /// fill this and raise DeviceDiscovered. Only the continuous browse runs the timer that
         /// removes entries.
         /// </summary>
@@ -119,19 +119,19 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 // Set up event handler for mDNS updates
                 MdnsManager.MdnsUpdate += OnMdnsUpdate;
 
-                // Wait for discovery with timeout
-                await Task.Delay(TimeSpan.FromSeconds(30), cancellationToken);
+                // Wait for discovery until the caller's token ends it, or 30 seconds when it cannot
+                try
+                {
+                    await Task.Delay(cancellationToken.CanBeCanceled ? Timeout.InfiniteTimeSpan : TimeSpan.FromSeconds(30), cancellationToken);
+                }
+                catch (OperationCanceledException)
+                {
+                }
 
                 // Get discovered services
                 foreach (ServiceDescriptionEventArgs service in MdnsManager.Services)
                 {
-                    // Every record is first read as commissionable; the commissioned reading is
-                    // tried only when that returns null.
-                    DiscoveredDevice device = ConvertToDiscoveredDevice(service, "_matterc._udp.local");
-                    if (device == null)
-                    {
-                        device = ConvertToDiscoveredDevice(service, "_matter._tcp.local");
-                    }
+                    DiscoveredDevice device = ConvertToDiscoveredDevice(service, DetermineServiceType(service));
                     if (device != null)
                     {
                         devices.Add(device);
@@ -145,9 +145,9 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             }
             catch (OperationCanceledException)
             {
-                // Cancellation can only arrive during initialisation or the 30-second wait, before
-                // the list is filled. The caller therefore gets an empty result instead of an
-                // exception. BrowseServicesAsync rethrows in the same case.
+                // Cancellation can only arrive here during initialisation, before the list is
+                // filled. The caller therefore gets an empty result instead of an exception.
+                // BrowseServicesAsync rethrows in the same case.
                 Logger.Debug(
                     MOD,
                     nameof(BrowseAllMatterServicesAsync),
@@ -534,6 +534,10 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 .WithIsCommissioned(false);
 
             // Parse and validate commissionable device specific fields
+            if (TryParseDiscriminator(txtRecords, deviceName, out ushort discriminator))
+                builder.WithDiscriminator(discriminator);
+            if (TryParseVendorProduct(txtRecords, deviceName, out ushort vendorId, out ushort productId))
+                builder.WithVendorId(vendorId).WithProductId(productId);
             ParseOptionalFields(txtRecords, builder);
 
             return builder.Build();
@@ -706,9 +710,9 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
         /// </summary>
         private void TrackDevice(DiscoveredDevice device)
         {
-            string key = device.DeviceId;
+            string key = $"{device.DeviceName}@{device.IpAddress}";
             // The newest record replaces the stored one, so the lost-device check compares against
-            // the timestamp of the latest record for that DeviceId.
+            // the timestamp of the latest record for that instance and address.
             _trackedDevices.AddOrUpdate(key, device, (existingKey, existingDevice) => device);
         }
 

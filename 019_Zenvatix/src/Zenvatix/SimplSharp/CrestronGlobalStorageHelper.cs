@@ -214,8 +214,7 @@ namespace Zenvatix.SimplSharp
 
         protected override void SetUlong(string key, ulong value)
         {
-            // The ulong is handed to the long setter, while reads use GetGlobalULongValue.
-            var result = CrestronDataStoreStatic.SetGlobalLongValue(key, value);
+            var result = CrestronDataStoreStatic.SetGlobalULongValue(key, value);
             if (result != CrestronDataStore.CDS_ERROR.CDS_SUCCESS)
                 throw new Exception("Failed to set ulong value in global storage: " + result);
         }
