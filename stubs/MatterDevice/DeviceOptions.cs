@@ -12,7 +12,6 @@ namespace MatterDevice
         public ushort Discriminator { get; private set; } = 3840;
         public ushort VendorId { get; private set; } = 65521;
         public ushort ProductId { get; private set; } = 32768;
-        public string StateFile { get; private set; }
         public byte[] IcdKey { get; private set; }
 
         public static DeviceOptions Parse(string[] args)
@@ -29,7 +28,6 @@ namespace MatterDevice
                     case "--discriminator": options.Discriminator = ushort.Parse(value); break;
                     case "--vid": options.VendorId = ushort.Parse(value); break;
                     case "--pid": options.ProductId = ushort.Parse(value); break;
-                    case "--state": options.StateFile = value; break;
                     case "--icd-key": options.IcdKey = Convert.FromHexString(value); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }

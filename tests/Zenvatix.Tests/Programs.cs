@@ -16,12 +16,14 @@ namespace Zenvatix.Tests
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
 
-        private Programs(string program, string arguments, bool inNamespace)
+        private Programs(string program, string arguments, bool inNamespace, string dataHome)
         {
             var dll = Path.Combine(AppContext.BaseDirectory, program + ".dll");
             var info = inNamespace
                 ? new ProcessStartInfo("ip", $"netns exec {Namespace} dotnet {dll} {arguments}")
                 : new ProcessStartInfo("dotnet", $"{dll} {arguments}");
+            if (dataHome != null)
+                info.Environment["XDG_DATA_HOME"] = dataHome;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
             info.RedirectStandardInput = true;
@@ -32,8 +34,21 @@ namespace Zenvatix.Tests
             _process.BeginErrorReadLine();
         }
 
-        public static Programs Start(string program, string arguments, bool inNamespace = false) =>
-            new Programs(program, arguments, inNamespace);
+        public static Programs Start(string program, string arguments, bool inNamespace = false, string dataHome = null) =>
+            new Programs(program, arguments, inNamespace, dataHome);
+
+        /// <summary>A new, empty folder for FabricManager's data (LocalApplicationData).</summary>
+        public static string NewDataHome()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "zenvatix-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static string DevicesFile(string dataHome) =>
+            Path.Combine(dataHome, "Zenvatix", "Zenvatix Commissioning Tool", "CommissionedDevices.json");
+
+        public int ExitCode => _process.ExitCode;
 
         public string Output { get { lock (_output) return _output.ToString(); } }
 

@@ -17,7 +17,6 @@ using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
-using Zenvatix.Matter.Shared.Clusters.Operations;
 
 namespace Zenvatix.Matter.Core.Commissioning;
 
@@ -184,7 +183,7 @@ public class CommissionManager : ICommissionManager, IDisposable
         TlvStructure commandFields = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
         byte[] commissionComplete = MessageBuilder.BuildInvokeRequest(_caseResult, exchange,
             Cluster.GeneralCommissioning,
-            (byte)GeneralCommissioningCommands.CommissioningComplete, commandFields,
+            (byte)GeneralCommissioningClusterCommand.CommissioningComplete, commandFields,
             CoreNodeCertificate.CoreNodeId, _caseResult.DestinationNodeId,
             ExchangeFlags.R, 0, 0);
 

@@ -150,6 +150,16 @@ namespace Zenvatix.Matter.Core.Fabric
                 Logger.Error(MOD, "SaveConfigFile", $"Error saving config file : {ex}");
             }
         }
+
+        /// <summary>
+        /// Reads the configuration file; without one, a new configuration with no devices.
+        /// </summary>
+        public static ConfigFile LoadConfigFile()
+        {
+            if (!File.Exists(_devicesFilePath))
+                return new ConfigFile { Devices = new List<CommissionedDevice>() };
+            return JsonConvert.DeserializeObject<ConfigFile>(File.ReadAllText(_devicesFilePath));
+        }
         #endregion
         #region Commissioned Devices Management
 
@@ -170,9 +180,10 @@ namespace Zenvatix.Matter.Core.Fabric
                 }
 
                 string json = File.ReadAllText(_devicesFilePath);
-                // If the JSON deserializes to null, the list becomes empty, so no device matches
+                // If the JSON or its device list is null, the list is empty, so no device matches
                 // and the method returns without writing.
-                var devices = JsonConvert.DeserializeObject<List<CommissionedDevice>>(json) ?? new List<CommissionedDevice>();
+                var config = JsonConvert.DeserializeObject<ConfigFile>(json);
+                var devices = config?.Devices ?? new List<CommissionedDevice>();
 
                 var target = devices.Find(d =>
                     d.SharedSecret != null && d.SharedSecret.SequenceEqual(sharedSecret));
@@ -184,7 +195,7 @@ namespace Zenvatix.Matter.Core.Fabric
 
                 target.ResumptionId = newResumptionId;
 
-                string updatedJson = JsonConvert.SerializeObject(devices, Formatting.Indented);
+                string updatedJson = JsonConvert.SerializeObject(config, Formatting.Indented);
                 File.WriteAllText(_devicesFilePath, updatedJson);
             }
             catch (Exception ex)
@@ -212,7 +223,7 @@ namespace Zenvatix.Matter.Core.Fabric
                 string json = File.ReadAllText(_devicesFilePath);
                 // This reads the same file as the resumption update. A null or empty list returns
                 // early, so NocBuilder is left untouched.
-                var devices = JsonConvert.DeserializeObject<List<CommissionedDevice>>(json);
+                var devices = JsonConvert.DeserializeObject<ConfigFile>(json)?.Devices;
 
                 if (devices == null || devices.Count == 0)
                 {
@@ -309,7 +320,7 @@ namespace Zenvatix.Matter.Core.Fabric
                 return null;
 
             string json = File.ReadAllText(_devicesFilePath);
-            List<CommissionedDevice> devices = JsonConvert.DeserializeObject<List<CommissionedDevice>>(json) ?? new List<CommissionedDevice>();
+            List<CommissionedDevice> devices = JsonConvert.DeserializeObject<ConfigFile>(json)?.Devices ?? new List<CommissionedDevice>();
 
             // IPAddress.Equals compares the address family and the value. When several devices
             // share an address, the first one in file order is returned. No try block surrounds

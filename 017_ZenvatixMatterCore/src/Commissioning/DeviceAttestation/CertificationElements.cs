@@ -76,6 +76,7 @@ namespace Zenvatix.Matter.Core.Commissioning.DeviceAttestation
 
             //Init tlv container
             ATlvContainer container = TlvSerialiser.Deserialise(content) as ATlvContainer;
+            SetValues(container);
         }
 
         private void SetValues(ATlvContainer container)

@@ -1,4 +1,3 @@
-using Zenvatix.Matter.Core.MatterProtocol;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Org.BouncyCastle.Asn1;
@@ -61,6 +60,20 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
         {
             _csr = csr;
             NocBytes = CreateNodeOperationalCertificate();
+        }
+
+        /// <summary>
+        /// Rebuilds the Matter TLV form of a certificate this fabric issued before, such as one
+        /// loaded from file.
+        /// </summary>
+        public NodeOperationalCertificate(X509Certificate nocCert)
+        {
+            NocCert = nocCert;
+            NodeId = System.Convert.ToUInt64(nocCert.SubjectDN.GetValueList(new DerObjectIdentifier(MATTER_NODE_OID))[0], 16);
+            FabricIdBytes = HexHelper.ToByteArray(FABRIC_ID);
+            _encodedCsrPublicKey = ((ECPublicKeyParameters)nocCert.GetPublicKey()).Q.GetEncoded(false);
+            SubjectKeyIdentifier = SHA1.HashData(_encodedCsrPublicKey);
+            NocBytes = MatterCertificate = GetCertificateTlvBytes(GetSignature(nocCert));
         }
 
         private byte[] CreateNodeOperationalCertificate()

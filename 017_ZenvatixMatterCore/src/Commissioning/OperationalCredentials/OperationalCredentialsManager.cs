@@ -84,7 +84,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
                 _paseResult,
                 exchange,
                 Cluster.OperationalCredentials,
-                (uint)OperationalCredentialsCommand.CsrRequest,
+                (byte)OperationalCredentialsClusterCommand.CsrRequest,
                 structure);
 
             var response = await exchange.SendRequestAsync(request, Array.Empty<OpCodes>());
@@ -136,7 +136,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
                 _paseResult,
                 exchange,
                 Cluster.OperationalCredentials,
-                (uint)OperationalCredentialsCommand.AddTrustedRootCertificate,
+                (byte)OperationalCredentialsClusterCommand.AddTrustedRootCertificate,
                 structure);
 
             var response = await exchange.SendRequestAsync(request, Array.Empty<OpCodes>());
@@ -181,7 +181,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
                 _paseResult,
                 exchange,
                 Cluster.OperationalCredentials,
-                (uint)OperationalCredentialsCommand.AddNoc,
+                (byte)OperationalCredentialsClusterCommand.AddNoc,
                 structure);
 
             var response = await exchange.SendRequestAsync(request, Array.Empty<OpCodes>());
@@ -221,7 +221,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
                 _paseResult,
                 exchange,
                 Cluster.OperationalCredentials,
-                (uint)OperationalCredentialsCommand.UpdateFabricLabel,
+                (byte)OperationalCredentialsClusterCommand.UpdateFabricLabel,
                 structure);
 
             var response = await exchange.SendRequestAsync(request, Array.Empty<OpCodes>());

@@ -1,6 +1,5 @@
 namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
 {
-    using Matter.Shared.Security;
     using Newtonsoft.Json;
     using Org.BouncyCastle.Asn1;
     using Org.BouncyCastle.Asn1.X509;

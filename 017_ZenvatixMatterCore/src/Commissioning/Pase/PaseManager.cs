@@ -65,7 +65,7 @@ public class PaseManager
         byte[] payloadHeaderBytes = payloadHeader.ToBytes();
         // PASE messages go out on the unsecured session 0 with destination node 0.
         PacketHeader packetHeader = new PacketHeader(MessageFlags.S, sessionId: 0,
-            _exchange.GetNextMessageCounter(), destinationNodeId: 0, sourceNodeId: _sourceNodeId);
+            _exchange.GetNextMessageCounter(), destNodeId: 0, sourceNodeId: _sourceNodeId);
         byte[] packetHeaderBytes = packetHeader.ToBytes();
 
         byte[] messageBytes = packetHeaderBytes.Concat(payloadHeaderBytes).Concat(_pbkdfBytes).ToArray();
@@ -86,7 +86,7 @@ public class PaseManager
 
         byte[] payloadHeaderBytes = payloadHeader.ToBytes();
         PacketHeader packetHeader = new PacketHeader(MessageFlags.S, sessionId: 0,
-            _exchange.GetNextMessageCounter(), destinationNodeId: 0, sourceNodeId: _sourceNodeId);
+            _exchange.GetNextMessageCounter(), destNodeId: 0, sourceNodeId: _sourceNodeId);
         byte[] packetHeaderBytes = packetHeader.ToBytes();
 
         byte[] messageBytes = packetHeaderBytes.Concat(payloadHeaderBytes).Concat(pake1Bytes).ToArray();
@@ -122,7 +122,7 @@ public class PaseManager
             _exchangeId, protocolId: 0, ackedMessageCounter: ackedMessageId);
         byte[] payloadHeaderBytes = payloadHeader.ToBytes();
         PacketHeader packetHeader = new PacketHeader(MessageFlags.S, sessionId: 0,
-            _exchange.GetNextMessageCounter(), destinationNodeId: 0, sourceNodeId: _sourceNodeId);
+            _exchange.GetNextMessageCounter(), destNodeId: 0, sourceNodeId: _sourceNodeId);
         byte[] packetHeaderBytes = packetHeader.ToBytes();
 
         byte[] messageBytes = packetHeaderBytes.Concat(payloadHeaderBytes).Concat(pake3Bytes).ToArray();

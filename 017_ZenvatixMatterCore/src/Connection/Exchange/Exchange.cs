@@ -7,7 +7,6 @@ using Zenvatix.Matter.Core.Connection.Protocol;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Pase.Connection.Transport;
 using Zenvatix.Matter.Shared;
-using Zenvatix.Matter.Core.Utilities.MessageFrames.Payload.Protocol.ProtocolPayloads;
 using System.Linq;
 using System.Timers;
 

@@ -49,10 +49,10 @@ namespace Zenvatix.Matter.Core.Connection.Session
                   SOURCE_NODE_ID
             );
 
-            // A new handler is added on every call and none is removed. If the same connection is
-            // reused for several sessions, each frame is passed to HandleIncomingFrame once per
-            // handler added.
-            connection.DataReceived += (sender, args) => HandleIncomingFrame(args.Data);
+            // The handler is attached once per connection, so a connection reused for several
+            // sessions still passes each frame to HandleIncomingFrame once.
+            connection.DataReceived -= OnDataReceived;
+            connection.DataReceived += OnDataReceived;
 
             try
             {
@@ -87,7 +87,8 @@ namespace Zenvatix.Matter.Core.Connection.Session
                 SOURCE_NODE_ID
             );
 
-            connection.DataReceived += (sender, args) => HandleIncomingFrame(args.Data);
+            connection.DataReceived -= OnDataReceived;
+            connection.DataReceived += OnDataReceived;
 
             try
             {
@@ -104,6 +105,8 @@ namespace Zenvatix.Matter.Core.Connection.Session
                 return null;
             }
         }
+
+        private static void OnDataReceived(object sender, DataReceivedEventArgs args) => HandleIncomingFrame(args.Data);
 
         private static void HandleIncomingFrame(byte[] frame)
         {

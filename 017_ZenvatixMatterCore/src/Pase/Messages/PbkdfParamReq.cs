@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using System.Security;
 using Zenvatix.Matter.Core.Commissioning;
-using Zenvatix.Matter.Core.Pase.Commissioner;
 using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
-using Zenvatix.Matter.Core.Utilities.Validation;
 
 namespace Zenvatix.Matter.Core.Pase.Messages
 {

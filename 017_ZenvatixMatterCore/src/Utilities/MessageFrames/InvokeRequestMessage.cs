@@ -78,7 +78,7 @@ public class InvokeRequestMessage
                         }
                     }
                 },
-                new TlvUnsignedInteger(255, new TlvTag(TagControl.ContextSpecific, 12))
+                new TlvUnsignedInteger(12, new TlvTag(TagControl.ContextSpecific, 0xFF))
             }
         };
         return TlvSerialiser.Serialise(command);

@@ -40,7 +40,7 @@ public class PacketHeader
         var sessionBytes = BitConverter.GetBytes(SessionId);
         bytes.AddRange(sessionBytes);
 
-        bytes.Add((byte)SecurityFlags.None);
+        bytes.Add((byte)SecurityFlags.Unicast);
 
         byte[] counterBytes = BitConverter.GetBytes(MessageCounter).ToArray();
         bytes.AddRange(counterBytes);

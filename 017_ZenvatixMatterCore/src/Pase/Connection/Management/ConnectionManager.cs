@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Discovery.Clients;
 using Zenvatix.Matter.Core.Discovery.Models;
-using Zenvatix.Matter.Core.Pase.Commissioner;
 using Zenvatix.Matter.Core.Pase.Connection.Session;
 using Zenvatix.Matter.Core.Pase.Connection.Transport;
 using Zenvatix.Matter.Core.Pase.Connection.Events; // For ConnectionErrorEventArgs

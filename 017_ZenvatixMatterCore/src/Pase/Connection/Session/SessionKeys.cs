@@ -1,4 +1,3 @@
-using Zenvatix.Matter.Core.Pase.Commissioning.Request;
 using System;
 
 namespace Zenvatix.Matter.Core.Pase.Connection.Session
