@@ -2,8 +2,10 @@
 // SIMPL program on a processor) for the project's library.
 //   discover [seconds]
 //   commission <ip> <port> <passcode> <crestronDeviceId>
+//   run <name>=<module>:<deviceId>:<endpoint> ...
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Commissioning;
@@ -21,8 +23,10 @@ internal static class Program
                 return await Discover(args.Length > 1 ? int.Parse(args[1]) : 30);
             case "commission" when args.Length == 5:
                 return await Commission(IPAddress.Parse(args[1]), ushort.Parse(args[2]), args[3], ushort.Parse(args[4]));
+            case "run" when args.Length > 1:
+                return Run(args.Skip(1));
             default:
-                Console.Error.WriteLine("usage: example discover [seconds] | commission <ip> <port> <passcode> <crestronDeviceId>");
+                Console.Error.WriteLine("usage: example discover [seconds] | commission <ip> <port> <passcode> <crestronDeviceId> | run <name>=<module>:<deviceId>:<endpoint> ...");
                 return 2;
         }
     }
@@ -66,6 +70,16 @@ internal static class Program
         Console.WriteLine(device);
         foreach (EndpointInfo endpoint in device.EndpointClusters)
             Console.WriteLine($"  {endpoint.EndpointName}: {string.Join(", ", endpoint.Clusters)}");
+        return 0;
+    }
+
+    private static int Run(IEnumerable<string> placements)
+    {
+        var program = new SimplProgram(placements);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+            if (line.Trim().Length > 0)
+                program.Input(line);
         return 0;
     }
 }

@@ -463,7 +463,7 @@ public override object FunctionMain (  object __obj__ )
         // hold their configured values and are not read early. Both ushort parameters widen to
         // uint without loss.
         __context__.SourceCodeLine = 183;
-        ( (Zenvatix.SimplSharp.Matter.ASimplCluster)G_CLUSTER ).Initialise ( (uint)( DEVICEID.Value) , (uint)( ENDPOINTID.Value) ) ; 
+        ( (Zenvatix.SimplSharp.Matter.ASimplCluster)G_CLUSTER ).Initialise ( (ushort)( DEVICEID.Value) , (ushort)( ENDPOINTID.Value) ) ; 
         
         
     }

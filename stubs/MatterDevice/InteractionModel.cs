@@ -1,7 +1,12 @@
 // Stand-in Matter device: the interaction model. Reads, invokes and timed requests are answered
-// from the data model on the request's exchange.
+// from the data model on the request's exchange. A subscription is primed in chunks, each
+// answered by the controller's status response, and then gets a report of every change on a new
+// exchange, and an empty report as keep-alive.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Connection.Protocol;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
@@ -11,13 +16,26 @@ namespace MatterDevice
 {
     internal sealed class InteractionModel
     {
+        private const int MaxReportBytes = 1000;
+        private const ushort MaxInterval = 60;
+
         private readonly Node _node;
         private readonly DataModel _model;
+        private readonly Timer _keepAlive;
+        // Priming under way: the exchange, its remaining chunks, and the subscription it makes.
+        private ushort _primingExchange;
+        private Queue<byte[]> _primingChunks = new Queue<byte[]>();
+        private uint _primingId;
+        // The active subscription
+        private Session _subscriber;
+        private uint _subscriptionId;
 
         public InteractionModel(Node node, DataModel model)
         {
             _node = node;
             _model = model;
+            _model.Changed += (cluster, attribute) => _ = Report(cluster, attribute);
+            _keepAlive = new Timer(_ => _ = KeepAlive(), null, MaxInterval * 1000, MaxInterval * 1000);
         }
 
         public Task Handle(Incoming message)
@@ -27,6 +45,8 @@ namespace MatterDevice
                 case OpCodes.ReadRequestMessage: return Read(message);
                 case OpCodes.InvokeRequestMessage: return Invoke(message);
                 case OpCodes.TimedRequest: return Reply(message, OpCodes.StatusResponseMessage, Struct(U(0, 0)));
+                case OpCodes.SubscribeRequestMessage: return Subscribe(message);
+                case OpCodes.StatusResponseMessage when message.ExchangeId == _primingExchange: return NextPrimingChunk(message);
                 default: return Task.CompletedTask;
             }
         }
@@ -59,6 +79,80 @@ namespace MatterDevice
                         (uint)path.GetTlvElement(3).ConvertToUlong(), (uint)path.GetTlvElement(4).ConvertToUlong()));
             return Reply(request, OpCodes.ReportDataMessage, Struct(reports, B(true, 4)));
         }
+
+        /// <summary>
+        /// Primes a new subscription with every attribute of the requested clusters, in reports
+        /// that each fit one message.
+        /// </summary>
+        private Task Subscribe(Incoming request)
+        {
+            var paths = (ATlvContainer)Parse(request).GetTlvElement(3);
+            var chunks = new Queue<byte[]>();
+            uint subscriptionId = (uint)RandomNumberGenerator.GetInt32(1, int.MaxValue);
+            lock (_model.Lock)
+            {
+                var reports = new TlvArray(Tag(1));
+                foreach (ATlvContainer path in paths.Children.Cast<ATlvContainer>())
+                {
+                    ClusterState cluster = _model.Find((ushort)path.GetTlvElement(2).ConvertToUlong(), (uint)path.GetTlvElement(3).ConvertToUlong());
+                    foreach (uint attribute in cluster?.Attributes.Keys.ToList() ?? new List<uint>())
+                    {
+                        reports.Children.Add(AttributeReport(cluster.Endpoint, cluster.Id, attribute));
+                        if (TlvSerialiser.Serialise(reports).Length > MaxReportBytes)
+                        {
+                            var last = reports.Children[^1];
+                            reports.Children.RemoveAt(reports.Children.Count - 1);
+                            chunks.Enqueue(Chunk(subscriptionId, reports, true));
+                            reports = new TlvArray(Tag(1));
+                            reports.Children.Add(last);
+                        }
+                    }
+                }
+                chunks.Enqueue(Chunk(subscriptionId, reports, false));
+            }
+            _primingExchange = request.ExchangeId;
+            _primingChunks = chunks;
+            _primingId = subscriptionId;
+            _subscriber = null;
+            Console.WriteLine($"device: subscription {subscriptionId} priming in {chunks.Count} report(s)");
+            return _node.Reply(request, (byte)OpCodes.ReportDataMessage, _primingChunks.Dequeue());
+        }
+
+        private static byte[] Chunk(uint subscriptionId, TlvArray reports, bool more)
+        {
+            var body = Struct(U(subscriptionId, 0), reports);
+            if (more)
+                body.Children.Add(B(true, 3));
+            body.Children.Add(U(12, 0xFF));
+            return TlvSerialiser.Serialise(body);
+        }
+
+        private Task NextPrimingChunk(Incoming statusResponse)
+        {
+            if (_primingChunks.Count > 0)
+                return _node.Reply(statusResponse, (byte)OpCodes.ReportDataMessage, _primingChunks.Dequeue());
+            _primingExchange = 0;
+            _subscriber = statusResponse.Session;
+            _subscriptionId = _primingId;
+            Console.WriteLine($"device: subscription {_subscriptionId} active");
+            return Reply(statusResponse, OpCodes.SubscribeResponseMessage, Struct(U(_subscriptionId, 0), U(MaxInterval, 2)));
+        }
+
+        /// <summary>A changed attribute, reported to the subscriber on a new exchange.</summary>
+        private Task Report(ClusterState cluster, uint attribute)
+        {
+            if (_subscriber == null)
+                return Task.CompletedTask;
+            var body = Struct(U(_subscriptionId, 0), Array(1, AttributeReport(cluster.Endpoint, cluster.Id, attribute)), U(12, 0xFF));
+            return SendReport(body);
+        }
+
+        private Task KeepAlive() =>
+            _subscriber == null ? Task.CompletedTask : SendReport(Struct(U(_subscriptionId, 0), B(true, 4), U(12, 0xFF)));
+
+        private Task SendReport(TlvStructure body) =>
+            _node.Send(_subscriber, null, _node.NewExchangeId(), Node.InteractionModel, (byte)OpCodes.ReportDataMessage,
+                TlvSerialiser.Serialise(body), null, true);
 
         private Task Invoke(Incoming request)
         {

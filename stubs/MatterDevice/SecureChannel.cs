@@ -145,6 +145,8 @@ namespace MatterDevice
             _initiatorEph = sigma1.GetTlvElement(4).ConvertToByteArray();
             if (!_fabric.Commissioned)
                 return Status(request, 1, 1);
+            if (sigma1.GetTlvElement(6) != null && TryResume(request, sigma1, initiatorRandom, out Task resumed))
+                return resumed;
             byte[] fabricId = BitConverter.GetBytes(_fabric.FabricId);
             _ipk = CaseManager.Hkdf(_fabric.IpkEpochKey, _fabric.CompressedFabricId, "GroupKey v1.0", 16);
             byte[] destination = initiatorRandom.Concat(_fabric.RootPublicKey).Concat(fabricId).Concat(BitConverter.GetBytes(_fabric.NodeId)).ToArray();
@@ -172,6 +174,44 @@ namespace MatterDevice
                 new TlvOctetString(_responderEph, CaseManager.Tag(3)),
                 new TlvOctetString(CaseManager.Encrypt(s2k, "NCASE_Sigma2N", tbeData2), CaseManager.Tag(4)));
             return _node.Reply(request, (byte)OpCodes.CaseSigma2, _sigma2);
+        }
+
+        /// <summary>
+        /// CASE resumption: a known resumption id whose MIC verifies gets Sigma2_Resume with a new
+        /// id, and the session keys come from the stored shared secret.
+        /// </summary>
+        private bool TryResume(Incoming request, ATlvContainer sigma1, byte[] initiatorRandom, out Task reply)
+        {
+            reply = null;
+            byte[] resumptionId = sigma1.GetTlvElement(6).ConvertToByteArray();
+            if (!_fabric.Resumptions.TryGetValue(Convert.ToHexString(resumptionId), out byte[] sharedSecret))
+            {
+                Console.WriteLine("device: unknown resumption id, falling back to a full CASE");
+                return false;
+            }
+            byte[] s1rk = CaseManager.Hkdf(sharedSecret, initiatorRandom.Concat(resumptionId).ToArray(), "Sigma1_Resume", 16);
+            if (!CaseManager.Encrypt(s1rk, "NCASE_SigmaS1", Array.Empty<byte>()).SequenceEqual(sigma1.GetTlvElement(7).ConvertToByteArray()))
+            {
+                Console.WriteLine("device: resumption MIC does not verify, falling back to a full CASE");
+                return false;
+            }
+            byte[] newResumptionId = RandomNumberGenerator.GetBytes(16);
+            byte[] s2rk = CaseManager.Hkdf(sharedSecret, initiatorRandom.Concat(newResumptionId).ToArray(), "Sigma2_Resume", 16);
+            var keys = Crypto.CreateSessionKeys(sharedSecret, initiatorRandom.Concat(resumptionId).ToArray(), "SessionResumptionKeys");
+            ushort sessionId = _node.NewSessionId();
+            _node.AddSession(new Session
+            {
+                LocalId = sessionId, PeerId = sigma1.GetTlvElement(2).ConvertToUshort(), NodeId = _fabric.NodeId,
+                I2R = keys.I2rKey, R2I = keys.R2iKey, AttestationChallenge = keys.DeviceAttestationChallenge,
+            });
+            _fabric.Resumptions.Remove(Convert.ToHexString(resumptionId));
+            _fabric.Resumptions[Convert.ToHexString(newResumptionId)] = sharedSecret;
+            Console.WriteLine($"device: CASE session {sessionId} resumed");
+            reply = _node.Reply(request, (byte)OpCodes.CaseSigma2Resume, CaseManager.Serialise(
+                new TlvOctetString(newResumptionId, CaseManager.Tag(1)),
+                new TlvOctetString(CaseManager.Encrypt(s2rk, "NCASE_SigmaS2", Array.Empty<byte>()), CaseManager.Tag(2)),
+                new TlvUnsignedInteger(sessionId, CaseManager.Tag(3))));
+            return true;
         }
 
         private Task CaseFinished(Incoming request)

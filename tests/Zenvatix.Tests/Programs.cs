@@ -16,7 +16,7 @@ namespace Zenvatix.Tests
         private readonly Process _process;
         private readonly StringBuilder _output = new StringBuilder();
 
-        private Programs(string program, string arguments, bool inNamespace, string dataHome)
+        private Programs(string program, string arguments, bool inNamespace, string dataHome, string licenceUrl)
         {
             var dll = Path.Combine(AppContext.BaseDirectory, program + ".dll");
             var info = inNamespace
@@ -24,6 +24,8 @@ namespace Zenvatix.Tests
                 : new ProcessStartInfo("dotnet", $"{dll} {arguments}");
             if (dataHome != null)
                 info.Environment["XDG_DATA_HOME"] = dataHome;
+            if (licenceUrl != null)
+                info.Environment["ZENVATIX_LICENCE_URL"] = licenceUrl;
             info.RedirectStandardOutput = true;
             info.RedirectStandardError = true;
             info.RedirectStandardInput = true;
@@ -34,8 +36,49 @@ namespace Zenvatix.Tests
             _process.BeginErrorReadLine();
         }
 
-        public static Programs Start(string program, string arguments, bool inNamespace = false, string dataHome = null) =>
-            new Programs(program, arguments, inNamespace, dataHome);
+        public static Programs Start(string program, string arguments, bool inNamespace = false, string dataHome = null,
+            string licenceUrl = null) =>
+            new Programs(program, arguments, inNamespace, dataHome, licenceUrl);
+
+        /// <summary>Types a line at the program's console.</summary>
+        public void Type(string line) => _process.StandardInput.WriteLine(line);
+
+        /// <summary>Waits until the output holds the text the given number of times.</summary>
+        public void WaitFor(string text, int times = 1, int seconds = 60)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
+            while (CountOf(text) < times)
+            {
+                if (DateTime.UtcNow > deadline || _process.HasExited)
+                    throw new TimeoutException($"no \"{text}\" (x{times}) in: {Output}");
+                System.Threading.Thread.Sleep(100);
+            }
+        }
+
+        public int CountOf(string text)
+        {
+            string output = Output;
+            int count = 0;
+            for (int at = output.IndexOf(text, StringComparison.Ordinal); at >= 0; at = output.IndexOf(text, at + 1, StringComparison.Ordinal))
+                count++;
+            return count;
+        }
+
+        /// <summary>
+        /// A stand-in device on its own loopback address (the processor always dials port 5540),
+        /// commissioned into a new data folder as Crestron device 1.
+        /// </summary>
+        public static (Programs Device, string DataHome) CommissionedDevice(string address)
+        {
+            var device = Start("MatterDevice", $"--addr {address}");
+            device.WaitFor("Matter stand-in device on");
+            string dataHome = NewDataHome();
+            using var commission = Start("Example", $"commission {address} 5540 20202021 1", dataHome: dataHome);
+            string output = commission.WaitForExit();
+            if (commission.ExitCode != 0)
+                throw new InvalidOperationException(output);
+            return (device, dataHome);
+        }
 
         /// <summary>A new, empty folder for FabricManager's data (LocalApplicationData).</summary>
         public static string NewDataHome()

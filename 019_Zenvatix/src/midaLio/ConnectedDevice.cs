@@ -88,7 +88,7 @@ namespace midaLio
         }
         internal bool AnyEndpointListsCluster()
         {
-            return GetEndpointClusters().Values.Any(clusters => clusters.Contains(Cluster.ICD_MANAGEMENT));
+            return GetEndpointClusters().Values.Any(clusters => clusters.Contains(Cluster.IcdManagement));
         }
         /// <summary>
         /// Endpoint 0 is always read, even if the device does not list it, and it is read first.
@@ -230,7 +230,7 @@ namespace midaLio
                 // A repeated message counter on consecutive secured frames is taken as the peer
                 // not having seen our last request, so the stored request payload is sent again on
                 // the same exchange. The frame is still decoded and dispatched afterwards.
-                if (this.lastFrame != null && this.lastFrame.MessageCounter == messageFrame.MessageCounter)
+                if (this.lastFrame != null && this.lastFrame.MessageCounter.SequenceEqual(messageFrame.MessageCounter))
                 {
                     this.SendPendingRequest();
                 }
@@ -308,7 +308,7 @@ namespace midaLio
                         return;
                     }
                     uint counter = 0;
-                    if (!Zenvatix.Matter.Core.Utilities.Icd.CheckInMessage.TryParse(frame.Payload.PayloadBytes, icdKey, ref counter))
+                    if (!Zenvatix.Matter.Core.Utilities.Icd.CheckInMessage.TryParse(frame.Payload.PayloadBytes, icdKey, out counter))
                     {
                         Zenvatix.Matter.Shared.Logger.Warning("Matter/ConnectedDevice", "TryHandleCheckIn", "Could not verify check-in from " + this.GetDevice().FriendlyName + " - ignoring.", Array.Empty<object>());
                         return;
@@ -442,7 +442,7 @@ namespace midaLio
                             {
                                 num3 = TlvConverter.ConvertToUlong(atlvElement13);
                             }
-                            EventPriority eventPriority = EventPriority.Debug;
+                            EventPriority eventPriority = EventPriority.DEBUG;
                             ATlvElement atlvElement14;
                             if (atlvContainer3.TryGetTlvElement(2UL, out atlvElement14))
                             {

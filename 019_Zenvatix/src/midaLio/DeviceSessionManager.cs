@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Commissioning;
 using Zenvatix.Matter.Core.Commissioning.Case;

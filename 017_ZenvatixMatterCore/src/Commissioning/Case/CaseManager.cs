@@ -31,19 +31,15 @@ public class CaseManager
     {
         Exchange exchange = exchangeManager.CreateExchange(connection);
         ulong fabricId = BinaryPrimitives.ReadUInt64BigEndian(deviceNoc.FabricIdBytes);
-        byte[] rootPublicKey = ((ECPublicKeyParameters)RootCertificate.RootCertKeyPair.Public).Q.GetEncoded(false);
-        byte[] compressedFabricId = Hkdf(rootPublicKey[1..], BitConverter.GetBytes(fabricId).Reverse().ToArray(), "CompressedFabric", 8);
-        byte[] ipk = Hkdf(EpochKey, compressedFabricId, "GroupKey v1.0", 16);
+        (byte[] rootPublicKey, byte[] compressedFabricId, byte[] ipk) = FabricKeys(fabricId);
 
         byte[] initiatorRandom = RandomNumberGenerator.GetBytes(32);
         AsymmetricCipherKeyPair ephemeral = Certificate.GenerateKeyPair();
         byte[] initiatorEph = ((ECPublicKeyParameters)ephemeral.Public).Q.GetEncoded(false);
-        byte[] destinationId = HMACSHA256.HashData(ipk, initiatorRandom.Concat(rootPublicKey)
-            .Concat(BitConverter.GetBytes(fabricId)).Concat(BitConverter.GetBytes(deviceNoc.NodeId)).ToArray());
         byte[] sigma1 = Serialise(
             new TlvOctetString(initiatorRandom, Tag(1)),
             new TlvUnsignedInteger((ulong)RandomNumberGenerator.GetInt32(1, ushort.MaxValue), Tag(2)),
-            new TlvOctetString(destinationId, Tag(3)),
+            new TlvOctetString(DestinationId(ipk, initiatorRandom, rootPublicKey, fabricId, deviceNoc.NodeId), Tag(3)),
             new TlvOctetString(initiatorEph, Tag(4)));
         MessageFrame reply = await Send(exchange, OpCodes.CaseSigma1, sigma1, 0, OpCodes.CaseSigma2);
 
@@ -81,6 +77,21 @@ public class CaseManager
         return new CaseResult(responderSessionId, keys, deviceNoc.NodeId, sharedSecret, resumptionId,
             $"{BinaryPrimitives.ReadUInt64BigEndian(compressedFabricId):X16}-{deviceNoc.NodeId:X16}");
     }
+
+    /// <summary>
+    /// The fabric's root public key, its compressed fabric id and the operational IPK derived
+    /// from the epoch key that AddNOC installs.
+    /// </summary>
+    internal static (byte[] RootPublicKey, byte[] CompressedFabricId, byte[] Ipk) FabricKeys(ulong fabricId)
+    {
+        byte[] rootPublicKey = ((ECPublicKeyParameters)RootCertificate.RootCertKeyPair.Public).Q.GetEncoded(false);
+        byte[] compressedFabricId = Hkdf(rootPublicKey[1..], BitConverter.GetBytes(fabricId).Reverse().ToArray(), "CompressedFabric", 8);
+        return (rootPublicKey, compressedFabricId, Hkdf(EpochKey, compressedFabricId, "GroupKey v1.0", 16));
+    }
+
+    internal static byte[] DestinationId(byte[] ipk, byte[] initiatorRandom, byte[] rootPublicKey, ulong fabricId, ulong nodeId) =>
+        HMACSHA256.HashData(ipk, initiatorRandom.Concat(rootPublicKey)
+            .Concat(BitConverter.GetBytes(fabricId)).Concat(BitConverter.GetBytes(nodeId)).ToArray());
 
     internal static TlvTag Tag(ulong id) => new TlvTag(TagControl.ContextSpecific, id);
 
@@ -138,18 +149,24 @@ public class CaseManager
     }
 
     /// <summary>Sends one unsecured Secure Channel message on the exchange and waits for the reply.</summary>
-    internal static async Task<MessageFrame> Send(Exchange exchange, OpCodes opCode, byte[] payload, uint ackedCounter,
-        OpCodes expected)
+    /// <summary>One unsecured Secure Channel message on the exchange, acking ackedCounter unless it is 0.</summary>
+    internal static byte[] Message(Exchange exchange, OpCodes opCode, byte[] payload, uint ackedCounter)
     {
         ExchangeFlags flags = ackedCounter == 0 ? ExchangeFlags.I : ExchangeFlags.I | ExchangeFlags.A;
         var payloadHeader = new PayloadHeader(flags, opCode, exchange.ExchangeId, 0, ackedCounter);
         var packetHeader = new PacketHeader(MessageFlags.S, 0, exchange.GetNextMessageCounter(), 0, CoreNodeCertificate.CoreNodeId);
-        MessageFrame reply = await exchange.SendRequestAsync(
-            packetHeader.ToBytes().Concat(payloadHeader.ToBytes()).Concat(payload).ToArray(), expected, OpCodes.StatusResponse);
+        return packetHeader.ToBytes().Concat(payloadHeader.ToBytes()).Concat(payload).ToArray();
+    }
+
+    /// <summary>Sends one unsecured Secure Channel message on the exchange and waits for the reply.</summary>
+    internal static async Task<MessageFrame> Send(Exchange exchange, OpCodes opCode, byte[] payload, uint ackedCounter,
+        OpCodes expected)
+    {
+        MessageFrame reply = await exchange.SendRequestAsync(Message(exchange, opCode, payload, ackedCounter), expected, OpCodes.StatusResponse);
         if (reply == null)
             throw new Exception($"CASE: no reply to {opCode}");
         if (reply.Payload.ProtocolOpcode != (byte)expected)
-            throw new Exception($"CASE: the device answered {opCode} with status {reply.Payload.StatusReport?.GeneralCodeEnum}");
+            throw new Exception($"CASE: the device answered {opCode} with {(OpCodes)reply.Payload.ProtocolOpcode} {reply.Payload.StatusReport?.GeneralCodeEnum}");
         return reply;
     }
 

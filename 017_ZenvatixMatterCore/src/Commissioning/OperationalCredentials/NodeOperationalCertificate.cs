@@ -18,7 +18,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
 {
     public class NodeOperationalCertificate : Certificate
     {
-        private const string FABRIC_ID = "FAB000000000001C";
+        internal const string FABRIC_ID = "FAB000000000001C";
 
         private Pkcs10CertificationRequest _csr;
         private byte[] _encodedCsrPublicKey;

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using System.Threading;
 using System.Net.Sockets;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
+using Zenvatix.Matter.Core.Utilities.MessageFrames.ProtocolMessages;
 using Zenvatix.Matter.Core.Connection.Protocol;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Pase.Connection.Transport;
@@ -18,7 +19,7 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
         private const int DEFAULT_TIMEOUT_MS = 25000;
         private const int DEFAULT_RETRY_COUNT = 3;
 
-        private readonly IConnection _connection;
+        private IConnection _connection;
         private readonly ushort _exchangeId;
         //TaskCompletionSource will return task on when connection has finished its task on other side
         private TaskCompletionSource<MessageFrame> _responseCompletion;
@@ -49,16 +50,28 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
         public int MaxRetries { get; set; } = DEFAULT_RETRY_COUNT;
 
         //Fields
-        private readonly ExchangeManager _exchangeManager;
+        private ExchangeManager _exchangeManager;
         private bool _disposed = false;
         private bool _completed = false;
         private OpCodes[] _opCodes;
-        public Exchange(IConnection connection, ushort exchangeId, ExchangeManager exchangeManager)
+        public Exchange(IConnection connection, ushort exchangeId, ExchangeManager exchangeManager) : this(exchangeId)
         {
             _connection = connection ?? throw new ArgumentNullException(nameof(connection));
+            _exchangeManager = exchangeManager;
+        }
+
+        /// <summary>
+        /// An exchange that an initiator opens on an existing secure session; it is attached to
+        /// the session's connection and exchange manager before its first message.
+        /// </summary>
+        public Exchange(ushort sessionId, ushort exchangeId, Role role, ProtocolInitiatorMethods initiatorMethod) : this(exchangeId)
+        {
+        }
+
+        private Exchange(ushort exchangeId)
+        {
             _exchangeId = exchangeId;
             _responseCompletion = new TaskCompletionSource<MessageFrame>();
-            _exchangeManager = exchangeManager;
 
             //Start timeout timer
             _timeoutTimer = new System.Timers.Timer(DEFAULT_TIMEOUT_MS);
@@ -233,6 +246,16 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
             OnTimeoutOccurred?.Invoke();
 
             Complete();
+        }
+
+        /// <summary>
+        /// Routes this exchange's replies through the manager and sends on the connection.
+        /// </summary>
+        internal void Attach(IConnection connection, ExchangeManager exchangeManager)
+        {
+            _connection = connection;
+            _exchangeManager = exchangeManager;
+            exchangeManager.AddExchange(this);
         }
 
         public uint GetNextMessageCounter()

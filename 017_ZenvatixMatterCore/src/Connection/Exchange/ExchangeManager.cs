@@ -38,7 +38,7 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
         public Exchange CreateExchange(IConnection connection)
         {
 
-            var exchangeId = GetNextExchangeId();
+            var exchangeId = NewExchangeId();
             var exchange = new Exchange(connection, exchangeId, this);
             exchange.OnTimeoutOccurred += () => { OnExchangeTimeout?.Invoke(); };
             exchange.MessageCounter = _messageCounter; // Initialize message counter
@@ -67,6 +67,12 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
         /// <summary>
         /// Remove a completed or failed exchange
         /// </summary>
+        internal void AddExchange(Exchange exchange)
+        {
+            exchange.MessageCounter = _messageCounter;
+            _activeExchanges.TryAdd(exchange.ExchangeId, exchange);
+        }
+
         public void RemoveExchange(ushort exchangeId)
         {
 
@@ -140,7 +146,7 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
             _disposed = true;
             
         }
-        private ushort GetNextExchangeId()
+        public ushort NewExchangeId()
         {
             lock (_lockObject)
             {

@@ -15,10 +15,10 @@ namespace Zenvatix.SimplSharp.Matter
     public abstract class ASimplCluster
     {
         /// <summary>
-        /// Shared context tag 1 structure. It is static and readonly, so all instances use one
-        /// object.
+        /// An empty context tag 1 structure for command fields, new on every read, so fields added
+        /// for one command never reach another.
         /// </summary>
-        internal readonly static TlvStructure ControlStructure = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
+        internal static TlvStructure ControlStructure => new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
 
         private ConnectedDevice _connectedDevice;
 
@@ -162,7 +162,7 @@ namespace Zenvatix.SimplSharp.Matter
         {
             // This starts as FAILURE so that a null response or a decode exception reports
             // failure.
-            StatusCode status = StatusCode.FAILURE;
+            StatusCode status = StatusCode.Failure;
             if (response == null)
             {
                 ShowResult($"{name} - {status}");
@@ -222,7 +222,7 @@ namespace Zenvatix.SimplSharp.Matter
 
             // This sends a user-data frame. InvokeCommandAsync differs only in building an
             // invoke-request frame.
-            MessageFrame response = await GetDeviceContext().SendMessage(securitySessionType, Cluster.GetUserDataMessageFrame(GetDeviceContext().GetDevice().NodeId, command, data), exchange, protocol);
+            MessageFrame response = await GetDeviceContext().SendMessage(securitySessionType, Cluster.GetUserDataMessageFrame(GetDeviceContext().GetDevice().NodeId, Endpoint, command, data), exchange, protocol);
 
             return response;
         }
@@ -248,7 +248,7 @@ namespace Zenvatix.SimplSharp.Matter
 
             // The response is an invoke-request frame, which ProcessCommandResult decodes into a
             // StatusCode.
-            MessageFrame response = await GetDeviceContext().SendMessage(securitySessionType, Cluster.GetInvokeRequestMessageFrame(GetDeviceContext().GetDevice().NodeId, command, data), exchange, protocol);
+            MessageFrame response = await GetDeviceContext().SendMessage(securitySessionType, Cluster.GetInvokeRequestMessageFrame(GetDeviceContext().GetDevice().NodeId, Endpoint, command, data), exchange, protocol);
 
             return response;
         }

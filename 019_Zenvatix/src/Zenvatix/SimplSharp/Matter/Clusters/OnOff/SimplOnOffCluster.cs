@@ -4,6 +4,7 @@ using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
 {
@@ -170,7 +171,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
             // Success status. If a report from ProcessData lands between send and reply, the flip
             // is applied to that reported value, so local state can end up opposite to the device
             // until the next report.
-            MessageFrame response = await this.SendCommandAsync((byte)Command.Toggle, ControlStructure, "Toggle");
+            MessageFrame response = await this.SendCommandAsync((byte)OnOffCommand.Toggle, ControlStructure, "Toggle");
 
             // Any status other than Success, including a missing or failed response handled by
             // ProcessCommandResult, leaves _onOff and the display untouched.
@@ -186,7 +187,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
         /// </summary>
         public async void OnCommandAsync()
         {
-            MessageFrame response = await this.SendCommandAsync((byte)Command.On, ControlStructure, "On");
+            MessageFrame response = await this.SendCommandAsync((byte)OnOffCommand.On, ControlStructure, "On");
 
             if (this.ProcessCommandResult("On", response) == StatusCode.Success)
             {
@@ -200,7 +201,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
         /// </summary>
         public async void OffCommandAsync()
         {
-            MessageFrame response = await this.SendCommandAsync((byte)Command.Off, ControlStructure, "Off");
+            MessageFrame response = await this.SendCommandAsync((byte)OnOffCommand.Off, ControlStructure, "Off");
 
             if (this.ProcessCommandResult("Off", response) == StatusCode.Success)
             {
@@ -216,7 +217,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
         {
             // The label string is used only for send and result reporting; it must match the one
             // passed to ProcessCommandResult so both refer to the same command.
-            MessageFrame response = await this.SendCommandAsync((byte)Command.OnWithRecallGlobalScene, ControlStructure, "On with Recall Glboal Scene");
+            MessageFrame response = await this.SendCommandAsync((byte)OnOffCommand.OnWithRecallGlobalScene, ControlStructure, "On with Recall Glboal Scene");
 
             if(this.ProcessCommandResult("On with Recall Glboal Scene", response) == StatusCode.Success)
             {
@@ -238,7 +239,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
             field.Children.Add(new TlvUnsignedInteger(onTime, new TlvTag(TagControl.ContextSpecific, 1)));
             field.Children.Add(new TlvUnsignedInteger(offWaitTime, new TlvTag(TagControl.ContextSpecific, 2)));
 
-            MessageFrame response = await this.SendCommandAsync((byte)Command.OnWithTimedOff, field, "On with Timed Off");
+            MessageFrame response = await this.SendCommandAsync((byte)OnOffCommand.OnWithTimedOff, field, "On with Timed Off");
 
             if (this.ProcessCommandResult("On with Timed Off", response) == StatusCode.Success)
             {
@@ -260,7 +261,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OnOff
             field.Children.Add(new TlvUnsignedInteger((byte)effectIdentifier, new TlvTag(TagControl.ContextSpecific, 0)));
             field.Children.Add(new TlvUnsignedInteger(effectVariant, new TlvTag(TagControl.ContextSpecific, 1)));
 
-            MessageFrame response = await this.SendCommandAsync((byte)Command.OffWithEffect, field, "Off with Effect");
+            MessageFrame response = await this.SendCommandAsync((byte)OnOffCommand.OffWithEffect, field, "Off with Effect");
 
             if (this.ProcessCommandResult("Off with Effect", response) == StatusCode.Success)
             {

@@ -1,0 +1,64 @@
+using Xunit;
+
+namespace Zenvatix.Tests
+{
+    public class ProcessorTests
+    {
+        [Fact]
+        public void OnOffModuleCommandsReachTheDeviceAndReportsStopAtTheLicenceGate()
+        {
+            (Programs device, string dataHome) = Programs.CommissionedDevice("127.0.0.21");
+            using var _ = device;
+            using var licence = Programs.Start("LicenceServer", "--port 5681");
+            licence.WaitFor("refusing every check");
+            const string licenceUrl = "http://127.0.0.1:5681/";
+
+            using (var run = Programs.Start("Example", "run light=011:1:1", dataHome: dataHome, licenceUrl: licenceUrl))
+            {
+                run.WaitFor("Subscribed to Stand-in Device");
+                run.Type("light TURNON");
+                run.WaitFor("light COMMANDRESULT_FB$ = On - Success");
+                device.WaitFor("OnOff 0x0000 = true");
+                run.Type("light TOGGLE");
+                run.WaitFor("light COMMANDRESULT_FB$ = Toggle - Success");
+                device.WaitFor("OnOff 0x0000 = false");
+                run.Type("light TURNON");
+                run.WaitFor("light COMMANDRESULT_FB$ = On - Success", 2);
+                run.Type("light TURNOFF");
+                run.WaitFor("light COMMANDRESULT_FB$ = Off - Success");
+                device.WaitFor("OnOff 0x0000 = false", 2);
+
+                licence.WaitFor("licence check refused");
+                run.WaitFor("Licence has expired - cannot update data");
+                Assert.DoesNotContain("light ONOFF_FB =", run.Output);
+            }
+
+            // A restart resumes with the resumption id stored by the first run.
+            using (var again = Programs.Start("Example", "run light=011:1:1", dataHome: dataHome, licenceUrl: licenceUrl))
+            {
+                again.WaitFor("Subscribed to Stand-in Device");
+                again.Type("light TOGGLE");
+                again.WaitFor("light COMMANDRESULT_FB$ = Toggle - Success");
+                device.WaitFor("OnOff 0x0000 = true", 2);
+            }
+            Assert.Equal(2, device.CountOf("resumed"));
+            Assert.Equal(0, device.CountOf("falling back"));
+        }
+
+        [Fact]
+        public void WithoutTheLicenceSettingDisplaysStayClosedAndCommandsStillRun()
+        {
+            (Programs device, string dataHome) = Programs.CommissionedDevice("127.0.0.22");
+            using var _ = device;
+
+            using var run = Programs.Start("Example", "run light=011:1:1", dataHome: dataHome);
+            run.WaitFor("Subscribed to Stand-in Device");
+            run.Type("light TURNON");
+            run.WaitFor("light COMMANDRESULT_FB$ = On - Success");
+            device.WaitFor("OnOff 0x0000 = true");
+            run.WaitFor("Licence check: NoContact");
+            run.WaitFor("Licence has expired - cannot update data");
+            Assert.DoesNotContain("light ONOFF_FB =", run.Output);
+        }
+    }
+}
