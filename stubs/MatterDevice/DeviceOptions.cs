@@ -12,7 +12,6 @@ namespace MatterDevice
         public ushort Discriminator { get; private set; } = 3840;
         public ushort VendorId { get; private set; } = 65521;
         public ushort ProductId { get; private set; } = 32768;
-        public byte[] IcdKey { get; private set; }
 
         public static DeviceOptions Parse(string[] args)
         {
@@ -28,7 +27,6 @@ namespace MatterDevice
                     case "--discriminator": options.Discriminator = ushort.Parse(value); break;
                     case "--vid": options.VendorId = ushort.Parse(value); break;
                     case "--pid": options.ProductId = ushort.Parse(value); break;
-                    case "--icd-key": options.IcdKey = Convert.FromHexString(value); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }

@@ -2,7 +2,7 @@
 // loopback address and UDP port so the controller's code runs end to end: mDNS, PASE, attestation,
 // operational credentials, CASE, reads and invokes on the clusters of endpoints 0 and 1. Usage:
 //   MatterDevice [--addr 127.0.0.1] [--port 5540] [--passcode 20202021] [--discriminator 3840]
-//                [--vid 65521] [--pid 32768] [--icd-key HEX16]
+//                [--vid 65521] [--pid 32768]
 using System;
 using System.Threading;
 
