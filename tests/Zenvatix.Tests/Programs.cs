@@ -9,7 +9,7 @@ namespace Zenvatix.Tests
     /// Starts the example and the stand-in device, built beside the tests, as their users do;
     /// optionally inside the discovery network namespace.
     /// </summary>
-    internal sealed class Programs : IDisposable
+    public sealed class Programs : IDisposable
     {
         public const string Namespace = "zenvatix";
 

@@ -3,10 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Clusters;
-using Zenvatix.Matter.Core.Utilities.Endpoints;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
-using Zenvatix.SimplSharp.Matter.Endpoints;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
 {

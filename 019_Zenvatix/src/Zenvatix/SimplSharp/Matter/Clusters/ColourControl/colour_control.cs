@@ -117,3 +117,12 @@ public enum MoveMode : byte
     Up = 0x01,
     Down = 0x03,
 }
+
+/// <summary>
+/// The direction of a step command (StepModeEnum).
+/// </summary>
+public enum StepMode : byte
+{
+    Up = 1,
+    Down = 3,
+}

@@ -10,3 +10,62 @@ public enum LockState : byte
     Unlocked = 0x02,
     Unlatched = 0x03,
 }
+
+/// <summary>
+/// Door Lock attribute ids.
+/// </summary>
+public enum DoorLockAttribute : byte
+{
+    LockState = 0x00,
+    LockType = 0x01,
+    ActuatorEnabled = 0x02,
+    DoorState = 0x03,
+    OpenPeriod = 0x06,
+    AutoRelockTime = 0x23,
+    OperatingMode = 0x25,
+    SupportedOperatingModes = 0x26,
+}
+
+/// <summary>
+/// The kind of lock (LockTypeEnum).
+/// </summary>
+public enum LockType : byte
+{
+    DeadBolt = 0,
+    Magnetic = 1,
+    Other = 2,
+    Mortise = 3,
+    Rim = 4,
+    LatchBolt = 5,
+    CylindricalLock = 6,
+    TubularLock = 7,
+    InterconnectedLock = 8,
+    DeadLatch = 9,
+    DoorFurniture = 10,
+    Eurocylinder = 11,
+}
+
+/// <summary>
+/// The state of the door (DoorStateEnum).
+/// </summary>
+public enum DoorState : byte
+{
+    DoorOpen = 0,
+    DoorClosed = 1,
+    DoorJammed = 2,
+    DoorForcedOpen = 3,
+    DoorUnspecifiedError = 4,
+    DoorAjar = 5,
+}
+
+/// <summary>
+/// The lock's operating mode (OperatingModeEnum).
+/// </summary>
+public enum OperatingMode : byte
+{
+    Normal = 0,
+    Vacation = 1,
+    Privacy = 2,
+    NoRemoteLockUnlock = 3,
+    Passage = 4,
+}

@@ -1,6 +1,7 @@
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.DoorLock
 {
@@ -209,8 +210,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.DoorLock
 
         public async void ClearAllPinCodesAsync()
         {
-            // Sends the shared control structure with no fields, since this command takes no
-            // arguments.
+            // Sends an empty control structure, since this command takes no arguments.
             MessageFrame response = await InvokeCommandAsync((byte)8, ASimplCluster.ControlStructure, "Clear All Pin Codes");
             ProcessCommandResult("Clear All Pin Codes", response);
         }

@@ -1,15 +1,10 @@
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
-using Zenvatix.Matter.Clusters.FanControl;
 using System;
 using Zenvatix.Matter.Core.Connection.Exchange;
 using Crestron.SimplSharp;
-using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv.Elements.AnonymousStructure;
-using Zenvatix.Matter.Core.DeviceTypes;
-using Zenvatix.Matter.SampleCommissionedDevice;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities;
-using Zenvatix.Matter.Core.Utilities.Primitives;
-using Zenvatix.Matter.Clusters.Groups;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.FanControl
 {
@@ -153,11 +148,11 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.FanControl
             
             // The command fields go in a structure tagged 1. Inside it, direction, wrap and
             // lowestOff use context tags 0, 1 and 2 in that order.
-            var payload = new TlvStructure(new TlvTag(TagControl.ContextualSmall, 0x01));
+            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 0x01));
             // The direction is sent unchanged as an unsigned integer, with no range check here.
-            payload.Children.Add(new TlvUnsignedInteger((uint)direction, new TlvTag(TagControl.ContextualSmall, 0x00)));
-            payload.Children.Add(new TlvBoolean(wrap, new TlvTag(TagControl.ContextualSmall, 0x01)));
-            payload.Children.Add(new TlvBoolean(lowestOff, new TlvTag(TagControl.ContextualSmall, 0x02)));
+            payload.Children.Add(new TlvUnsignedInteger((uint)direction, new TlvTag(TagControl.ContextSpecific, 0x00)));
+            payload.Children.Add(new TlvBoolean(wrap, new TlvTag(TagControl.ContextSpecific, 0x01)));
+            payload.Children.Add(new TlvBoolean(lowestOff, new TlvTag(TagControl.ContextSpecific, 0x02)));
 
             // Command id 0 is the Fan Step command. The label names it in the result handling.
             var result = await SendCommandAsync((byte)0, payload, "Fan Step");

@@ -38,3 +38,17 @@ public enum FanModeSequence : int
     OffHighAuto             = 0x04,
     OffHigh                 = 0x05,
 }
+
+/// <summary>
+/// Fan modes (FanModeEnum).
+/// </summary>
+public enum FanMode : int
+{
+    Off = 0,
+    Low = 1,
+    Medium = 2,
+    High = 3,
+    On = 4,
+    Auto = 5,
+    Smart = 6,
+}

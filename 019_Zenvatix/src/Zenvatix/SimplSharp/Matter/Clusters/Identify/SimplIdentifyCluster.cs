@@ -2,6 +2,7 @@ using Crestron.SimplSharp;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.Identify;
 
@@ -71,11 +72,11 @@ public class SimplIdentifyCluster : ASimplCluster, IDataProcessor
         // Arguments go in a structure tagged context 1, with the identify time under context tag
         // 0.
         var response = await SendCommandAsync((byte)IdentifyCommand.Identify, new TlvStructure(
-            new TlvTag(TagControl.Context8, 1))
+            new TlvTag(TagControl.ContextSpecific, 1))
         {
             Children =
             {
-                new TlvUnsignedInteger(identifyTime, new TlvTag(TagControl.Context8, 0)),
+                new TlvUnsignedInteger(identifyTime, new TlvTag(TagControl.ContextSpecific, 0)),
             }
         }, "Identify");
 
@@ -85,13 +86,13 @@ public class SimplIdentifyCluster : ASimplCluster, IDataProcessor
     public async void TriggerEffectCommandAsync(ushort effectId)
     {
         // effectId is cut to its low byte before sending, so 0x0102 goes out as 2.
-        var response = await SendCommandAsync((byte)IdentifyCommand.TriggerEffect, new TlvStructure(new TlvTag(TagControl.Context8, 1))
+        var response = await SendCommandAsync((byte)IdentifyCommand.TriggerEffect, new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1))
             {
                 Children =
                 {
-                    new TlvUnsignedInteger((byte)effectId, new TlvTag(TagControl.Context8, 0)),
+                    new TlvUnsignedInteger((byte)effectId, new TlvTag(TagControl.ContextSpecific, 0)),
                     //Effect variant
-                    new TlvUnsignedInteger(0, new TlvTag(TagControl.Context8, 1)),
+                    new TlvUnsignedInteger(0, new TlvTag(TagControl.ContextSpecific, 1)),
                 }
             }, "Trigger with Effect");
 

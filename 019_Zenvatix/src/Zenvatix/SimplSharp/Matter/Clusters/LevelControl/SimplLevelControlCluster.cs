@@ -2,6 +2,7 @@ using Crestron.SimplSharp;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.LevelControl;
 
@@ -113,16 +114,16 @@ public class SimplLevelControlCluster : ASimplCluster, IDataProcessor
         var cValue = SafeDataConversions.ScaleValue(level, 0xffff, hex);
         var command = withOnOff == 1 ? LevelControlCommand.MoveToLevelWithOnOff : LevelControlCommand.MoveToLevel;
         var response = await SendCommandAsync((byte)command, new TlvStructure(
-                    new TlvTag(TagControl.Context8, 1))
+                    new TlvTag(TagControl.ContextSpecific, 1))
                 {
                     Children =
                     {
-                        new TlvUnsignedInteger(cValue, new TlvTag(TagControl.Context8, 0)),
-                        new TlvUnsignedInteger(transitionTime, new TlvTag(TagControl.Context8, 1)),
+                        new TlvUnsignedInteger(cValue, new TlvTag(TagControl.ContextSpecific, 0)),
+                        new TlvUnsignedInteger(transitionTime, new TlvTag(TagControl.ContextSpecific, 1)),
                         //Options = Bitfield
-                        new TlvUnsignedInteger(0, new TlvTag(TagControl.Context8, 2)),
+                        new TlvUnsignedInteger(0, new TlvTag(TagControl.ContextSpecific, 2)),
                         //OptionsOverride = Bitfield
-                        new TlvUnsignedInteger(0, new TlvTag(TagControl.Context8, 3)),
+                        new TlvUnsignedInteger(0, new TlvTag(TagControl.ContextSpecific, 3)),
                     }
                 },
             "Move To Level");

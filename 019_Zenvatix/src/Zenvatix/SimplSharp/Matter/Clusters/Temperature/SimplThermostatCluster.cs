@@ -1,6 +1,7 @@
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.SimplSharp.Matter.Clusters.Thermostat;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.Temperature;
 
@@ -124,9 +125,9 @@ public class SimplThermostatCluster : ASimplCluster, IDataProcessor
     /// </summary>
     public async void SetpointRaiseLowerAsync(ushort mode, ushort amount)
     {
-        var container = new TlvStructure(new TlvTag(TagControl.ContextualTag, 1));
-        container.Children.Add(new TlvUnsignedInteger(mode, new TlvTag(TagControl.ContextualTag, 0)));
-        container.Children.Add(new TlvSignedInteger(amount, new TlvTag(TagControl.ContextualTag, 1)));
+        var container = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
+        container.Children.Add(new TlvUnsignedInteger(mode, new TlvTag(TagControl.ContextSpecific, 0)));
+        container.Children.Add(new TlvSignedInteger(amount, new TlvTag(TagControl.ContextSpecific, 1)));
 
         var msg = await SendCommandAsync((byte)ThermostatCommand.SetpointRaiseLower, container, "Setpoint Raise Lower");
 

@@ -12,3 +12,19 @@ public enum ControlSequenceOfOperation : int
     CoolingAndHeating = 0x04,
     CoolingAndHeatingWithReheat = 0x05,
 }
+
+/// <summary>
+/// The thermostat's system mode (SystemModeEnum).
+/// </summary>
+public enum SystemMode : int
+{
+    Off = 0,
+    Auto = 1,
+    Cool = 3,
+    Heat = 4,
+    EmergencyHeat = 5,
+    Precooling = 6,
+    FanOnly = 7,
+    Dry = 8,
+    Sleep = 9,
+}

@@ -3,6 +3,7 @@ using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.Matter.Shared;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.WindowCovering 
 {
@@ -211,8 +212,8 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.WindowCovering
             // The arguments are wrapped in a structure with context tag 1, and the single value
             // sits under context tag 0. Commands built the same way below must keep this tag
             // layout.
-            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific1ByteTag,1));
-            payload.Children.Add(new TlvUnsignedInteger(liftValue,new TlvTag(TagControl.ContextSpecific1ByteTag,0)));
+            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific,1));
+            payload.Children.Add(new TlvUnsignedInteger(liftValue,new TlvTag(TagControl.ContextSpecific,0)));
             var request = await SendCommandAsync((byte)WindowCoveringCommand.GoToLiftValue, payload,"GoToLiftValue");
             // Only a Success status changes local state. Any other status leaves the stored value
             // and the display as they were.
@@ -228,8 +229,8 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.WindowCovering
 
         public async void GoToLiftPercentageCommandAsync(ushort liftPercentValue)
         {
-            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific1ByteTag, 1));
-            payload.Children.Add(new TlvUnsignedInteger(liftPercentValue, new TlvTag(TagControl.ContextSpecific1ByteTag, 0)));
+            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
+            payload.Children.Add(new TlvUnsignedInteger(liftPercentValue, new TlvTag(TagControl.ContextSpecific, 0)));
             var request = await SendCommandAsync((byte)WindowCoveringCommand.GoToLiftPercentage, payload, "GoToLiftPercentage");
             if (ProcessCommandResult("GoToLiftPercentage", request) == StatusCode.Success)
             {
@@ -242,8 +243,8 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.WindowCovering
 
         public async void GoToTiltCommandAsync(ushort tiltValue)
         {
-            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific1ByteTag, 1));
-            payload.Children.Add(new TlvUnsignedInteger(tiltValue, new TlvTag(TagControl.ContextSpecific1ByteTag, 0)));
+            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
+            payload.Children.Add(new TlvUnsignedInteger(tiltValue, new TlvTag(TagControl.ContextSpecific, 0)));
             var request = await SendCommandAsync((byte)WindowCoveringCommand.GoToTiltValue, payload, "GoToTiltValue");
             if (ProcessCommandResult("GoToTiltValue", request) == StatusCode.Success)
             {
@@ -256,8 +257,8 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.WindowCovering
 
         public async void GoToTiltPercentageCommandAsync(ushort tiltPercentValue)
         {
-            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific1ByteTag, 1));
-            payload.Children.Add(new TlvUnsignedInteger(tiltPercentValue, new TlvTag(TagControl.ContextSpecific1ByteTag, 0)));
+            var payload = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
+            payload.Children.Add(new TlvUnsignedInteger(tiltPercentValue, new TlvTag(TagControl.ContextSpecific, 0)));
             var request = await SendCommandAsync((byte)WindowCoveringCommand.GoToTiltPercentage, payload, "GoToTiltPercentage");
             if (ProcessCommandResult("GoToTiltPercentage", request) == StatusCode.Success)
             {
