@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Crestron.Logos.SplusObjects;
 
@@ -50,12 +51,18 @@ internal sealed class SimplProgram
     private static object Field(SplusObject module, string name) =>
         Fields(module).First(field => field.Name == name).GetValue(module);
 
-    /// <summary>Signal names as SIMPL shows them: __POUND__ is #, __DOLLAR__ is $.</summary>
+    /// <summary>
+    /// A signal's name as SIMPL shows it: __POUND__ is #, __DOLLAR__ is $, and a field's type
+    /// suffix (_AnalogInput, _StringOutput, ...) is not part of it.
+    /// </summary>
+    private static string SignalName(FieldInfo field) =>
+        Regex.Replace(field.Name, "_(Digital|Analog|String)(Input|Output)$", "").Replace("__POUND__", "#").Replace("__DOLLAR__", "$");
+
     private void NameSignals(string moduleName, SplusObject module)
     {
         foreach (FieldInfo field in Fields(module))
         {
-            string name = field.Name.Replace("__POUND__", "#").Replace("__DOLLAR__", "$");
+            string name = SignalName(field);
             object value = field.GetValue(module);
             if (value is SplusSignal || value is StringOutput)
                 _signalNames[value] = name;
@@ -94,8 +101,7 @@ internal sealed class SimplProgram
             Console.WriteLine($"unknown module in: {line}");
             return;
         }
-        string field = words[1].Replace("#", "__POUND__").Replace("$", "__DOLLAR__");
-        object input = Fields(module).FirstOrDefault(f => f.Name == field)?.GetValue(module);
+        object input = Fields(module).FirstOrDefault(f => SignalName(f) == words[1])?.GetValue(module);
         string value = words.Length > 2 ? words[2] : null;
         switch (input)
         {

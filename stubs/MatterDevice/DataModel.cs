@@ -41,6 +41,13 @@ namespace MatterDevice
         /// <summary>Raised, under Lock, after an attribute changed.</summary>
         public event Action<ClusterState, uint> Changed;
 
+        /// <summary>Every event so far, numbered from 1.</summary>
+        public readonly List<(ClusterState Cluster, uint EventId, ulong Number, TlvStructure Data)> Events =
+            new List<(ClusterState, uint, ulong, TlvStructure)>();
+
+        /// <summary>Raised, under Lock, after an event was added.</summary>
+        public event Action<int> EventAdded;
+
         public ClusterState Add(ushort endpoint, uint id, string name)
         {
             var cluster = new ClusterState { Endpoint = endpoint, Id = id, Name = name };
@@ -58,6 +65,16 @@ namespace MatterDevice
                 DataVersion++;
                 Console.WriteLine($"device: {cluster.Name} 0x{attribute:X4} = {Format(value)}");
                 Changed?.Invoke(cluster, attribute);
+            }
+        }
+
+        public void AddEvent(ClusterState cluster, uint eventId, params ATlvElement[] fields)
+        {
+            lock (Lock)
+            {
+                Events.Add((cluster, eventId, (ulong)Events.Count + 1, Struct(fields)));
+                Console.WriteLine($"device: {cluster.Name} event {eventId} number {Events.Count}");
+                EventAdded?.Invoke(Events.Count - 1);
             }
         }
 
@@ -80,7 +97,7 @@ namespace MatterDevice
         public static TlvUtf8String S(string value, ulong? tag = null) => new TlvUtf8String(value, tag.HasValue ? Tag(tag.Value) : null);
         public static TlvOctetString O(byte[] value, ulong? tag = null) => new TlvOctetString(value, tag.HasValue ? Tag(tag.Value) : null);
 
-        public static TlvStructure Struct(params ATlvElement[] children) => Struct(null, children);
+        public static TlvStructure Struct(params ATlvElement[] children) => Struct((ulong?)null, children);
         public static TlvStructure Struct(ulong? tag, params ATlvElement[] children)
         {
             var structure = new TlvStructure(tag.HasValue ? Tag(tag.Value) : null);

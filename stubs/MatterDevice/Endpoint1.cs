@@ -8,7 +8,7 @@ using static MatterDevice.DataModel;
 
 namespace MatterDevice
 {
-    internal static class Endpoint1
+    internal static partial class Endpoint1
     {
         public static void Add(DataModel model)
         {
@@ -24,6 +24,13 @@ namespace MatterDevice
             AddIdentify(model);
             AddThermostat(model);
             AddWindowCovering(model);
+            AddBooleanStateConfiguration(model);
+            AddModes(model, 0x0054, "RvcRunMode", "Idle", "Cleaning", "Mapping");
+            AddModes(model, 0x0055, "RvcCleanMode", "Vacuum", "Mop", "Deep Clean");
+            AddRvcOperationalState(model);
+            AddServiceArea(model);
+            AddGroupsAndScenes(model);
+            AddSensors(model);
 
             descriptor.Attributes[0x01] = Array(null, model.Clusters.Where(c => c.Endpoint == 1).Select(c => (ATlvElement)U(c.Id)).ToArray());
         }

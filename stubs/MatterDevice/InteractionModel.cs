@@ -35,6 +35,7 @@ namespace MatterDevice
             _node = node;
             _model = model;
             _model.Changed += (cluster, attribute) => _ = Report(cluster, attribute);
+            _model.EventAdded += index => _ = ReportEvent(index);
             _keepAlive = new Timer(_ => _ = KeepAlive(), null, MaxInterval * 1000, MaxInterval * 1000);
         }
 
@@ -69,6 +70,17 @@ namespace MatterDevice
             value.Tag = Tag(2);
             return Struct(Struct(1, U(_model.DataVersion, 0), Path(1, (2, endpoint), (3, cluster), (4, attribute)), value));
         }
+
+        /// <summary>An EventReportIB: path, number, priority (info) and the event's fields.</summary>
+        private ATlvElement EventReport(int index)
+        {
+            var (cluster, eventId, number, data) = _model.Events[index];
+            data.Tag = Tag(7);
+            return Struct(Struct(1, Path(0, (1, cluster.Endpoint), (2, cluster.Id), (3, eventId)), U(number, 1), U(1, 2), data));
+        }
+
+        private Task ReportEvent(int index) =>
+            _subscriber == null ? Task.CompletedTask : SendReport(Struct(U(_subscriptionId, 0), Array(2, EventReport(index)), U(12, 0xFF)));
 
         private Task Read(Incoming request)
         {
@@ -108,7 +120,8 @@ namespace MatterDevice
                         }
                     }
                 }
-                chunks.Enqueue(Chunk(subscriptionId, reports, false));
+                var events = Array(2, Enumerable.Range(0, _model.Events.Count).Select(EventReport).ToArray());
+                chunks.Enqueue(Chunk(subscriptionId, reports, false, events));
             }
             _primingExchange = request.ExchangeId;
             _primingChunks = chunks;
@@ -118,9 +131,11 @@ namespace MatterDevice
             return _node.Reply(request, (byte)OpCodes.ReportDataMessage, _primingChunks.Dequeue());
         }
 
-        private static byte[] Chunk(uint subscriptionId, TlvArray reports, bool more)
+        private static byte[] Chunk(uint subscriptionId, TlvArray reports, bool more, TlvArray events = null)
         {
             var body = Struct(U(subscriptionId, 0), reports);
+            if (events != null && events.Children.Count > 0)
+                body.Children.Add(events);
             if (more)
                 body.Children.Add(B(true, 3));
             body.Children.Add(U(12, 0xFF));

@@ -37,7 +37,13 @@ namespace Zenvatix.Tests
         /// Places the module on device 1 endpoint 1, types the lines, and waits for each device
         /// change and each result text; attribute reports must stop at the licence gate.
         /// </summary>
-        private void Run(string placement, string[] lines, string[] deviceChanges, string[] results)
+        /// <remarks>
+        /// Device console lines (set, event) are typed after the subscription; each set must
+        /// bring one more report to the gate. Outputs are lines the module must print, such as
+        /// the event pulses and lists that bypass the gate.
+        /// </remarks>
+        private void Run(string placement, string[] lines, string[] deviceChanges, string[] results,
+            string[] deviceLines = null, string[] outputs = null, string resultStatus = "Success")
         {
             string name = placement.Split('=')[0];
             int[] seen = deviceChanges.Select(change => _fixture.Device.CountOf(change)).ToArray();
@@ -48,9 +54,71 @@ namespace Zenvatix.Tests
             for (int i = 0; i < deviceChanges.Length; i++)
                 _fixture.Device.WaitFor(deviceChanges[i], seen[i] + 1);
             foreach (string result in results)
-                run.WaitFor($"{name} COMMANDRESULT_FB$ = {result} - Success");
+                run.WaitFor($"{name} COMMANDRESULT_FB$ = {result} - {resultStatus}");
             run.WaitFor("Licence has expired - cannot update data");
+            int gated = run.CountOf("Licence has expired - cannot update data");
+            foreach (string line in deviceLines ?? Array.Empty<string>())
+            {
+                _fixture.Device.Type(line);
+                if (line.StartsWith("set"))
+                    run.WaitFor("Licence has expired - cannot update data", ++gated);
+            }
+            foreach (string output in outputs ?? Array.Empty<string>())
+                run.WaitFor($"{name} {output}");
         }
+
+        [Fact]
+        public void BooleanStateConfiguration()
+        {
+            // An event before the subscription gives the controller its event-number baseline.
+            _fixture.Device.Type("event BooleanStateConfiguration 1 1");
+            Run("alarm=001:1:1",
+                new[] { "ALARMSTOENABLEDISABLE# 1", "ENABLEDISABLEALARM" },
+                new[] { "BooleanStateConfiguration 0x0005 = 1", "BooleanStateConfiguration event 0" },
+                new[] { "EnableDisableAlarm" },
+                new[] { "set BooleanStateConfiguration 0 2", "event BooleanStateConfiguration 1 3" },
+                new[] { "ALARMSSTATECHANGEDEVENT = 1", "SENSORFAULTEVENT = 1" });
+        }
+
+        [Fact]
+        public void RvcRunMode() => Run("rvc=005:1:1",
+            new[] { "MODE# 2" },
+            new[] { "RvcRunMode 0x0001 = 1" },
+            new[] { "Change To Mode" },
+            outputs: new[] { "AVAILABLEMODE[1] = Idle", "AVAILABLEMODE[3] = Mapping" });
+
+        [Fact]
+        public void RelativeHumidityMeasurement() => Run("hum=006:1:1", new string[0], new string[0], new string[0],
+            new[] { "set RelativeHumidityMeasurement 0 5100" });
+
+        [Fact]
+        public void OccupancySensing() => Run("occ=010:1:1", new string[0], new string[0], new string[0],
+            new[] { "set OccupancySensing 0 1" });
+
+        [Fact]
+        public void PowerSource() => Run("pwr=012:1:1", new string[0], new string[0], new string[0],
+            new[] { "set PowerSource 0x0C 150" });
+
+        [Fact]
+        public void RvcCleanMode() => Run("clean=013:1:1",
+            new[] { "MODE# 3" },
+            new[] { "RvcCleanMode 0x0001 = 2" },
+            new[] { "Change To Mode" },
+            outputs: new[] { "AVAILABLEMODE[2] = Mop" });
+
+        [Fact]
+        public void RvcOperationalState() => Run("vac=014:1:1",
+            new[] { "START", "GOHOME" },
+            new[] { "RvcOperationalState 0x0004 = 1", "RvcOperationalState 0x0004 = 64" },
+            new[] { "Start", "Go Home" },
+            resultStatus: "NoError");
+
+        [Fact]
+        public void ServiceArea() => Run("area=015:1:1",
+            new[] { "AREA# 2", "ADDAREA", "SELECTAREAS", "SKIPAREA" },
+            new[] { "ServiceArea 0x0002 = [2]", "ServiceArea skipped area 2" },
+            new[] { "Select Area", "Skip Area" },
+            outputs: new[] { "AREANAME[2] = Living Room", "AREAID[2] = 2" });
 
         [Fact]
         public void ColourControl() => Run("colour=002:1:1",

@@ -13,6 +13,7 @@ namespace Zenvatix.Tests
         public string Name { get; set; }
     }
 
+    [Collection("Console")]
     public class StorageAndLoggingTests
     {
         public static TheoryData<IStorageManager> Helpers => new TheoryData<IStorageManager>

@@ -24,4 +24,8 @@ internal enum OperationalErrorCode : byte
     WheelsJammed = 0x4C,
     BrushJammed = 0x4D,
     NavigationSensorObscured = 0x4E,
+    /// <summary>
+    /// No answer to a command: the Interaction Model's UNSUPPORTED_COMMAND status.
+    /// </summary>
+    UnsupportedCommand = 0x81,
 }

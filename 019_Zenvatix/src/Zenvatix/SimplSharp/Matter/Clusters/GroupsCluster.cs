@@ -1,15 +1,12 @@
 using Crestron.SimplSharp;
 using System;
-using Zenvatix.Matter.Clusters.Groups;
 using Zenvatix.Matter.Core;
 using Zenvatix.Matter.Core.Connection.Exchange;
-using Zenvatix.Matter.Core.DeviceTypes;
 using Zenvatix.Matter.Core.Utilities;
+using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
-using Zenvatix.Matter.Core.Utilities.Primitives;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
-using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv.Elements.AnonymousStructure;
-using Zenvatix.Matter.SampleCommissionedDevice;
+using midaLio;
 
 
 namespace Zenvatix.SimplSharp.Matter.Clusters
@@ -19,6 +16,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters
         public GroupsCluster()
             : base()
         {
+            Cluster = Cluster.Groups;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.BooleanStateConfiguration
 {

@@ -17,3 +17,11 @@ public enum ModeBaseAttribute : byte
     StartUpMode = 0x02,
     OnMode = 0x03,
 }
+
+/// <summary>
+/// Mode Base cluster commands.
+/// </summary>
+public enum ModeBaseCommand : byte
+{
+    ChangeToMode = 0x00,
+}

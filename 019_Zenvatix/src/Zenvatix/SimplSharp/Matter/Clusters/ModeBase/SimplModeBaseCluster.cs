@@ -80,15 +80,15 @@ public class SimplModeBaseCluster : ASimplCluster
         // 65535 and is sent as 255.
         newMode -= 1;
         var response = await SendCommandAsync((byte)ModeBaseCommand.ChangeToMode,
-            new TlvStructure(new TlvTag(TagControl.Context8, 1))
+            new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1))
             {
-                Children = { new TlvUnsignedInteger((byte)newMode, new TlvTag(TagControl.Context8, 0)) }
+                Children = { new TlvUnsignedInteger((byte)newMode, new TlvTag(TagControl.ContextSpecific, 0)) }
             }, "Change To Mode");
 
         if (ProcessCommandResult("Change To Mode", response) == StatusCode.Success)
         {
-            // The cached mode and the output stay 0-based after this shift.
-            CurrentMode = (byte)newMode;
+            // Cached and shown 1-based, as the mode reports are.
+            CurrentMode = (byte)(newMode + 1);
             UpdateUshortDisplay(CurrentModeDisplay, CurrentMode);
         }
     }

@@ -21,5 +21,9 @@ public enum OperationalStateCommand : byte
     /// <summary>
     /// Start is 2 and Resume is 3, which is not the order a state machine would use.
     /// </summary>
-    Resume = 0x03
+    Resume = 0x03,
+    /// <summary>
+    /// RVC Operational State only.
+    /// </summary>
+    GoHome = 0x80
 }

@@ -1,6 +1,7 @@
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.Matter.Shared;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.PowerSource
 {

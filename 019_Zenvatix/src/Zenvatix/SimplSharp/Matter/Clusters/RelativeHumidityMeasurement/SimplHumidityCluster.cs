@@ -1,5 +1,6 @@
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.RelativeHumidityMeasurement
 {
@@ -23,7 +24,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RelativeHumidityMeasurement
 
         public SimplHumidityCluster()
         {
-            this.Cluster = Cluster.Humidity;
+            this.Cluster = Cluster.RelativeHumidityMeasurement;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.Matter.Shared;
 using Zenvatix.SimplSharp.Matter.Clusters.ModeBase;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.RvcCleanMode
 {
@@ -13,7 +14,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RvcCleanMode
     {
         public SimplRvcCleanModeCluster()
         {
-            this.Cluster = Cluster.RvcCleanMode;
+            this.Cluster = Cluster.RobotVacuumCleanMode;
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using Zenvatix.Matter.Shared;
 
 using Zenvatix.SimplSharp.Matter;
 using Zenvatix.SimplSharp.Matter.Clusters.OperationalState;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.RvcOperationalState
 {
@@ -20,7 +21,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RvcOperationalState
     {
         public SimplRvcOperationalStateCluster()
         {
-            Cluster = Cluster.RvcOperationalState;
+            Cluster = Cluster.RobotVacuumOperationalState;
         }
 
         static string _COMMAND_NAME_GoHome = "Go Home";
@@ -30,11 +31,11 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RvcOperationalState
         /// </summary>
         public async void GoHomeAsync()
         {
-            // The frame is null when no response came back, and ProcessOperationCommandResponse
+            // The frame is null when no response came back, and ProcessData
             // reports that case as a failure.
             var frame = await SendCommandAsync((byte)OperationalStateCommand.GoHome, ControlStructure, _COMMAND_NAME_GoHome);
 
-            ProcessOperationCommandResponse(frame, _COMMAND_NAME_GoHome);
+            ProcessData(frame, _COMMAND_NAME_GoHome);
         }
 
         //======================================================================================================================
@@ -116,7 +117,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RvcOperationalState
         /// </summary>
         /// <param name="frame"></param>
         /// <param name="command"></param>
-        internal override void ProcessOperationCommandResponse(MessageFrame frame, string command)
+        internal override void ProcessData(MessageFrame frame, string command)
         {
             var sbDisplay = new StringBuilder(command + " - ");
             // No response frame counts as a failure and shows UnsupportedCommand on the enum
@@ -135,7 +136,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RvcOperationalState
             {
                 OperationalErrorCode commandResult;
 
-                var responseData = new Zenvatix.Matter.Core.Utilities.MessageFrames.InvokeRequestResponse(frame, ((ASimplCluster)this).GetDeviceContext().EncryptionKeys.R2iKey, true, true, ((ASimplCluster)this).GetDeviceContext().GetRemoteNode().NodeId).GetResponseValue();
+                var responseData = new Zenvatix.Matter.Core.Utilities.MessageFrames.InvokeRequestResponse(frame, ((ASimplCluster)this).GetDeviceContext().EncryptionKeys.R2iKey, true, true, ((ASimplCluster)this).GetDeviceContext().GetDevice().NodeId).GetResponseValue();
                 // A container holds the command's own result code in element 0. Any other element
                 // is treated as a bare status code and reported as UnableToCompleteOperation.
                 if (responseData is ATlvContainer tlvContainer)

@@ -3,10 +3,10 @@ using System.Linq;
 
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
-using Zenvatix.Matter.Core.Utilities.Sessions;
 using Zenvatix.Matter.Shared;
 
 using Zenvatix.SimplSharp.Matter.Clusters.ModeBase;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.RvcRunMode
 {
@@ -18,7 +18,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.RvcRunMode
     {
         public SimplRvcRunModeCluster()
         {
-            Cluster = Cluster.RvcRunMode;
+            Cluster = Cluster.RobotVacuumRunMode;
         }
 
         //======================================================================================================================

@@ -1,5 +1,7 @@
 using System;
+using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.ScenesManagement
 {
@@ -7,6 +9,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ScenesManagement
     {
         public SimplScenesManagementCluster()
         {
+            Cluster = Cluster.SceneManagement;
         }
 
         public void ProcessData(ushort attribute, ATlvElement data)

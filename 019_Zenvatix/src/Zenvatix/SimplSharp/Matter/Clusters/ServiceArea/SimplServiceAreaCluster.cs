@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Concurrent;
 using Crestron.SimplSharp;
-using Zenvatix.Matter.Core.BaseLayer.Sessions;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.Matter.Shared;
+using midaLio;
 
 namespace Zenvatix.SimplSharp.Matter.Clusters.ServiceArea;
 
@@ -81,9 +81,9 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
                 break;
 
             case ServiceAreaAttribute.EstimatedEndTime:
-                // EstimatedEndTime is also read as a ushort, so the panel only ever sees a 16-bit
-                // value.
-                _estimatedEndTime = TlvConverter.ConvertToUshort(data);
+                // EstimatedEndTime is kept whole (epoch seconds); the panel's 16-bit output shows
+                // its low 16 bits.
+                _estimatedEndTime = TlvConverter.ConvertToUint(data);
                 UpdateUshortDisplay(EstimatedEndTimeDisplay, (ushort)_estimatedEndTime);
                 break;
 
@@ -158,14 +158,14 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
 
         // The area ids are placed in an anonymous-tagged array under context tag 0, inside a
         // structure tagged 1. The ids are sent in the order the dictionary enumerates them.
-        var tlvAreas = new TlvArray(new TlvTag(TagControl.ContextualTag, 0));
+        var tlvAreas = new TlvArray(new TlvTag(TagControl.ContextSpecific, 0));
 
         foreach (var selectedArea in _selectedAreas.Keys)
         {
             tlvAreas.Add(new TlvUnsignedInteger(selectedArea, new TlvTag(TagControl.Anonymous, 0)));
         }
         
-        var container = new TlvStructure(new TlvTag(TagControl.ContextualTag, 1));
+        var container = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
         container.Children.Add(tlvAreas);
 
         var messageFrame = await SendCommandAsync((byte)Command.SelectAreas, container, "Select Areas");
@@ -181,8 +181,8 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
     /// </summary>
     public async void SkipAreaAsync(ushort area)
     {
-        var container = new TlvStructure(new TlvTag(TagControl.ContextualTag, 1));
-        container.Children.Add(new TlvUnsignedInteger(area, new TlvTag(TagControl.ContextualTag, 0)));
+        var container = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
+        container.Children.Add(new TlvUnsignedInteger(area, new TlvTag(TagControl.ContextSpecific, 0)));
 
         var messageFrame = await SendCommandAsync((byte)Command.SkipArea, container, "Skip Area");
 
@@ -217,9 +217,9 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
 
     private void HandleResponseToSkipAreaAsync(MessageFrame messageFrame)
     {
-        // Remains GeneralFailure when there is no frame or when decoding throws, so the panel
+        // Remains Failure when there is no frame or when decoding throws, so the panel
         // always gets a result line.
-        StatusCode skipAreaStatus = StatusCode.GeneralFailure;
+        StatusCode skipAreaStatus = StatusCode.Failure;
 
         if (messageFrame == null)
         {
@@ -231,7 +231,7 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
         {
             var invokeResponse = new InvokeRequestResponse(
                     messageFrame,
-                    GetDeviceContext().EncryptionKeys.R2iKey, true, true, GetDeviceContext().GetNode().NodeId);
+                    GetDeviceContext().EncryptionKeys.R2iKey, true, true, GetDeviceContext().GetDevice().NodeId);
 
             var response = TlvConverter.ConvertToUshort(invokeResponse.GetResponseValue());
 
@@ -257,7 +257,7 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
 
     private void HandleResponseToSelectAreasAsync(MessageFrame messageFrame)
     {
-        StatusCode selectAreaStatus = StatusCode.GeneralFailure;
+        StatusCode selectAreaStatus = StatusCode.Failure;
 
         if (messageFrame == null)
         {
@@ -269,7 +269,7 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
         {
             var invokeResponse = new InvokeRequestResponse(
                     messageFrame,
-                    GetDeviceContext().EncryptionKeys.R2iKey, true, true, GetDeviceContext().GetNode().NodeId);
+                    GetDeviceContext().EncryptionKeys.R2iKey, true, true, GetDeviceContext().GetDevice().NodeId);
 
             var response = TlvConverter.ConvertToUshort(invokeResponse.GetResponseValue());
 
