@@ -48,9 +48,11 @@ namespace MatterDevice
         /// <summary>Raised, under Lock, after an event was added.</summary>
         public event Action<int> EventAdded;
 
-        public ClusterState Add(ushort endpoint, uint id, string name)
+        public ClusterState Add(ushort endpoint, uint id, string name, params (uint Id, ATlvElement Value)[] attributes)
         {
             var cluster = new ClusterState { Endpoint = endpoint, Id = id, Name = name };
+            foreach (var attribute in attributes)
+                cluster.Attributes[attribute.Id] = attribute.Value;
             Clusters.Add(cluster);
             return cluster;
         }

@@ -12,9 +12,8 @@ namespace MatterDevice
     {
         public static void Add(DataModel model)
         {
-            var descriptor = model.Add(1, 0x001D, "Descriptor");
-            descriptor.Attributes[0x00] = Array(null, Struct(U(0x0100, 0), U(3, 1)));
-            descriptor.Attributes[0x03] = Array(null);
+            var descriptor = model.Add(1, 0x001D, "Descriptor",
+                (0x00, Array(null, Struct(U(0x0100, 0), U(3, 1)))), (0x03, Array(null)));
 
             ClusterState onOff = AddOnOff(model);
             AddLevelControl(model, onOff);
@@ -55,12 +54,8 @@ namespace MatterDevice
 
         private static ClusterState AddOnOff(DataModel model)
         {
-            var onOff = model.Add(1, 0x0006, "OnOff");
-            onOff.Attributes[0x0000] = B(false);
-            onOff.Attributes[0x4000] = B(false);
-            onOff.Attributes[0x4001] = U(0);
-            onOff.Attributes[0x4002] = U(0);
-            onOff.Attributes[0x4003] = U(0);
+            var onOff = model.Add(1, 0x0006, "OnOff",
+                (0x0000, B(false)), (0x4000, B(false)), (0x4001, U(0)), (0x4002, U(0)), (0x4003, U(0)));
             onOff.Invoke = (command, fields, request) =>
             {
                 bool on = ((TlvBoolean)onOff.Attributes[0]).Value;
@@ -87,11 +82,8 @@ namespace MatterDevice
 
         private static void AddLevelControl(DataModel model, ClusterState onOff)
         {
-            var level = model.Add(1, 0x0008, "LevelControl");
-            level.Attributes[0] = U(0);
-            level.Attributes[1] = U(0);
-            level.Attributes[2] = U(1);
-            level.Attributes[3] = U(254);
+            var level = model.Add(1, 0x0008, "LevelControl",
+                (0, U(0)), (1, U(0)), (2, U(1)), (3, U(254)));
             level.Invoke = (command, fields, request) =>
             {
                 if (command != 0x00 && command != 0x04)
@@ -106,15 +98,9 @@ namespace MatterDevice
 
         private static void AddColourControl(DataModel model)
         {
-            var colour = model.Add(1, 0x0300, "ColorControl");
-            colour.Attributes[0x00] = U(0);
-            colour.Attributes[0x01] = U(0);
-            colour.Attributes[0x02] = U(0);
-            colour.Attributes[0x07] = U(250);
-            colour.Attributes[0x08] = U(0);
-            colour.Attributes[0x400A] = U(0x17);
-            colour.Attributes[0x400B] = U(153);
-            colour.Attributes[0x400C] = U(500);
+            var colour = model.Add(1, 0x0300, "ColorControl",
+                (0x00, U(0)), (0x01, U(0)), (0x02, U(0)), (0x07, U(250)), (0x08, U(0)), (0x400A, U(0x17)),
+                (0x400B, U(153)), (0x400C, U(500)));
             // Move jumps to the bound in its direction; Step adds or takes the size within the bounds.
             void Move(uint attribute, long mode, long min, long max)
             {
@@ -151,15 +137,9 @@ namespace MatterDevice
 
         private static void AddDoorLock(DataModel model)
         {
-            var doorLock = model.Add(1, 0x0101, "DoorLock");
-            doorLock.Attributes[0x00] = U(1);
-            doorLock.Attributes[0x01] = U(0);
-            doorLock.Attributes[0x02] = B(true);
-            doorLock.Attributes[0x03] = U(1);
-            doorLock.Attributes[0x06] = U(0);
-            doorLock.Attributes[0x23] = U(0);
-            doorLock.Attributes[0x25] = U(0);
-            doorLock.Attributes[0x26] = U(0xFFF6);
+            var doorLock = model.Add(1, 0x0101, "DoorLock",
+                (0x00, U(1)), (0x01, U(0)), (0x02, B(true)), (0x03, U(1)), (0x06, U(0)), (0x23, U(0)),
+                (0x25, U(0)), (0x26, U(0xFFF6)));
             var pins = new Dictionary<long, string>();
             doorLock.Invoke = (command, fields, request) =>
             {
@@ -188,15 +168,9 @@ namespace MatterDevice
 
         private static void AddFanControl(DataModel model)
         {
-            var fan = model.Add(1, 0x0202, "FanControl");
-            fan.Attributes[0x00] = U(0);
-            fan.Attributes[0x01] = U(2);
-            fan.Attributes[0x02] = U(0);
-            fan.Attributes[0x03] = U(0);
-            fan.Attributes[0x04] = U(10);
-            fan.Attributes[0x05] = U(0);
-            fan.Attributes[0x06] = U(0);
-            fan.Attributes[0x0B] = U(0);
+            var fan = model.Add(1, 0x0202, "FanControl",
+                (0x00, U(0)), (0x01, U(2)), (0x02, U(0)), (0x03, U(0)), (0x04, U(10)), (0x05, U(0)), (0x06, U(0)),
+                (0x0B, U(0)));
             fan.Invoke = (command, fields, request) =>
             {
                 if (command != 0x00)
@@ -215,9 +189,8 @@ namespace MatterDevice
 
         private static void AddIdentify(DataModel model)
         {
-            var identify = model.Add(1, 0x0003, "Identify");
-            identify.Attributes[0] = U(0);
-            identify.Attributes[1] = U(2);
+            var identify = model.Add(1, 0x0003, "Identify",
+                (0, U(0)), (1, U(2)));
             // IdentifyTime counts down by one each second while it is above zero.
             var countdown = new System.Threading.Timer(_ =>
             {
@@ -240,17 +213,9 @@ namespace MatterDevice
 
         private static void AddThermostat(DataModel model)
         {
-            var thermostat = model.Add(1, 0x0201, "Thermostat");
-            thermostat.Attributes[0x00] = I(2100);
-            thermostat.Attributes[0x01] = I(1500);
-            thermostat.Attributes[0x03] = I(700);
-            thermostat.Attributes[0x04] = I(3000);
-            thermostat.Attributes[0x05] = I(1600);
-            thermostat.Attributes[0x06] = I(3200);
-            thermostat.Attributes[0x11] = I(2600);
-            thermostat.Attributes[0x12] = I(2000);
-            thermostat.Attributes[0x1B] = U(4);
-            thermostat.Attributes[0x1C] = U(1);
+            var thermostat = model.Add(1, 0x0201, "Thermostat",
+                (0x00, I(2100)), (0x01, I(1500)), (0x03, I(700)), (0x04, I(3000)), (0x05, I(1600)),
+                (0x06, I(3200)), (0x11, I(2600)), (0x12, I(2000)), (0x1B, U(4)), (0x1C, U(1)));
             thermostat.Invoke = (command, fields, request) =>
             {
                 if (command != 0x00)

@@ -11,14 +11,8 @@ namespace MatterDevice
     {
         private static void AddBooleanStateConfiguration(DataModel model)
         {
-            var alarms = model.Add(1, 0x0080, "BooleanStateConfiguration");
-            alarms.Attributes[0] = U(1);
-            alarms.Attributes[1] = U(3);
-            alarms.Attributes[2] = U(1);
-            alarms.Attributes[3] = U(0);
-            alarms.Attributes[4] = U(0);
-            alarms.Attributes[5] = U(3);
-            alarms.Attributes[6] = U(3);
+            var alarms = model.Add(1, 0x0080, "BooleanStateConfiguration",
+                (0, U(1)), (1, U(3)), (2, U(1)), (3, U(0)), (4, U(0)), (5, U(3)), (6, U(3)));
             alarms.Invoke = (command, fields, request) =>
             {
                 long value = Number(fields, 0);
@@ -57,12 +51,9 @@ namespace MatterDevice
 
         private static void AddRvcOperationalState(DataModel model)
         {
-            var state = model.Add(1, 0x0061, "RvcOperationalState");
-            state.Attributes[0] = Array(null, S("Cleaning"), S("Returning"));
-            state.Attributes[1] = U(0);
-            state.Attributes[2] = U(0);
-            state.Attributes[4] = U(0);
-            state.Attributes[5] = Struct(U(0, 0));
+            var state = model.Add(1, 0x0061, "RvcOperationalState",
+                (0, Array(null, S("Cleaning"), S("Returning"))), (1, U(0)), (2, U(0)), (4, U(0)),
+                (5, Struct(U(0, 0))));
             var results = new Dictionary<uint, ulong> { [0x00] = 0x02, [0x01] = 0x00, [0x02] = 0x01, [0x03] = 0x01, [0x80] = 0x40 };
             state.Invoke = (command, fields, request) =>
             {
@@ -181,47 +172,27 @@ namespace MatterDevice
         /// <summary>Clusters changed only at the device's console (set, event).</summary>
         private static void AddSensors(DataModel model)
         {
-            var humidity = model.Add(1, 0x0405, "RelativeHumidityMeasurement");
-            humidity.Attributes[0] = U(4500);
-            humidity.Attributes[1] = U(0);
-            humidity.Attributes[2] = U(10000);
-            humidity.Attributes[3] = U(100);
+            var humidity = model.Add(1, 0x0405, "RelativeHumidityMeasurement",
+                (0, U(4500)), (1, U(0)), (2, U(10000)), (3, U(100)));
 
-            var occupancy = model.Add(1, 0x0406, "OccupancySensing");
-            occupancy.Attributes[0] = U(0);
-            occupancy.Attributes[1] = U(0);
-            occupancy.Attributes[3] = U(10);
+            var occupancy = model.Add(1, 0x0406, "OccupancySensing",
+                (0, U(0)), (1, U(0)), (3, U(10)));
 
-            var power = model.Add(1, 0x002F, "PowerSource");
-            power.Attributes[0x00] = U(1);
-            power.Attributes[0x0C] = U(180);
-            power.Attributes[0x0D] = U(3600);
-            power.Attributes[0x0E] = U(0);
-            power.Attributes[0x11] = B(true);
-            power.Attributes[0x1A] = U(3);
-            power.Attributes[0x1B] = U(0);
-            power.Attributes[0x1D] = U(0);
+            var power = model.Add(1, 0x002F, "PowerSource",
+                (0x00, U(1)), (0x0C, U(180)), (0x0D, U(3600)), (0x0E, U(0)), (0x11, B(true)), (0x1A, U(3)),
+                (0x1B, U(0)), (0x1D, U(0)));
 
             var sensor = model.Add(1, 0x0045, "BooleanState");
             sensor.Attributes[0] = B(false);
 
-            var switchCluster = model.Add(1, 0x003B, "Switch");
-            switchCluster.Attributes[0] = U(2);
-            switchCluster.Attributes[1] = U(0);
-            switchCluster.Attributes[2] = U(2);
+            var switchCluster = model.Add(1, 0x003B, "Switch",
+                (0, U(2)), (1, U(0)), (2, U(2)));
 
-            var temperature = model.Add(1, 0x0402, "TemperatureMeasurement");
-            temperature.Attributes[0] = I(2150);
-            temperature.Attributes[1] = I(-1000);
-            temperature.Attributes[2] = I(5000);
-            temperature.Attributes[3] = I(50);
+            var temperature = model.Add(1, 0x0402, "TemperatureMeasurement",
+                (0, I(2150)), (1, I(-1000)), (2, I(5000)), (3, I(50)));
 
-            var illuminance = model.Add(1, 0x0400, "IlluminanceMeasurement");
-            illuminance.Attributes[0] = U(20000);
-            illuminance.Attributes[1] = U(1);
-            illuminance.Attributes[2] = U(65534);
-            illuminance.Attributes[3] = U(10);
-            illuminance.Attributes[4] = U(0);
+            var illuminance = model.Add(1, 0x0400, "IlluminanceMeasurement",
+                (0, U(20000)), (1, U(1)), (2, U(65534)), (3, U(10)), (4, U(0)));
         }
     }
 }

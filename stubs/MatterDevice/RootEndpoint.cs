@@ -11,20 +11,16 @@ namespace MatterDevice
     {
         public static void Add(DataModel model, Fabric fabric, DeviceOptions options)
         {
-            var descriptor = model.Add(0, 0x001D, "Descriptor");
-            descriptor.Attributes[0x00] = Array(null, Struct(U(0x0016, 0), U(1, 1)));
-            descriptor.Attributes[0x01] = Array(null, U(0x1D), U(0x28), U(0x30), U(0x3E));
-            descriptor.Attributes[0x03] = Array(null, U(1));
+            var descriptor = model.Add(0, 0x001D, "Descriptor",
+                (0x00, Array(null, Struct(U(0x0016, 0), U(1, 1)))),
+                (0x01, Array(null, U(0x1D), U(0x28), U(0x30), U(0x3E))), (0x03, Array(null, U(1))));
 
-            var basic = model.Add(0, 0x0028, "BasicInformation");
-            basic.Attributes[0x02] = U(options.VendorId);
-            basic.Attributes[0x03] = S("Stand-in Device");
-            basic.Attributes[0x04] = U(options.ProductId);
-            basic.Attributes[0x12] = S(Convert.ToHexString(Guid.NewGuid().ToByteArray()));
+            var basic = model.Add(0, 0x0028, "BasicInformation",
+                (0x02, U(options.VendorId)), (0x03, S("Stand-in Device")), (0x04, U(options.ProductId)),
+                (0x12, S(Convert.ToHexString(Guid.NewGuid().ToByteArray()))));
 
-            var general = model.Add(0, 0x0030, "GeneralCommissioning");
-            general.Attributes[0x01] = Struct(U(60, 0), U(900, 1));
-            general.Attributes[0x04] = B(true);
+            var general = model.Add(0, 0x0030, "GeneralCommissioning",
+                (0x01, Struct(U(60, 0), U(900, 1))), (0x04, B(true)));
             general.Invoke = (command, fields, request) => command switch
             {
                 0x00 => CommandResult.Response(0x01, U(0, 0), S("", 1)),
@@ -32,9 +28,8 @@ namespace MatterDevice
                 _ => CommandResult.Failure(0x81),
             };
 
-            var credentials = model.Add(0, 0x003E, "OperationalCredentials");
-            credentials.Attributes[0x02] = U(5);
-            credentials.Attributes[0x03] = U(0);
+            var credentials = model.Add(0, 0x003E, "OperationalCredentials",
+                (0x02, U(5)), (0x03, U(0)));
             credentials.Invoke = (command, fields, request) =>
             {
                 switch (command)
