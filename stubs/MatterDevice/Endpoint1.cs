@@ -34,21 +34,18 @@ namespace MatterDevice
             descriptor.Attributes[0x01] = Array(null, model.Clusters.Where(c => c.Endpoint == 1).Select(c => (ATlvElement)U(c.Id)).ToArray());
         }
 
-        /// <summary>An integer field, signed or not; a missing field reads as 0.</summary>
-        private static long Number(ATlvContainer fields, ulong tag) => Field(fields, tag) switch
-        {
-            TlvUnsignedInteger u => (long)u.Value,
-            TlvSignedInteger i => i.Value,
-            _ => 0,
-        };
-
-        private static long Get(ClusterState cluster, uint attribute) => cluster.Attributes[attribute] switch
+        /// <summary>An integer or bool value as a number; a missing value reads as 0.</summary>
+        private static long Value(ATlvElement value) => value switch
         {
             TlvUnsignedInteger u => (long)u.Value,
             TlvSignedInteger i => i.Value,
             TlvBoolean b => b.Value ? 1 : 0,
             _ => 0,
         };
+
+        private static long Number(ATlvContainer fields, ulong tag) => Value(Field(fields, tag));
+
+        private static long Get(ClusterState cluster, uint attribute) => Value(cluster.Attributes[attribute]);
 
         private static long Clamp(long value, long min, long max) => Math.Max(min, Math.Min(max, value));
 

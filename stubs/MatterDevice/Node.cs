@@ -33,13 +33,11 @@ namespace MatterDevice
         public ushort ExchangeId;
         public ushort Protocol;
         public byte Opcode;
-        public bool Initiator;
         public byte[] Body;
     }
 
     internal sealed class Node
     {
-        public const ushort SecureChannel = 0;
         public const ushort InteractionModel = 1;
 
         private readonly UdpClient _socket;
@@ -132,7 +130,6 @@ namespace MatterDevice
             message.Opcode = payload[1];
             message.ExchangeId = BitConverter.ToUInt16(payload, 2);
             message.Protocol = BitConverter.ToUInt16(payload, position);
-            message.Initiator = exchangeFlags.HasFlag(ExchangeFlags.I);
             position += 2 + (exchangeFlags.HasFlag(ExchangeFlags.A) ? 4 : 0);
             message.Body = payload[position..];
             return message;
