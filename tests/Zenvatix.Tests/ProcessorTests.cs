@@ -1,3 +1,6 @@
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Zenvatix.Tests
@@ -58,6 +61,34 @@ namespace Zenvatix.Tests
             device.WaitFor("OnOff 0x0000 = true");
             run.WaitFor("Licence check: NoContact");
             run.WaitFor("Licence has expired - cannot update data");
+            Assert.DoesNotContain("light ONOFF_FB =", run.Output);
+        }
+
+        [Fact]
+        public void ALicenceAnswerThatCannotBeReadWholeCountsAsNoContact()
+        {
+            (Programs device, string dataHome) = Programs.CommissionedDevice("127.0.0.23");
+            using var _ = device;
+            using var licence = new HttpListener();
+            licence.Prefixes.Add("http://127.0.0.1:5683/");
+            licence.Start();
+            Task.Run(async () =>
+            {
+                HttpListenerContext context = await licence.GetContextAsync();
+                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(
+                    "{\"valid\": false, \"code\": \"E_TIMEOUT\", \"status\": \"LicenceInvalid\"}"));
+                context.Response.Close();
+            });
+
+            using var run = Programs.Start("Example", "run light=011:1:1", dataHome: dataHome, licenceUrl: "http://127.0.0.1:5683/");
+            run.WaitFor("Licence check:");
+            Assert.Contains("Licence check: NoContact", run.Output);
+            run.WaitFor("Subscribed to Stand-in Device");
+            int closed = run.CountOf("Licence has expired - cannot update data");
+            run.Type("light TURNON");
+            run.WaitFor("light COMMANDRESULT_FB$ = On - Success");
+            device.WaitFor("OnOff 0x0000 = true");
+            run.WaitFor("Licence has expired - cannot update data", closed + 2);
             Assert.DoesNotContain("light ONOFF_FB =", run.Output);
         }
     }

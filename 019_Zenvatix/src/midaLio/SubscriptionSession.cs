@@ -68,11 +68,12 @@ internal sealed class SubscriptionSession
                     HMACSHA256.HashData(Encoding.UTF8.GetBytes(_options.SharedSecret ?? ""), Encoding.UTF8.GetBytes(body))));
                 using HttpResponseMessage response = await Http.SendAsync(request);
                 JObject answer = JObject.Parse(await response.Content.ReadAsStringAsync());
-                result = new LicenceCheckEventArgs();
-                result.SetValid((bool?)answer["valid"] ?? false);
-                result.SetExpired((bool?)answer["expired"] ?? false);
-                result.SetCode((int?)answer["code"] ?? 0);
-                result.SetStatus(Enum.TryParse((string)answer["status"], out LicenceStatus status) ? status : LicenceStatus.LicenceInvalid);
+                var answered = new LicenceCheckEventArgs();
+                answered.SetValid((bool?)answer["valid"] ?? false);
+                answered.SetExpired((bool?)answer["expired"] ?? false);
+                answered.SetCode((int?)answer["code"] ?? 0);
+                answered.SetStatus(Enum.TryParse((string)answer["status"], out LicenceStatus status) ? status : LicenceStatus.LicenceInvalid);
+                result = answered;
             }
             catch (Exception e)
             {
