@@ -91,5 +91,24 @@ namespace Zenvatix.Tests
             run.WaitFor("Licence has expired - cannot update data", closed + 2);
             Assert.DoesNotContain("light ONOFF_FB =", run.Output);
         }
+
+        [Fact]
+        public void TwoColourModulesSendingOneCommandTogetherBothReachTheirDevices()
+        {
+            (Programs first, string dataHome) = Programs.CommissionedDevice("127.0.0.24");
+            using var _ = first;
+            using var second = Programs.CommissionedDevice("127.0.0.25", dataHome, 2).Device;
+
+            using var run = Programs.Start("Example", "run a=002:1:1 b=002:2:1", dataHome: dataHome);
+            run.WaitFor("Subscribed to Stand-in Device", 2);
+            run.Type("a HUE# 900");
+            run.Type("b HUE# 2700");
+            run.Type("a MOVETOHUE");
+            run.Type("b MOVETOHUE");
+            first.WaitFor("ColorControl 0x0000 = 64");
+            second.WaitFor("ColorControl 0x0000 = 190");
+            run.WaitFor("a COMMANDRESULT_FB$ = Move To Hue - Success");
+            run.WaitFor("b COMMANDRESULT_FB$ = Move To Hue - Success");
+        }
     }
 }

@@ -66,14 +66,14 @@ namespace Zenvatix.Tests
 
         /// <summary>
         /// A stand-in device on its own loopback address (the processor always dials port 5540),
-        /// commissioned into a new data folder as Crestron device 1.
+        /// commissioned as the given Crestron device into the data folder, or a new one.
         /// </summary>
-        public static (Programs Device, string DataHome) CommissionedDevice(string address)
+        public static (Programs Device, string DataHome) CommissionedDevice(string address, string dataHome = null, int crestronDeviceId = 1)
         {
             var device = Start("MatterDevice", $"--addr {address}");
             device.WaitFor("Matter stand-in device on");
-            string dataHome = NewDataHome();
-            using var commission = Start("Example", $"commission {address} 5540 20202021 1", dataHome: dataHome);
+            dataHome ??= NewDataHome();
+            using var commission = Start("Example", $"commission {address} 5540 20202021 {crestronDeviceId}", dataHome: dataHome);
             string output = commission.WaitForExit();
             if (commission.ExitCode != 0)
                 throw new InvalidOperationException(output);

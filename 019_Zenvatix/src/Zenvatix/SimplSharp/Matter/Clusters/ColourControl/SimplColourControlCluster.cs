@@ -211,7 +211,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         {
             // When the helper returns true, the command is dropped without sending anything and no
             // state changes.
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             // The caller gives tenths of a degree (0 to 3600). The light takes 0 to 254, so 1800
@@ -285,7 +285,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// </summary>
         private async Task MoveHueAsync(byte direction, ushort rate)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             var tlvStructure = new TlvStructure
@@ -334,7 +334,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// </summary>
         private async Task StepHueAsync(byte stepMode , ushort stepSize, ushort transitionTime)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             var tlvStructure = new TlvStructure
@@ -365,7 +365,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// <param name="transitionTime">In tenths of a second.</param>
         public async void MoveToSaturationAsync(ushort saturation, ushort transitionTime)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             // The caller gives 0 to 65535. The light takes 0 to 254, so 32768 is sent as 127.
@@ -429,7 +429,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// </summary>
         private async Task MoveSaturationAsync(byte direction, ushort rate)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             var tlvStructure = new TlvStructure
@@ -478,7 +478,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// </summary>
         private async Task StepSaturationAsync(byte stepMode, ushort stepSize, ushort transitionTime)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             var tlvStructure = new TlvStructure
@@ -508,7 +508,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// <param name="transitionTime">The transition time in tenths of a second..</param>
         public async void MoveToHueAndSaturationAsync(ushort hue, ushort saturation, ushort transitionTime)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             // Both values are converted before sending. They are cached together only when the
@@ -552,7 +552,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// <param name="transitionTime">The transition in tenths of a second.</param>
         public async void MoveToColourTemperatureAsync(ushort colourTemperatureKelvin, ushort transitionTime)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             // Kelvin is converted to mireds for sending. For example, 2700 K becomes round(1000000
@@ -624,7 +624,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// </summary>
         private async Task MoveColourTemperatureAsync(byte direction, ushort rate, ushort minColourTempMireds, ushort maxColourTempMireds)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             // A minimum of 0 means no limit was given, so the last reported physical minimum is
@@ -685,7 +685,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ColourControl
         /// </summary>
         private async Task StepColourTemperatureAsync(byte stepMode, ushort stepSize, ushort transitionTime, ushort minColourTempMireds, ushort maxColourTempMireds)
         {
-            if (await CommandHelper.DelayCommand())
+            if (await CommandHelper.DelayCommand(this))
                 return;
 
             // A minimum of 0 falls back to the light's reported physical minimum.

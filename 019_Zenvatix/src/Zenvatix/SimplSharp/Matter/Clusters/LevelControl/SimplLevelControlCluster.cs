@@ -107,7 +107,7 @@ public class SimplLevelControlCluster : ASimplCluster, IDataProcessor
     public async void MoveToLevelCommandAsync(ushort level, ushort transitionTime, ushort withOnOff)
     {
         // Waits before sending, so a burst of level changes from the program is spaced out.
-        await CommandHelper.DelayCommand();
+        await CommandHelper.DelayCommand(this);
 
         var hex = maxLevel != 0 ? maxLevel : (byte)254;
         // Scales the other way, e.g. 32767 with a 254 maximum gives about 127.
