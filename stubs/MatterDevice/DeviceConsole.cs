@@ -1,6 +1,6 @@
 // Stand-in Matter device: its console, which changes the device as the world around a real one
 // would: "set <cluster> <attribute> <value>" and "event <cluster> <event> [<value>]" (cluster by
-// name or id, numbers in decimal or 0x hex).
+// name or id, numbers in decimal or 0x hex), and "checkin <key as 32 hex digits>" (an ICD check-in).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -19,7 +19,7 @@ namespace MatterDevice
                 (string.Equals(c.Name, cluster, StringComparison.OrdinalIgnoreCase) || (char.IsDigit(cluster[0]) && c.Id == ParseNumber(cluster))))
             ?? throw new ArgumentException("no cluster " + cluster);
 
-        public static void Run(DataModel model, string line)
+        public static void Run(DataModel model, Node node, string line)
         {
             string[] words = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
             try
@@ -48,8 +48,10 @@ namespace MatterDevice
                     ATlvElement[] fields = words.Length > 3 ? new ATlvElement[] { U(ParseNumber(words[3]), 0) } : System.Array.Empty<ATlvElement>();
                     model.AddEvent(Find(model, words[1]), (uint)ParseNumber(words[2]), fields);
                 }
+                else if (words.Length == 2 && words[0] == "checkin")
+                    _ = node.CheckIn(Convert.FromHexString(words[1]));
                 else
-                    Console.WriteLine("commands: set <cluster> <attribute> <value> | event <cluster> <event> [<value>]");
+                    Console.WriteLine("commands: set <cluster> <attribute> <value> | event <cluster> <event> [<value>] | checkin <key>");
             }
             catch (Exception e) when (e is ArgumentException || e is FormatException || e is System.Collections.Generic.KeyNotFoundException)
             {

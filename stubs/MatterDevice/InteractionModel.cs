@@ -9,6 +9,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using static MatterDevice.DataModel;
 
@@ -167,7 +168,7 @@ namespace MatterDevice
 
         private Task SendReport(TlvStructure body) =>
             _node.Send(_subscriber, null, _node.NewExchangeId(), Node.InteractionModel, (byte)OpCodes.ReportDataMessage,
-                TlvSerialiser.Serialise(body), null, true);
+                TlvSerialiser.Serialise(body), null, ExchangeFlags.I | ExchangeFlags.R);
 
         private Task Invoke(Incoming request)
         {

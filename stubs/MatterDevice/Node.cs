@@ -9,6 +9,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
+using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Utilities.Icd;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 
 namespace MatterDevice
@@ -38,6 +40,7 @@ namespace MatterDevice
 
     internal sealed class Node
     {
+        public const ushort SecureChannelProtocol = 0;
         public const ushort InteractionModel = 1;
 
         private readonly UdpClient _socket;
@@ -46,6 +49,7 @@ namespace MatterDevice
         private IPEndPoint _peer;
         private uint _counter = (uint)RandomNumberGenerator.GetInt32(1, int.MaxValue);
         private ushort _exchangeId = (ushort)RandomNumberGenerator.GetInt32(0x8000, 0xC000);
+        private uint _checkInCounter;
 
         public Node(DeviceOptions options)
         {
@@ -137,7 +141,24 @@ namespace MatterDevice
 
         /// <summary>Answers a request on its exchange, with the ack piggy-backed.</summary>
         public Task Reply(Incoming request, byte opcode, byte[] body) =>
-            Send(request.Session, request.SourceNodeId, request.ExchangeId, request.Protocol, opcode, body, request.Counter, false);
+            Send(request.Session, request.SourceNodeId, request.ExchangeId, request.Protocol, opcode, body, request.Counter, ExchangeFlags.None);
+
+        /// <summary>
+        /// An ICD check-in to the controller of the latest CASE session: an unsecured message on a
+        /// new exchange that asks for no ack, its counter one up on each check-in.
+        /// </summary>
+        public Task CheckIn(byte[] key)
+        {
+            lock (_lock)
+                if (!_sessions.Values.Any(session => session.NodeId != 0))
+                {
+                    Console.WriteLine("device: no CASE session to check in on");
+                    return Task.CompletedTask;
+                }
+            byte[] payload = CheckInMessage.Generate(key, ++_checkInCounter);
+            Console.WriteLine($"device: check-in {_checkInCounter} sent");
+            return Send(null, null, NewExchangeId(), SecureChannelProtocol, (byte)OpCodes.IcdCheckIn, payload, null, ExchangeFlags.I);
+        }
 
         /// <summary>
         /// Sends one message. Unsecured replies carry the request's source node id as destination;
@@ -145,12 +166,12 @@ namespace MatterDevice
         /// little-endian.
         /// </summary>
         public async Task Send(Session session, byte[] destination, ushort exchangeId, ushort protocol, byte opcode,
-            byte[] body, uint? ackedCounter, bool initiator)
+            byte[] body, uint? ackedCounter, ExchangeFlags exchangeFlags)
         {
             uint counter;
             lock (_lock)
                 counter = _counter++;
-            var flags = (ackedCounter.HasValue ? ExchangeFlags.A : 0) | (initiator ? ExchangeFlags.I | ExchangeFlags.R : 0);
+            var flags = (ackedCounter.HasValue ? ExchangeFlags.A : 0) | exchangeFlags;
             var payload = new MemoryStream();
             payload.WriteByte((byte)flags);
             payload.WriteByte(opcode);

@@ -1,7 +1,7 @@
 // Stand-in Matter device (not a real device): a console program that plays one Matter device on a
 // loopback address and UDP port so the controller's code runs end to end: mDNS, PASE, attestation,
 // operational credentials, CASE, reads and invokes on the clusters of endpoints 0 and 1. Usage:
-// Its console takes "set <cluster> <attribute> <value>" and "event <cluster> <event> [<value>]".
+// Its console takes "set <cluster> <attribute> <value>", "event <cluster> <event> [<value>]" and "checkin <key>".
 //   MatterDevice [--addr 127.0.0.1] [--port 5540] [--passcode 20202021] [--discriminator 3840]
 //                [--vid 65521] [--pid 32768]
 using System;
@@ -29,7 +29,7 @@ namespace MatterDevice
             string line;
             while ((line = Console.ReadLine()) != null)
                 if (line.Trim().Length > 0)
-                    DeviceConsole.Run(model, line);
+                    DeviceConsole.Run(model, node, line);
             Thread.Sleep(Timeout.Infinite);
         }
     }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -109,6 +110,25 @@ namespace Zenvatix.Tests
             second.WaitFor("ColorControl 0x0000 = 190");
             run.WaitFor("a COMMANDRESULT_FB$ = Move To Hue - Success");
             run.WaitFor("b COMMANDRESULT_FB$ = Move To Hue - Success");
+        }
+
+        [Fact]
+        public void AnIcdCheckInWithTheStoredKeyRecoversTheSubscription()
+        {
+            (Programs device, string dataHome) = Programs.CommissionedDevice("127.0.0.26");
+            using var _ = device;
+            string devicesFile = Programs.DevicesFile(dataHome);
+            File.WriteAllText(devicesFile, File.ReadAllText(devicesFile)
+                .Replace("\"IcdSymmetricKey\": null", "\"IcdSymmetricKey\": \"AAECAwQFBgcICQoLDA0ODw==\""));
+
+            using var run = Programs.Start("Example", "run light=011:1:1", dataHome: dataHome);
+            run.WaitFor("Subscribed to Stand-in Device");
+            device.Type("checkin 000102030405060708090A0B0C0D0E0F");
+            run.WaitFor("ICD check-in from Stand-in Device (counter 1) - recovering subscription.");
+            run.WaitFor("Subscribed to Stand-in Device", 2);
+            device.WaitFor(" active", 2);
+            device.Type("checkin FF0102030405060708090A0B0C0D0E0F");
+            run.WaitFor("Could not verify check-in from Stand-in Device - ignoring.");
         }
     }
 }
