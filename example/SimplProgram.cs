@@ -91,7 +91,7 @@ internal sealed class SimplProgram
 
     /// <summary>
     /// A typed line "name INPUT [value]": a digital input is pulsed (or set to the value given),
-    /// an analog or string input takes the value.
+    /// an analog or string input takes the value; a string input typed with none is set empty.
     /// </summary>
     public void Input(string line)
     {
@@ -115,8 +115,8 @@ internal sealed class SimplProgram
             case AnalogInput analog when value != null:
                 analog.SetValue(ushort.Parse(value));
                 break;
-            case StringInput text when value != null:
-                text.SetValue(value);
+            case StringInput text:
+                text.SetValue(value ?? "");
                 break;
             default:
                 Console.WriteLine($"unknown input in: {line}");

@@ -460,8 +460,7 @@ public override object FunctionMain (  object __obj__ )
         __context__.SourceCodeLine = 182;
         WaitForInitializationComplete ( ) ; 
         // Initialise runs once, after WaitForInitializationComplete, so DEVICEID and ENDPOINTID
-        // hold their configured values and are not read early. Both ushort parameters widen to
-        // uint without loss.
+        // hold their configured values and are not read early.
         __context__.SourceCodeLine = 183;
         ( (Zenvatix.SimplSharp.Matter.ASimplCluster)G_CLUSTER ).Initialise ( (ushort)( DEVICEID.Value) , (ushort)( ENDPOINTID.Value) ) ; 
         

@@ -14,7 +14,6 @@ namespace Crestron.Logos.SplusObjects
     public enum CrestronStringEncoding
     {
         eEncodingASCII,
-        eEncodingUTF16,
     }
 
     public class SplusExecutionContext

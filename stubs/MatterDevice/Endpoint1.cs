@@ -218,9 +218,9 @@ namespace MatterDevice
                 if (command != 0x00)
                     return CommandResult.Failure(0x81);
                 long mode = Number(fields, 0), amount = Number(fields, 1);
-                // The controller sends the unsigned SIMPL+ value: 65535 means -1.
-                if (amount > 127)
-                    amount -= 65536;
+                // Amount is an int8: a value outside it is a constraint error.
+                if (amount < sbyte.MinValue || amount > sbyte.MaxValue)
+                    return CommandResult.Failure(0x87);
                 if (mode == 0 || mode == 2)
                     model.Set(thermostat, 0x12, I(Clamp(Get(thermostat, 0x12) + amount * 10, Get(thermostat, 3), Get(thermostat, 4))));
                 if (mode == 1 || mode == 2)

@@ -172,26 +172,26 @@ namespace MatterDevice
         /// <summary>Clusters changed only at the device's console (set, event).</summary>
         private static void AddSensors(DataModel model)
         {
-            var humidity = model.Add(1, 0x0405, "RelativeHumidityMeasurement",
+            model.Add(1, 0x0405, "RelativeHumidityMeasurement",
                 (0, U(4500)), (1, U(0)), (2, U(10000)), (3, U(100)));
 
-            var occupancy = model.Add(1, 0x0406, "OccupancySensing",
+            model.Add(1, 0x0406, "OccupancySensing",
                 (0, U(0)), (1, U(0)), (3, U(10)));
 
-            var power = model.Add(1, 0x002F, "PowerSource",
+            model.Add(1, 0x002F, "PowerSource",
                 (0x00, U(1)), (0x0C, U(180)), (0x0D, U(3600)), (0x0E, U(0)), (0x11, B(true)), (0x1A, U(3)),
                 (0x1B, U(0)), (0x1D, U(0)));
 
             var sensor = model.Add(1, 0x0045, "BooleanState");
             sensor.Attributes[0] = B(false);
 
-            var switchCluster = model.Add(1, 0x003B, "Switch",
+            model.Add(1, 0x003B, "Switch",
                 (0, U(2)), (1, U(0)), (2, U(2)));
 
-            var temperature = model.Add(1, 0x0402, "TemperatureMeasurement",
+            model.Add(1, 0x0402, "TemperatureMeasurement",
                 (0, I(2150)), (1, I(-1000)), (2, I(5000)), (3, I(50)));
 
-            var illuminance = model.Add(1, 0x0400, "IlluminanceMeasurement",
+            model.Add(1, 0x0400, "IlluminanceMeasurement",
                 (0, U(20000)), (1, U(1)), (2, U(65534)), (3, U(10)), (4, U(0)));
         }
     }

@@ -36,7 +36,7 @@ namespace MatterDevice
                 new TlvUnsignedInteger(options.VendorId, CaseManager.Tag(1)),
                 new TlvArray(CaseManager.Tag(2)) { Children = { new TlvUnsignedInteger(options.ProductId) } },
                 new TlvUnsignedInteger(0x0100, CaseManager.Tag(3)),
-                new TlvUtf8String("ZIG20142ZB330003-24", CaseManager.Tag(4)),
+                new TlvUtf8String("ZVXSTANDIN00000-001", CaseManager.Tag(4)),
                 new TlvUnsignedInteger(0, CaseManager.Tag(5)),
                 new TlvUnsignedInteger(0, CaseManager.Tag(6)),
                 new TlvUnsignedInteger(1, CaseManager.Tag(7)),

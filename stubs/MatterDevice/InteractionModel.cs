@@ -167,7 +167,7 @@ namespace MatterDevice
             _subscriber == null ? Task.CompletedTask : SendReport(Struct(U(_subscriptionId, 0), B(true, 4), U(12, 0xFF)));
 
         private Task SendReport(TlvStructure body) =>
-            _node.Send(_subscriber, null, _node.NewExchangeId(), Node.InteractionModel, (byte)OpCodes.ReportDataMessage,
+            _node.Send(_subscriber.Peer, _subscriber, null, _node.NewExchangeId(), Node.InteractionModel, (byte)OpCodes.ReportDataMessage,
                 TlvSerialiser.Serialise(body), null, ExchangeFlags.I | ExchangeFlags.R);
 
         private Task Invoke(Incoming request)

@@ -1,6 +1,7 @@
 // Stand-in Matter device: the mDNS responder. It answers PTR questions for the device's service
 // (commissionable until it has an operational identity, operational after) with one unicast reply
-// to the asker, as the controller only hears replies sent to its query's source port.
+// to the asker, as the controller only hears replies sent to its query's source port. It listens
+// only on the interface that holds the device's address, so a device on loopback makes no mDNS.
 using System;
 using System.Linq;
 using System.Net;
@@ -28,11 +29,12 @@ namespace MatterDevice
             _options = options;
             _operationalInstance = operationalInstance;
             _commissionableInstance = Convert.ToHexString(RandomNumberGenerator.GetBytes(8));
+            if (!LocalIPv4Addresses().Contains(options.Address))
+                return;
             _socket = new UdpClient();
             _socket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             _socket.Client.Bind(new IPEndPoint(IPAddress.Any, 5353));
-            foreach (var address in LocalIPv4Addresses())
-                _socket.JoinMulticastGroup(Group, address);
+            _socket.JoinMulticastGroup(Group, options.Address);
             _ = Task.Run(ReceiveLoop);
         }
 
@@ -101,6 +103,6 @@ namespace MatterDevice
             return reply.ToByteArray();
         }
 
-        public void Dispose() => _socket.Dispose();
+        public void Dispose() => _socket?.Dispose();
     }
 }

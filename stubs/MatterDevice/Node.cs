@@ -1,6 +1,7 @@
 // Stand-in Matter device: the UDP transport. It decodes each datagram (decrypting secured ones with
 // the session's I2R key), hands it to the secure channel or the interaction model, and sends every
-// reply, unsolicited ones included, from its one socket to the controller's latest address.
+// message from its one socket: a reply to where its request came from, and a session's unsolicited
+// messages to the address that session last spoke from.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ namespace MatterDevice
         public byte[] AttestationChallenge;
         /// <summary>The device's own node id for a CASE session, 0 for PASE.</summary>
         public ulong NodeId;
+        /// <summary>The address the controller last spoke from on this session.</summary>
+        public IPEndPoint Peer;
     }
 
     /// <summary>One received message, decoded.</summary>
@@ -36,6 +39,7 @@ namespace MatterDevice
         public ushort Protocol;
         public byte Opcode;
         public byte[] Body;
+        public IPEndPoint From;
     }
 
     internal sealed class Node
@@ -46,7 +50,6 @@ namespace MatterDevice
         private readonly UdpClient _socket;
         private readonly object _lock = new object();
         private readonly Dictionary<ushort, Session> _sessions = new Dictionary<ushort, Session>();
-        private IPEndPoint _peer;
         private uint _counter = (uint)RandomNumberGenerator.GetInt32(1, int.MaxValue);
         private ushort _exchangeId = (ushort)RandomNumberGenerator.GetInt32(0x8000, 0xC000);
         private uint _checkInCounter;
@@ -69,7 +72,9 @@ namespace MatterDevice
                     Incoming message = Decode(received.Buffer);
                     if (message == null)
                         continue;
-                    _peer = received.RemoteEndPoint;
+                    message.From = received.RemoteEndPoint;
+                    if (message.Session != null)
+                        message.Session.Peer = message.From;
                     await (message.Protocol == InteractionModel ? OnInteractionModel : OnSecureChannel)(message);
                 }
                 catch (Exception e)
@@ -141,7 +146,7 @@ namespace MatterDevice
 
         /// <summary>Answers a request on its exchange, with the ack piggy-backed.</summary>
         public Task Reply(Incoming request, byte opcode, byte[] body) =>
-            Send(request.Session, request.SourceNodeId, request.ExchangeId, request.Protocol, opcode, body, request.Counter, ExchangeFlags.None);
+            Send(request.From, request.Session, request.SourceNodeId, request.ExchangeId, request.Protocol, opcode, body, request.Counter, ExchangeFlags.None);
 
         /// <summary>
         /// An ICD check-in to the controller of the latest CASE session: an unsecured message on a
@@ -149,15 +154,17 @@ namespace MatterDevice
         /// </summary>
         public Task CheckIn(byte[] key)
         {
+            Session caseSession;
             lock (_lock)
-                if (!_sessions.Values.Any(session => session.NodeId != 0))
-                {
-                    Console.WriteLine("device: no CASE session to check in on");
-                    return Task.CompletedTask;
-                }
+                caseSession = _sessions.Values.LastOrDefault(session => session.NodeId != 0 && session.Peer != null);
+            if (caseSession == null)
+            {
+                Console.WriteLine("device: no CASE session to check in on");
+                return Task.CompletedTask;
+            }
             byte[] payload = CheckInMessage.Generate(key, ++_checkInCounter);
             Console.WriteLine($"device: check-in {_checkInCounter} sent");
-            return Send(null, null, NewExchangeId(), SecureChannelProtocol, (byte)OpCodes.IcdCheckIn, payload, null, ExchangeFlags.I);
+            return Send(caseSession.Peer, null, null, NewExchangeId(), SecureChannelProtocol, (byte)OpCodes.IcdCheckIn, payload, null, ExchangeFlags.I);
         }
 
         /// <summary>
@@ -165,7 +172,7 @@ namespace MatterDevice
         /// secured ones are encrypted with R2I and a nonce holding the device's node id (0 for PASE),
         /// little-endian.
         /// </summary>
-        public async Task Send(Session session, byte[] destination, ushort exchangeId, ushort protocol, byte opcode,
+        public async Task Send(IPEndPoint to, Session session, byte[] destination, ushort exchangeId, ushort protocol, byte opcode,
             byte[] body, uint? ackedCounter, ExchangeFlags exchangeFlags)
         {
             uint counter;
@@ -200,7 +207,7 @@ namespace MatterDevice
                 bytes = sealedPayload;
             }
             byte[] datagram = header.ToArray().Concat(bytes).ToArray();
-            await _socket.SendAsync(datagram, datagram.Length, _peer);
+            await _socket.SendAsync(datagram, datagram.Length, to);
         }
     }
 }

@@ -1,9 +1,10 @@
 // Stand-in Matter device (not a real device): a console program that plays one Matter device on a
 // loopback address and UDP port so the controller's code runs end to end: mDNS, PASE, attestation,
 // operational credentials, CASE, reads and invokes on the clusters of endpoints 0 and 1. Usage:
-// Its console takes "set <cluster> <attribute> <value>", "event <cluster> <event> [<value>]" and "checkin <key>".
 //   MatterDevice [--addr 127.0.0.1] [--port 5540] [--passcode 20202021] [--discriminator 3840]
 //                [--vid 65521] [--pid 32768]
+// Its console takes "set <cluster> <attribute> <value>", "event <cluster> <event> [<value>]" and
+// "checkin <key>".
 using System;
 using System.Threading;
 

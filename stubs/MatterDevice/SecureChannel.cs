@@ -152,8 +152,7 @@ namespace MatterDevice
             byte[] destination = initiatorRandom.Concat(_fabric.RootPublicKey).Concat(fabricId).Concat(BitConverter.GetBytes(_fabric.NodeId)).ToArray();
             if (!HMACSHA256.HashData(_ipk, destination).SequenceEqual(sigma1.GetTlvElement(3).ConvertToByteArray()))
             {
-                bool epochKeyMatches = HMACSHA256.HashData(_fabric.IpkEpochKey, destination).SequenceEqual(sigma1.GetTlvElement(3).ConvertToByteArray());
-                Console.WriteLine($"device: CASE destination id does not match (with the raw epoch key: {epochKeyMatches})");
+                Console.WriteLine("device: CASE destination id does not match");
                 return Status(request, 1, 1);
             }
 

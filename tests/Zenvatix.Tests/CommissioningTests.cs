@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json;
 using Xunit;
 using Zenvatix.Matter.Core.Commissioning;
@@ -15,13 +14,14 @@ namespace Zenvatix.Tests
             string dataHome = Programs.NewDataHome();
             using var first = Programs.Start("MatterDevice", "--port 5641");
             using var second = Programs.Start("MatterDevice", "--port 5642");
-            Thread.Sleep(1500);
+            first.WaitFor("Matter stand-in device on");
+            second.WaitFor("Matter stand-in device on");
 
             using var commission = Programs.Start("Example", "commission 127.0.0.1 5641 20202021 1", dataHome: dataHome);
             string output = commission.WaitForExit();
             Assert.True(commission.ExitCode == 0, output);
             Assert.Contains("Attempting Step 5 of 5", output);
-            Assert.Contains("CertificateId: ZIG20142ZB330003-24", output);
+            Assert.Contains("CertificateId: ZVXSTANDIN00000-001", output);
             Assert.Contains("CrestronDeviceId: 1, NodeId:", output);
             Assert.Contains("Endpoint 1: Descriptor, OnOff", output);
             Assert.Contains("OperationalCredentials 0x0003 = 1", first.Output);
@@ -41,7 +41,7 @@ namespace Zenvatix.Tests
         public void AWrongPasscodeFailsAtPase()
         {
             using var device = Programs.Start("MatterDevice", "--port 5643");
-            Thread.Sleep(1500);
+            device.WaitFor("Matter stand-in device on");
 
             using var commission = Programs.Start("Example", "commission 127.0.0.1 5643 11112222 1", dataHome: Programs.NewDataHome());
             string output = commission.WaitForExit();

@@ -1,4 +1,3 @@
-using System.Threading;
 using Xunit;
 
 namespace Zenvatix.Tests
@@ -8,8 +7,8 @@ namespace Zenvatix.Tests
         [Fact]
         public void DiscoverInTheNamespaceFindsTheStandInDeviceWithItsTxtRecord()
         {
-            using var device = Programs.Start("MatterDevice", "--discriminator 3001 --vid 65522 --pid 32770", inNamespace: true);
-            Thread.Sleep(1500);
+            using var device = Programs.Start("MatterDevice", "--addr 10.213.0.2 --discriminator 3001 --vid 65522 --pid 32770", inNamespace: true);
+            device.WaitFor("Matter stand-in device on");
             using var example = Programs.Start("Example", "discover 3", inNamespace: true);
 
             var output = example.WaitForExit();

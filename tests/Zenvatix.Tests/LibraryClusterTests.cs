@@ -32,8 +32,7 @@ namespace Zenvatix.Tests
                 cluster.CommandResultDisplay = result => { lock (Results) Results.Add(result.ToString()); };
                 cluster.Initialise(1, 1);
             }
-            Device.WaitFor("active");
-            Thread.Sleep(500);
+            WaitUntil(() => _console.ToString().Contains("Subscribed to Stand-in Device"), "subscription");
         }
 
         public Programs Device { get; }

@@ -56,6 +56,10 @@ namespace Zenvatix.Tests
             foreach (string result in results)
                 run.WaitFor($"{name} COMMANDRESULT_FB$ = {result} - {resultStatus}");
             run.WaitFor("Licence has expired - cannot update data");
+            // The commands' reports reach the gate before their results, and each result's own
+            // line comes just after it: the device lines are counted from there.
+            if (deviceLines != null && results.Length > 0)
+                run.WaitFor("Licence has expired - cannot update data", after: $"{name} COMMANDRESULT_FB$ =");
             int gated = run.CountOf("Licence has expired - cannot update data");
             foreach (string line in deviceLines ?? Array.Empty<string>())
             {
@@ -152,8 +156,8 @@ namespace Zenvatix.Tests
 
         [Fact]
         public void Thermostat() => Run("stat=016:1:1",
-            new[] { "MOVEMODE# 1", "AMOUNT# 65535", "SETPOINTRAISELOWER" },
-            new[] { "Thermostat 0x0011 =" },
+            new[] { "MOVEMODE# 1", "AMOUNT# 2", "SETPOINTRAISELOWER" },
+            new[] { "Thermostat 0x0011 = 2620" },
             new[] { "Setpoint Raise Lower" });
 
         [Fact]

@@ -44,13 +44,21 @@ namespace Zenvatix.Tests
         public void Type(string line) => _process.StandardInput.WriteLine(line);
 
         /// <summary>Waits until the output holds the text the given number of times.</summary>
-        public void WaitFor(string text, int times = 1, int seconds = 60)
+        public void WaitFor(string text, int times = 1, int seconds = 60) =>
+            WaitUntil(() => CountOf(text) >= times, $"\"{text}\" (x{times})", seconds);
+
+        /// <summary>Waits until the output holds the text after the last line that holds another.</summary>
+        public void WaitFor(string text, string after) =>
+            WaitUntil(() => Output is var output && output.LastIndexOf(text, StringComparison.Ordinal) > output.LastIndexOf(after, StringComparison.Ordinal),
+                $"\"{text}\" after \"{after}\"", 60);
+
+        private void WaitUntil(Func<bool> condition, string what, int seconds)
         {
             var deadline = DateTime.UtcNow.AddSeconds(seconds);
-            while (CountOf(text) < times)
+            while (!condition())
             {
                 if (DateTime.UtcNow > deadline || _process.HasExited)
-                    throw new TimeoutException($"no \"{text}\" (x{times}) in: {Output}");
+                    throw new TimeoutException($"no {what} in: {Output}");
                 System.Threading.Thread.Sleep(100);
             }
         }

@@ -148,7 +148,6 @@ public class CaseManager
         return signer.VerifySignature(signature);
     }
 
-    /// <summary>Sends one unsecured Secure Channel message on the exchange and waits for the reply.</summary>
     /// <summary>One unsecured Secure Channel message on the exchange, acking ackedCounter unless it is 0.</summary>
     internal static byte[] Message(Exchange exchange, OpCodes opCode, byte[] payload, uint ackedCounter)
     {

@@ -65,7 +65,7 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
             return exchange;
         }
         /// <summary>
-        /// Remove a completed or failed exchange
+        /// Adds an exchange made elsewhere, so that its replies are routed to it
         /// </summary>
         internal void AddExchange(Exchange exchange)
         {
@@ -73,6 +73,9 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
             _activeExchanges.TryAdd(exchange.ExchangeId, exchange);
         }
 
+        /// <summary>
+        /// Remove a completed or failed exchange
+        /// </summary>
         public void RemoveExchange(ushort exchangeId)
         {
 

@@ -12,7 +12,6 @@ namespace Zenvatix.Matter.Core.Connection.Protocol
         SubscribeResponseMessage = 0x04,
         ReportDataMessage = 0x05,
         WriteRequestMessage = 0x06,
-        WriteResponseMessage = 0x07,
         InvokeRequestMessage = 0x08,
         InvokeResponseMessage = 0x09,
         TimedRequest = 0x0A,

@@ -8,7 +8,6 @@ namespace Zenvatix.Matter.Core.Utilities.MessageFrames.ProtocolMessages;
 /// <summary>Matter protocol ids, as the payload header carries them.</summary>
 public enum ProtocolId : ushort
 {
-    SecureChannel = 0x0000,
     InteractionModel = 0x0001,
 }
 
@@ -16,7 +15,6 @@ public enum ProtocolId : ushort
 public enum Role
 {
     Initiator,
-    Responder,
 }
 
 /// <summary>The message an initiator opens an exchange with.</summary>

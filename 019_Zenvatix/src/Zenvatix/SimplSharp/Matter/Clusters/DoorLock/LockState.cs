@@ -31,18 +31,6 @@ public enum DoorLockAttribute : byte
 /// </summary>
 public enum LockType : byte
 {
-    DeadBolt = 0,
-    Magnetic = 1,
-    Other = 2,
-    Mortise = 3,
-    Rim = 4,
-    LatchBolt = 5,
-    CylindricalLock = 6,
-    TubularLock = 7,
-    InterconnectedLock = 8,
-    DeadLatch = 9,
-    DoorFurniture = 10,
-    Eurocylinder = 11,
 }
 
 /// <summary>
@@ -50,12 +38,6 @@ public enum LockType : byte
 /// </summary>
 public enum DoorState : byte
 {
-    DoorOpen = 0,
-    DoorClosed = 1,
-    DoorJammed = 2,
-    DoorForcedOpen = 3,
-    DoorUnspecifiedError = 4,
-    DoorAjar = 5,
 }
 
 /// <summary>
@@ -63,9 +45,4 @@ public enum DoorState : byte
 /// </summary>
 public enum OperatingMode : byte
 {
-    Normal = 0,
-    Vacation = 1,
-    Privacy = 2,
-    NoRemoteLockUnlock = 3,
-    Passage = 4,
 }

@@ -44,11 +44,4 @@ public enum FanModeSequence : int
 /// </summary>
 public enum FanMode : int
 {
-    Off = 0,
-    Low = 1,
-    Medium = 2,
-    High = 3,
-    On = 4,
-    Auto = 5,
-    Smart = 6,
 }

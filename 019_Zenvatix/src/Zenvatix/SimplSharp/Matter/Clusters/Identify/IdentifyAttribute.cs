@@ -14,12 +14,6 @@ public enum IdentifyAttribute : int
 /// </summary>
 public enum IdentifyType : int
 {
-    None = 0,
-    LightOutput = 1,
-    VisibleIndicator = 2,
-    AudibleBeep = 3,
-    Display = 4,
-    Actuator = 5,
 }
 
 /// <summary>

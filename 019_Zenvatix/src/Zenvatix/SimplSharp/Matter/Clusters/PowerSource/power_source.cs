@@ -20,10 +20,6 @@ public enum PowerSourceAttribute : ushort
 /// </summary>
 public enum PowerSourceStatus : byte
 {
-    Unspecified = 0,
-    Active = 1,
-    Standby = 2,
-    Unavailable = 3,
 }
 
 /// <summary>
@@ -31,9 +27,6 @@ public enum PowerSourceStatus : byte
 /// </summary>
 public enum BatChargeLevel : byte
 {
-    Ok = 0,
-    Warning = 1,
-    Critical = 2,
 }
 
 /// <summary>
@@ -41,8 +34,4 @@ public enum BatChargeLevel : byte
 /// </summary>
 public enum BatChargeState : byte
 {
-    Unknown = 0,
-    IsCharging = 1,
-    IsAtFullCharge = 2,
-    IsNotCharging = 3,
 }

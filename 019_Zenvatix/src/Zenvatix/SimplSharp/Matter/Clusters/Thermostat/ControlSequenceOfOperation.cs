@@ -18,13 +18,4 @@ public enum ControlSequenceOfOperation : int
 /// </summary>
 public enum SystemMode : int
 {
-    Off = 0,
-    Auto = 1,
-    Cool = 3,
-    Heat = 4,
-    EmergencyHeat = 5,
-    Precooling = 6,
-    FanOnly = 7,
-    Dry = 8,
-    Sleep = 9,
 }

@@ -42,17 +42,6 @@ public enum WindowCoveringCommand : byte
 /// </summary>
 public enum WindowCoveringType : byte
 {
-    Rollershade = 0,
-    Rollershade2Motor = 1,
-    RollershadeExterior = 2,
-    RollershadeExterior2Motor = 3,
-    Drapery = 4,
-    Awning = 5,
-    Shutter = 6,
-    TiltBlindTiltOnly = 7,
-    TiltBlindLiftAndTilt = 8,
-    ProjectorScreen = 9,
-    Unknown = 0xFF,
 }
 
 /// <summary>
@@ -60,29 +49,4 @@ public enum WindowCoveringType : byte
 /// </summary>
 public enum EndProductType : byte
 {
-    RollerShade = 0,
-    RomanShade = 1,
-    BalloonShade = 2,
-    WovenWood = 3,
-    PleatedShade = 4,
-    CellularShade = 5,
-    LayeredShade = 6,
-    LayeredShade2D = 7,
-    SheerShade = 8,
-    TiltOnlyInteriorBlind = 9,
-    InteriorBlind = 10,
-    VerticalBlindStripCurtain = 11,
-    InteriorVenetianBlind = 12,
-    ExteriorVenetianBlind = 13,
-    LateralLeftCurtain = 14,
-    LateralRightCurtain = 15,
-    CentralCurtain = 16,
-    RollerShutter = 17,
-    ExteriorVerticalScreen = 18,
-    AwningTerracePatio = 19,
-    AwningVerticalScreen = 20,
-    TiltOnlyPergola = 21,
-    SwingingShutter = 22,
-    SlidingShutter = 23,
-    Unknown = 0xFF,
 }
