@@ -57,8 +57,8 @@ namespace MatterDevice
         public AsymmetricCipherKeyPair OperationalKey { get; private set; }
         public bool Commissioned => Noc != null;
 
-        /// <summary>Resumption id (hex) → the CASE shared secret it resumes.</summary>
-        public Dictionary<string, byte[]> Resumptions { get; } = new Dictionary<string, byte[]>();
+        /// <summary>Resumption id (hex) → the CASE shared secret it resumes and the controller's node id.</summary>
+        public Dictionary<string, (byte[] SharedSecret, ulong PeerNodeId)> Resumptions { get; } = new Dictionary<string, (byte[], ulong)>();
 
         /// <summary>The operational mDNS instance name, once the device has a NOC.</summary>
         public string OperationalInstance =>

@@ -25,6 +25,8 @@ namespace MatterDevice
         public byte[] AttestationChallenge;
         /// <summary>The device's own node id for a CASE session, 0 for PASE.</summary>
         public ulong NodeId;
+        /// <summary>The controller's node id for a CASE session, 0 for PASE: the nonce of what it sends.</summary>
+        public ulong PeerNodeId;
         /// <summary>The address the controller last spoke from on this session.</summary>
         public IPEndPoint Peer;
     }
@@ -128,7 +130,7 @@ namespace MatterDevice
                         return null;
                     }
                 int headerLength = data.Length - payload.Length;
-                byte[] nonce = data.Skip(3).Take(5).Concat(frame.SourceNodeId ?? new byte[8]).ToArray();
+                byte[] nonce = data.Skip(3).Take(5).Concat(BitConverter.GetBytes(message.Session.PeerNodeId)).ToArray();
                 byte[] plaintext = new byte[payload.Length - 16];
                 using (var ccm = new AesCcm(message.Session.I2R))
                     ccm.Decrypt(nonce, payload.AsSpan(0, plaintext.Length), payload.AsSpan(plaintext.Length), plaintext, data.AsSpan(0, headerLength));

@@ -183,11 +183,12 @@ namespace MatterDevice
         {
             reply = null;
             byte[] resumptionId = sigma1.GetTlvElement(6).ConvertToByteArray();
-            if (!_fabric.Resumptions.TryGetValue(Convert.ToHexString(resumptionId), out byte[] sharedSecret))
+            if (!_fabric.Resumptions.TryGetValue(Convert.ToHexString(resumptionId), out var resumption))
             {
                 Console.WriteLine("device: unknown resumption id, falling back to a full CASE");
                 return false;
             }
+            byte[] sharedSecret = resumption.SharedSecret;
             byte[] s1rk = CaseManager.Hkdf(sharedSecret, initiatorRandom.Concat(resumptionId).ToArray(), "Sigma1_Resume", 16);
             if (!CaseManager.Encrypt(s1rk, "NCASE_SigmaS1", Array.Empty<byte>()).SequenceEqual(sigma1.GetTlvElement(7).ConvertToByteArray()))
             {
@@ -200,11 +201,11 @@ namespace MatterDevice
             ushort sessionId = _node.NewSessionId();
             _node.AddSession(new Session
             {
-                LocalId = sessionId, PeerId = sigma1.GetTlvElement(2).ConvertToUshort(), NodeId = _fabric.NodeId,
+                LocalId = sessionId, PeerId = sigma1.GetTlvElement(2).ConvertToUshort(), NodeId = _fabric.NodeId, PeerNodeId = resumption.PeerNodeId,
                 I2R = keys.I2rKey, R2I = keys.R2iKey, AttestationChallenge = keys.DeviceAttestationChallenge,
             });
             _fabric.Resumptions.Remove(Convert.ToHexString(resumptionId));
-            _fabric.Resumptions[Convert.ToHexString(newResumptionId)] = sharedSecret;
+            _fabric.Resumptions[Convert.ToHexString(newResumptionId)] = resumption;
             Console.WriteLine($"device: CASE session {sessionId} resumed");
             reply = _node.Reply(request, (byte)OpCodes.CaseSigma2Resume, CaseManager.Serialise(
                 new TlvOctetString(newResumptionId, CaseManager.Tag(1)),
@@ -233,9 +234,10 @@ namespace MatterDevice
             _node.AddSession(new Session
             {
                 LocalId = _caseResponderSessionId, PeerId = _caseInitiatorSessionId, NodeId = _fabric.NodeId,
+                PeerNodeId = initiatorNocFields["6-17"].ConvertToUlong(),
                 I2R = keys.I2rKey, R2I = keys.R2iKey, AttestationChallenge = keys.DeviceAttestationChallenge,
             });
-            _fabric.Resumptions[Convert.ToHexString(_resumptionId)] = _sharedSecret;
+            _fabric.Resumptions[Convert.ToHexString(_resumptionId)] = (_sharedSecret, initiatorNocFields["6-17"].ConvertToUlong());
             Console.WriteLine($"device: CASE session {_caseResponderSessionId} established with node {initiatorNocFields["6-17"].ConvertToUlong():X16}");
             return Status(request, 0, 0);
         }

@@ -22,6 +22,7 @@ namespace Zenvatix.Tests
             Assert.True(commission.ExitCode == 0, output);
             Assert.Contains("Attempting Step 5 of 5", output);
             Assert.Contains("CertificateId: ZVXSTANDIN00000-001", output);
+            Assert.Contains("ProductIdArray: 32768", output);
             Assert.Contains("CrestronDeviceId: 1, NodeId:", output);
             Assert.Contains("Endpoint 1: Descriptor, OnOff", output);
             Assert.Contains("OperationalCredentials 0x0003 = 1", first.Output);
@@ -35,6 +36,7 @@ namespace Zenvatix.Tests
             Assert.NotEqual(config.Devices[0].NodeId, config.Devices[1].NodeId);
             Assert.All(config.Devices, d => Assert.Equal(16, d.ResumptionId.Length));
             Assert.All(config.Devices, d => Assert.Equal(32, d.SharedSecret.Length));
+            Assert.DoesNotContain(System.Convert.ToHexString(config.Devices[1].SharedSecret), output);
         }
 
         [Fact]

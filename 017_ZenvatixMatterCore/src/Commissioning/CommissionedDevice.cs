@@ -61,14 +61,14 @@ namespace Zenvatix.Matter.Core.Commissioning
 
 		public override string ToString()
 		{
-			// The secret and the resumption id are printed as hex, so bytes 0xAB, 0x01 give
-			// "AB01". Any logged copy of this string therefore contains the key material. A null
-			// or empty array prints "null".
-			string sharedSecretHex = (SharedSecret != null && SharedSecret.Length > 0)
-				? BitConverter.ToString(SharedSecret).Replace("-", "")
+			// The secret and the resumption id are key material, so only their lengths are printed,
+			// e.g. "32 bytes", and no logged copy of this string holds them. A null or empty array
+			// prints "null".
+			string sharedSecretLength = (SharedSecret != null && SharedSecret.Length > 0)
+				? $"{SharedSecret.Length} bytes"
 				: "null";
-			string resumptionIdHex = (ResumptionId != null && ResumptionId.Length > 0)
-				? BitConverter.ToString(ResumptionId).Replace("-", "")
+			string resumptionIdLength = (ResumptionId != null && ResumptionId.Length > 0)
+				? $"{ResumptionId.Length} bytes"
 				: "null";
 
 			return $"FriendlyName: {FriendlyName ?? "null"}, " +
@@ -76,8 +76,8 @@ namespace Zenvatix.Matter.Core.Commissioning
 				   $"NodeId: {NodeId}, " +
 				   $"NodeMdnsIdentifier: {NodeMdnsIdentifier ?? "null"}, " +
 				   $"IpAddress: {IpAddress?.ToString() ?? "null"}, " +
-				   $"ResumptionId: {resumptionIdHex}, " +
-				   $"SharedSecret: {sharedSecretHex}";
+				   $"ResumptionId: {resumptionIdLength}, " +
+				   $"SharedSecret: {sharedSecretLength}";
 		}
 	}
 

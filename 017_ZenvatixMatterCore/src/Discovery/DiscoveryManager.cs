@@ -61,6 +61,14 @@ namespace Zenvatix.Matter.Core.Discovery
             // Zero or negative values become 1, so a timeout of -5 scans for 1 second.
             var actualTimeout = Math.Max(1, timeoutSeconds); // 确保至少1秒
 
+            // A scan while continuous discovery runs would clear its results and its flag, so it
+            // returns what continuous discovery holds instead.
+            if (_isDiscovering)
+            {
+                Logger.Warning(MOD, nameof(DiscoverDevicesAsync), "Discovery is already running.");
+                return DiscoveredDevices;
+            }
+
             Logger.Debug(MOD, nameof(DiscoverDevicesAsync), $"Starting Matter device discovery (timeout: {actualTimeout}s)...");
 
             // 清空之前的发现结果

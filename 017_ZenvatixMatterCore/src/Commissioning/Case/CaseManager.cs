@@ -24,7 +24,12 @@ namespace Zenvatix.Matter.Core.Commissioning.Case;
 /// </summary>
 public class CaseManager
 {
-    private static readonly byte[] EpochKey = new byte[16];
+    /// <summary>
+    /// The fabric's IPK epoch key, which AddNOC installs: derived from the root's private key, so
+    /// it is secret and the same for every device of the fabric.
+    /// </summary>
+    internal static byte[] EpochKey => Hkdf(((ECPrivateKeyParameters)RootCertificate.RootCertKeyPair.Private).D.ToByteArrayUnsigned(),
+        Array.Empty<byte>(), "IPK epoch key", 16);
 
     public async Task<CaseResult> CaseHandshake(NodeOperationalCertificate deviceNoc, ExchangeManager exchangeManager,
         IConnection connection)

@@ -20,7 +20,7 @@ namespace Zenvatix.Matter.Core.Commissioning.DeviceAttestation
         /// <summary>
         /// An array of Product Id's that are valid for the Certification Declaration
         /// </summary>
-        public byte[] ProductIdArray { get; private set; } = Array.Empty<byte>();
+        public ushort[] ProductIdArray { get; private set; } = Array.Empty<ushort>();
 
         /// <summary>
         /// Device Type of the device being tested
@@ -97,10 +97,7 @@ namespace Zenvatix.Matter.Core.Commissioning.DeviceAttestation
                 ATlvContainer child = element as ATlvContainer;
                 for (int i = 0; i < child.Children.Count; i++)
                 {
-                    if(child.TryGetTlvElement((ulong)i, out element))
-                    {
-                        ProductIdArray = ProductIdArray.Append((byte)TlvConverter.ConvertToUshort(element)).ToArray();
-                    }
+                    ProductIdArray = ProductIdArray.Append(TlvConverter.ConvertToUshort(child.Children[i])).ToArray();
                 }
             }
 

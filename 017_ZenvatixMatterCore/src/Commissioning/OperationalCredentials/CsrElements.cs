@@ -9,11 +9,13 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
     public class CsrElements
     {
         public Pkcs10CertificationRequest Csr { get; }
+        public byte[] Nonce { get; }
 
         public CsrElements(byte[] nocsrElements)
         {
             var elements = (ATlvContainer)TlvSerialiser.Deserialise(nocsrElements);
             Csr = new Pkcs10CertificationRequest(elements.GetTlvElement(1).ConvertToByteArray());
+            Nonce = elements.GetTlvElement(2).ConvertToByteArray();
         }
     }
 }

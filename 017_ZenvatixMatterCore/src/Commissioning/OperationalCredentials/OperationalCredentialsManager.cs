@@ -3,6 +3,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
+using Zenvatix.Matter.Core.Commissioning.Case;
 using Zenvatix.Matter.Core.Commissioning.DeviceAttestation;
 using Zenvatix.Matter.Core.Commissioning.Pase.Status;
 using Zenvatix.Matter.Core.Connection.Exchange;
@@ -109,7 +110,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
                 attestaionSignature,
                 HashAlgorithmName.SHA256);
 
-            if (!valid || !csrElements.Csr.Verify())
+            if (!valid || !csrElements.Csr.Verify() || !csrElements.Nonce.SequenceEqual(attestationNonce))
             {
                 throw new Exception("CSR Certificate validation error");
             }
@@ -151,7 +152,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
 
             if (errorStatus != 0)
             {
-                Logger.Warning(MOD, nameof(AddTrustedRootCertificate), "Failed to add trusted root certificate");
+                throw new Exception("Failed to add trusted root certificate");
             }
         }
 
@@ -164,7 +165,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
 
             var nocCertificateBytes = Noc.NocBytes;
 
-            var ipk = new byte[] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+            var ipk = CaseManager.EpochKey;
 
             var structure = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1))
             {
@@ -198,7 +199,7 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
 
             if (errorStatus != 0)
             {
-                Logger.Warning(MOD, nameof(AddNoc), "Failed to Add NOC");
+                throw new Exception("Failed to Add NOC");
             }
 
             FabricId = TlvConverter.ConvertToUshort(requestResponseStruct.GetTlvElement(1));

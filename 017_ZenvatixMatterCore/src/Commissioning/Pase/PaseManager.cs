@@ -14,6 +14,7 @@ using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.Matter.Core.Commissioning.Pase.Messages;
+using Zenvatix.Matter.Shared;
 
 namespace Zenvatix.Matter.Core.Commissioning.Pase;
 
@@ -23,6 +24,7 @@ namespace Zenvatix.Matter.Core.Commissioning.Pase;
 /// </summary>
 public class PaseManager
 {
+    private const string MOD = "Matter/PaseManager";
     private uint _ackedMessageId;
     private uint _numericPasscode;
     private ushort _exchangeId;
@@ -204,10 +206,17 @@ public class PaseManager
     /// </summary>
     private async void SendAckNoData()
     {
-        ushort sessionId = 0;
-        byte[] ack = MessageBuilder.BuildAck(_exchange, sessionId, _ackedMessageId, _sourceNodeId);
-        await _exchange.SendRequestAsync(ack, OpCodes.AckNoData);
-        _exchange.Dispose();
+        try
+        {
+            ushort sessionId = 0;
+            byte[] ack = MessageBuilder.BuildAck(_exchange, sessionId, _ackedMessageId, _sourceNodeId);
+            await _exchange.SendRequestAsync(ack, OpCodes.AckNoData);
+            _exchange.Dispose();
+        }
+        catch (Exception e)
+        {
+            Logger.Warning(MOD, nameof(SendAckNoData), $"Failed to send the PASE ack: {e.Message}");
+        }
     }
 
     private ushort GetNextSessionId()

@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
 using Zenvatix.Matter.Core.Commissioning.Case;
@@ -20,11 +21,10 @@ namespace Zenvatix.Matter.Core.Connection.Session
         private const string MOD = "Matter/SessionManager";
 
         /// <summary>
-        /// This field is shared by all sessions, and each Establish call overwrites it. Incoming
-        /// frames from every connection go to whichever exchange manager was passed in most
-        /// recently.
+        /// Each connection's exchange manager, the one passed in with it most recently; incoming
+        /// frames go to the exchange manager of the connection they came on.
         /// </summary>
-        private static ExchangeManager _exchangeManager;
+        private static readonly ConditionalWeakTable<IConnection, ExchangeManager> _exchangeManagers = new ConditionalWeakTable<IConnection, ExchangeManager>();
 
         private static readonly object _lockObject = new object();
         private static ushort _nextSessionId = 1; // Start from 1
@@ -34,7 +34,7 @@ namespace Zenvatix.Matter.Core.Connection.Session
 
         public static async Task<PaseResult> EstablishPaseSessionAsync(ExchangeManager exchangeManager, IConnection connection, IPAddress ipAddress, ushort port, string passcode)
         {
-            _exchangeManager = exchangeManager;
+            _exchangeManagers.AddOrUpdate(connection, exchangeManager);
 
             // Assign Local Session ID
             ushort sessionId = GetNextSessionId();
@@ -57,7 +57,7 @@ namespace Zenvatix.Matter.Core.Connection.Session
             try
             {
                 PaseManager paseManager = new PaseManager();
-                PaseResult result = await paseManager.PaseHandshake(_exchangeManager, connection, passcode);
+                PaseResult result = await paseManager.PaseHandshake(exchangeManager, connection, passcode);
 
                 // This assumes result and its EncryptionKeys are non-null. If either is null, the
                 // exception lands in the catch below and the method returns null.
@@ -75,7 +75,7 @@ namespace Zenvatix.Matter.Core.Connection.Session
 
         public static async Task<CaseResult> EstablishCaseSessionAsync(ExchangeManager exchangeManager, IConnection connection, IPAddress ipAddress, ushort port, NodeOperationalCertificate certificate)
         {
-            _exchangeManager = exchangeManager;
+            _exchangeManagers.AddOrUpdate(connection, exchangeManager);
 
             ushort sessionId = GetNextSessionId();
             var session = new SessionContext(
@@ -95,7 +95,7 @@ namespace Zenvatix.Matter.Core.Connection.Session
                 CaseManager caseManager = new CaseManager();
                 // The CASE handshake uses the node operational certificate. The PASE handshake
                 // uses the setup passcode.
-                CaseResult result = await caseManager.CaseHandshake(certificate, _exchangeManager, connection);
+                CaseResult result = await caseManager.CaseHandshake(certificate, exchangeManager, connection);
 
                 return result;
             }
@@ -106,15 +106,19 @@ namespace Zenvatix.Matter.Core.Connection.Session
             }
         }
 
-        private static void OnDataReceived(object sender, DataReceivedEventArgs args) => HandleIncomingFrame(args.Data);
+        private static void OnDataReceived(object sender, DataReceivedEventArgs args)
+        {
+            _exchangeManagers.TryGetValue((IConnection)sender, out var exchangeManager);
+            HandleIncomingFrame(exchangeManager, args.Data);
+        }
 
-        private static void HandleIncomingFrame(byte[] frame)
+        private static void HandleIncomingFrame(ExchangeManager exchangeManager, byte[] frame)
         {
             try
             {
                 // Exceptions from the exchange layer are logged here and not rethrown. A malformed
                 // frame must not escape into the connection's event-raising code.
-                if (_exchangeManager.HandleIncomingFrame(frame))
+                if (exchangeManager.HandleIncomingFrame(frame))
                 {
                     return;
                 }

@@ -167,8 +167,9 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 // Clean up
                 MdnsManager.MdnsUpdate -= OnMdnsUpdate;
                 // Runs on success, cancellation and failure alike, and detaches the handler before
-                // the servers close.
-                MdnsManager.CloseServers();
+                // the servers close. A continuous browse on this client still needs them open.
+                if (!_isBrowsing)
+                    MdnsManager.CloseServers();
             }
 
             return devices;
@@ -255,9 +256,10 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             }
             finally
             {
-                // Clean up
+                // Clean up; a continuous browse on this client still needs the servers open.
                 MdnsManager.MdnsUpdate -= OnMdnsUpdate;
-                MdnsManager.CloseServers();
+                if (!_isBrowsing)
+                    MdnsManager.CloseServers();
             }
 
             return devices;

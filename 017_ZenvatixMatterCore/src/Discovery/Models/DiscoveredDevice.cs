@@ -240,7 +240,8 @@ namespace Zenvatix.Matter.Core.Discovery.Models
         /// Returns a hash code for the DiscoveredDevice.
         /// </summary>
         /// <remarks>
-        /// The hash code is computed by combining the hash codes of: Discriminator, IpAddress and Port.
+        /// The hash code is computed by combining the hash codes of: Discriminator, IpAddress and,
+        /// when the discriminator is unknown (0), Port, the fields that Equals compares.
         /// </remarks>
         /// <returns>
         /// A 32-bit signed integer that serves as the hash code for this instance.
@@ -254,7 +255,7 @@ namespace Zenvatix.Matter.Core.Discovery.Models
                 int hash = HASH_PRIME_1;
                 hash = hash * HASH_PRIME_2 + Discriminator.GetHashCode();
                 hash = hash * HASH_PRIME_2 + IpAddress.GetHashCode();
-                hash = hash * HASH_PRIME_2 + Port.GetHashCode();
+                hash = hash * HASH_PRIME_2 + (Discriminator == 0 ? Port.GetHashCode() : 0);
                 return hash;
             }
         }

@@ -84,10 +84,7 @@ namespace Zenvatix.Matter.Core.Pase.Messages
 							 bool hasPBKDFParameters)
 		{
 			InitiatorRandom = initiatorRandom ?? throw new ArgumentNullException(nameof(initiatorRandom));
-			// The session id is kept byte-swapped, so 0x1234 is stored as 0x3412. That swapped
-			// value is what GetTlvBytes encodes and what Equals compares. The zero check in
-			// Validate still holds, because swapping 0 gives 0.
-			InitiatorSessionId = ReverseInitiatorSessionIdBytes(initiatorSessionId);
+			InitiatorSessionId = initiatorSessionId;
 			PasscodeId = passcodeId;
 			HasPBKDFParameters = hasPBKDFParameters;
 

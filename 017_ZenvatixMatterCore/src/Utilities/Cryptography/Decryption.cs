@@ -32,7 +32,7 @@ namespace Zenvatix.Matter.Core.Utilities.Cryptography
                 // operational set, it is nodeId, which may be null.
                 byte[] companion = operational ? nodeId : UNKNOWN_NODE;
                 var messageFlags = new byte[] { (byte)response.MessageFlag };
-                byte[] sourceNodeIdBytes = UNKNOWN_NODE;
+                byte[] destinationNodeIdBytes = UNKNOWN_NODE;
 
                 nonce = messageFlags.Concat(response.SessionId)
                     .Concat(new byte[] { (byte)response.SecurityFlag })
@@ -48,8 +48,8 @@ namespace Zenvatix.Matter.Core.Utilities.Cryptography
 
                 if (response.MessageFlag.HasFlag(MessageFlags.DSIZ8) || response.MessageFlag.HasFlag(MessageFlags.DSIZ2))
                 {
-                    sourceNodeIdBytes = response.SourceNodeId;
-                    nonce = nonce.Concat(sourceNodeIdBytes).ToArray();
+                    destinationNodeIdBytes = response.DestinationNodeId;
+                    nonce = nonce.Concat(destinationNodeIdBytes).ToArray();
                 }
 
                 // This order must be the exact mirror of how the sender built its nonce, or the

@@ -41,8 +41,8 @@ namespace Zenvatix.Matter.Core.Utilities.Cryptography
 
             if (sourceNodeId != 0)
             {
-                // 소스 노드 ID를 바이트화 후 역순 변환 (Reverse Extension Method 사용)
-                source_node_id = BitConverter.GetBytes(sourceNodeId).Reverse().ToArray();
+                // Node ids are little-endian, as in the message header.
+                source_node_id = BitConverter.GetBytes(sourceNodeId);
             }
 
             // The nonce is 1 + 4 + 8 = 13 bytes, which is the nonce length this CCM setup needs.
@@ -61,8 +61,7 @@ namespace Zenvatix.Matter.Core.Utilities.Cryptography
 
             if (destinationNodeId != 0)
             {
-                // 목적 노드 ID를 바이트화 후 역순 변환
-                destination_node_id = BitConverter.GetBytes(destinationNodeId).Reverse().ToArray();
+                destination_node_id = BitConverter.GetBytes(destinationNodeId);
             }
 
             // The additional data is 1 + 2 + 1 + 4 + 8 + 8 = 24 bytes; its layout must match the

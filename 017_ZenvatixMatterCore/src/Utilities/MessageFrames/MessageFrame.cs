@@ -67,7 +67,7 @@ public class MessageFrame
 
         if (SecurityFlag.HasFlag(SecurityFlags.MX))
         {
-            byte[] sizeBytes = span.Slice(position, 2).ToArray().Reverse().ToArray();
+            byte[] sizeBytes = span.Slice(position, 2).ToArray();
             position += 2;
 
             int size = BitConverter.ToUInt16(sizeBytes, 0);

@@ -71,7 +71,7 @@ public class MessagePayload
         
         if (_exchangeFlags.HasFlag(ExchangeFlags.SX))
         {
-            byte[] ext_size_bytes = span.Slice(position, 2).ToArray().Reverse().ToArray();
+            byte[] ext_size_bytes = span.Slice(position, 2).ToArray();
             position += 2;
             
             int size = BitConverter.ToUInt16(ext_size_bytes, 0);

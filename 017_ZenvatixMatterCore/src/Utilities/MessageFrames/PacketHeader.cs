@@ -47,14 +47,14 @@ public class PacketHeader
 
         if (MessageFlag.HasFlag(MessageFlags.S))
         {
-            byte[] sourceBytes = BitConverter.GetBytes(SourceNodeId).Reverse().ToArray();
+            byte[] sourceBytes = BitConverter.GetBytes(SourceNodeId);
             
             bytes.AddRange(sourceBytes);
         }
 
         if (MessageFlag.HasFlag(MessageFlags.DSIZ8))
         {
-            byte[] destBytes = BitConverter.GetBytes(DestNodeId).Reverse().ToArray();
+            byte[] destBytes = BitConverter.GetBytes(DestNodeId);
             
             bytes.AddRange(destBytes);
         }

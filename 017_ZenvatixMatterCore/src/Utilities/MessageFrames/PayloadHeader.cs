@@ -52,9 +52,10 @@ public class PayloadHeader
             bytes.AddRange(BitConverter.GetBytes(_ackedMessageCounter));
         }
 
-        // If Secured Extensions (SX) flag is set, append extension data
+        // If Secured Extensions (SX) flag is set, append the extension length (2 bytes), then its data
         if (_exchangeFlag.HasFlag(ExchangeFlags.SX))
         {
+            bytes.AddRange(BitConverter.GetBytes((ushort)_securedExtensions.Length));
             bytes.AddRange(_securedExtensions);
         }
 

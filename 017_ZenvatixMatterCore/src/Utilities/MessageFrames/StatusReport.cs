@@ -18,11 +18,11 @@ public class StatusReport
 
     public StatusReport(GeneralCode code, byte protocolId = 0, byte protocolCode = 1)
     {
-        // Built this way, the report is 8 bytes in machine byte order: 4 for the general code,
-        // then 2 each for protocol id and protocol code.
-        _generalCode = BitConverter.GetBytes((Int32)code);
+        // Built this way, the report is 8 bytes in machine byte order: 2 for the general code,
+        // 4 for the protocol id and 2 for the protocol code, as the parser below reads them.
+        _generalCode = BitConverter.GetBytes((Int16)code);
         GeneralCodeEnum = code;
-        _protocolId = BitConverter.GetBytes((Int16)protocolId);
+        _protocolId = BitConverter.GetBytes((Int32)protocolId);
         _protocolCode = BitConverter.GetBytes((Int16)protocolCode);
         _protocolData = Array.Empty<byte>();
 

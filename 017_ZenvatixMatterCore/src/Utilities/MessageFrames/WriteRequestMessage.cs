@@ -103,9 +103,7 @@ namespace Zenvatix.Matter.Core.Utilities.MessageFrames
             var tlvBytes = GetTlvBytes();
             var payloadBytes = protoHeaderBytes.Concat(tlvBytes).ToArray();
 
-            // The header's source node id is passed where EncryptPayload expects the destination
-            // node id, and the header's destination is passed where it expects the source.
-            var payloadenc = Encryption.EncryptPayload(payloadBytes, _i2rKey, _messageCounter, _sessionId, _packetHeader.SourceNodeId, _packetHeader.DestNodeId);
+            var payloadenc = Encryption.EncryptPayload(payloadBytes, _i2rKey, _messageCounter, _sessionId, _packetHeader.DestNodeId, _packetHeader.SourceNodeId);
 
             return payloadenc;
         }

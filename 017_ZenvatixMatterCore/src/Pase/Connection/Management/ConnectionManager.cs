@@ -55,15 +55,14 @@ namespace Zenvatix.Matter.Core.Pase.Connection.Management
 				// Handle IPv6 link-local ScopeId setting
 				IPAddress addressToUse = ipAddress;
 				// A link-local IPv6 address only routes with a scope id that picks the interface.
-				// The scope is taken from the first active interface that has one, so which
-				// interface is used depends on the order in which interfaces are listed.
+				// One without a scope takes that of the first active interface that has one, so
+				// which interface is used depends on the order in which interfaces are listed.
 				if (addressToUse.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6 &&
-					addressToUse.IsIPv6LinkLocal)
+					addressToUse.IsIPv6LinkLocal && addressToUse.ScopeId == 0)
 				{
 					long scopeId = GetLinkLocalScopeId();
-					// addressToUse is the caller's IPAddress object, not a copy, so the caller's
-					// address also gets this scope id.
-					addressToUse.ScopeId = scopeId;
+					// A copy gets the scope id, so the caller's address stays as it was.
+					addressToUse = new IPAddress(addressToUse.GetAddressBytes(), scopeId);
 					Logger.Debug(MOD, "CreateConnection", $"Applied ScopeId {scopeId} to IPv6 {addressToUse}");
 				}
 
