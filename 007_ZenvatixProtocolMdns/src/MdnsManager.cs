@@ -96,8 +96,9 @@ namespace Zenvatix.Protocol.Mdns
         /// </summary>
         public static void CloseServers()
         {
-            // Takes the update lock so no handler can add to Services while the list is being
-            // cleared.
+            // Takes the init lock so Initialise cannot build servers meanwhile, and the update lock
+            // so no handler can add to Services while the list is being cleared.
+            lock (_initLock)
             lock (_updateLock)
             {
                 if (Services != null && Services.Count > 0)

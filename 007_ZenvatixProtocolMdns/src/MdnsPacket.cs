@@ -120,7 +120,7 @@ namespace Zenvatix.Protocol.Mdns
                     if (recPtr.PtrEntry != null && recPtr.PtrEntry.Name != null)
                         labelOut = recPtr.PtrEntry.Name;
                     else
-                        labelOut = recPtr.Name;
+                        labelOut = recPtr.PtrLabel;
 
                     WriteName(buffer, ref offset, labelOut, comp);
                     break;

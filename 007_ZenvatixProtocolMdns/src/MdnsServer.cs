@@ -107,7 +107,9 @@ namespace Zenvatix.Protocol.Mdns
             }
 
             // Only one receive is outstanding at a time; each callback issues the next one.
-            _mdnsListener.BeginReceive(_mdnsBuffer, 0, MDNS_BUFFER_SIZE, SocketFlags.None, OnMdnsDataReceived, null);
+            // The listener goes with the receive, so a callback after a reconfigure ends it on the
+            // socket it began on.
+            _mdnsListener.BeginReceive(_mdnsBuffer, 0, MDNS_BUFFER_SIZE, SocketFlags.None, OnMdnsDataReceived, _mdnsListener);
 
             _pollTimer = new Timer(_pollPeriod);
             _pollTimer.Elapsed += OnPollTimerExpired;
@@ -122,7 +124,7 @@ namespace Zenvatix.Protocol.Mdns
         public void Close()
         {
             // Set before the sockets close so a pending receive callback stops instead of
-            // rethrowing.
+            // issuing another receive.
             _disposed = true;
 
             StopPolling();
@@ -189,7 +191,7 @@ namespace Zenvatix.Protocol.Mdns
 
             try
             {
-                var len = _mdnsListener.EndReceive(ar);
+                var len = ((Socket)ar.AsyncState).EndReceive(ar);
 
                 // A zero-length read ends the receive loop because no new BeginReceive is issued.
                 if (len == 0)
@@ -212,7 +214,7 @@ namespace Zenvatix.Protocol.Mdns
                     if (!_disposed && _mdnsListener != null)
                     {
                         _mdnsListener.BeginReceive(_mdnsBuffer, 0, MDNS_BUFFER_SIZE, SocketFlags.None,
-                            OnMdnsDataReceived, null);
+                            OnMdnsDataReceived, _mdnsListener);
                     }
                     return;
                 }
@@ -246,20 +248,22 @@ namespace Zenvatix.Protocol.Mdns
                 if (!_disposed && _mdnsListener != null)
                 {
                     _mdnsListener.BeginReceive(_mdnsBuffer, 0, MDNS_BUFFER_SIZE, SocketFlags.None,
-                        OnMdnsDataReceived, null);
+                        OnMdnsDataReceived, _mdnsListener);
                 }
             }
             catch (ObjectDisposedException)
             {
                 // swallow
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                if (!_disposed)
+                // A failing handler, lookup or receive drops this packet only: nothing is thrown
+                // on the socket's callback thread, and the next receive is issued on the listener
+                // this one began on, unless that has been replaced since.
+                if (!_disposed && _mdnsListener != null && ar.AsyncState == _mdnsListener)
                 {
-                    // An exception here ends the receive loop because no further BeginReceive is
-                    // issued.
-                    throw new Exception("Discovery Error: \n" + e.StackTrace, e);
+                    _mdnsListener.BeginReceive(_mdnsBuffer, 0, MDNS_BUFFER_SIZE, SocketFlags.None,
+                        OnMdnsDataReceived, _mdnsListener);
                 }
             }
         }

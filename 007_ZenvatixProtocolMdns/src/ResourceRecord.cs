@@ -63,8 +63,8 @@ namespace Zenvatix.Protocol.Mdns
     {
         public ResourceRecord PtrEntry;
         /// <summary>
-        /// Filled when decoding; encoding uses PtrEntry's name, or the record's own name if
-        /// PtrEntry is missing.
+        /// Filled when decoding; encoding uses PtrEntry's name, or this label if PtrEntry is
+        /// missing.
         /// </summary>
         public byte[] PtrLabel = Array.Empty<byte>();
 

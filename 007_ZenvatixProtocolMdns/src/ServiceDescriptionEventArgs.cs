@@ -66,18 +66,23 @@ namespace Zenvatix.Protocol.Mdns
 
         public bool Equals(ServiceDescriptionEventArgs other)
         {
-            // Throws if Address is null or other is null; the name, IPv6 address and text are
-            // ignored.
-            return Port.Equals(other.Port) &&
-                   Address.Equals(other.Address);
+            // A null other is not equal, and two missing IPv4 addresses are; the name, IPv6
+            // address and text are ignored.
+            return other != null && Port.Equals(other.Port) &&
+                   object.Equals(Address, other.Address);
         }
+
+        /// <summary>
+        /// The hash of the fields that Equals compares, so equal descriptions share a hash set entry.
+        /// </summary>
+        public override int GetHashCode() => GetHashCode(this);
 
         /// <summary>
         /// This is an overload taking a parameter, not an override of object.GetHashCode.
         /// </summary>
         public int GetHashCode(ServiceDescriptionEventArgs obj)
         {
-            return obj.Port.GetHashCode() + obj.Address.GetHashCode();
+            return obj.Port.GetHashCode() + (obj.Address?.GetHashCode() ?? 0);
         }
 
         #endregion
