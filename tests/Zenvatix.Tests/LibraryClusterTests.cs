@@ -4,6 +4,7 @@ using System.Threading;
 using Xunit;
 using Zenvatix.SimplSharp.Matter.Clusters;
 using Zenvatix.SimplSharp.Matter.Clusters.BooleanState;
+using Zenvatix.SimplSharp.Matter.Clusters.BooleanStateConfiguration;
 using Zenvatix.SimplSharp.Matter.Clusters.IlluminanceMeasurement;
 using Zenvatix.SimplSharp.Matter.Clusters.ScenesManagement;
 using Zenvatix.SimplSharp.Matter.Clusters.Switch;
@@ -27,7 +28,7 @@ namespace Zenvatix.Tests
             // An event before the subscription gives the controller its event-number baseline.
             Device.Type("event Switch 0");
             Console.SetOut(TextWriter.Synchronized(_console));
-            foreach (var cluster in new Zenvatix.SimplSharp.Matter.ASimplCluster[] { Groups, Scenes, Switch, BooleanState, Temperature, Illuminance })
+            foreach (var cluster in new Zenvatix.SimplSharp.Matter.ASimplCluster[] { Groups, Scenes, Switch, BooleanState, Alarms, Temperature, Illuminance })
             {
                 cluster.CommandResultDisplay = result => { lock (Results) Results.Add(result.ToString()); };
                 cluster.Initialise(1, 1);
@@ -41,10 +42,12 @@ namespace Zenvatix.Tests
         public SimplScenesManagementCluster Scenes { get; } = new SimplScenesManagementCluster();
         public SimplSwitchCluster Switch { get; } = new SimplSwitchCluster();
         public SimplBooleanStateCluster BooleanState { get; } = new SimplBooleanStateCluster();
+        public SimplBooleanStateConfigurationCluster Alarms { get; } = new SimplBooleanStateConfigurationCluster();
         public SimplTemperatureCluster Temperature { get; } = new SimplTemperatureCluster();
         public SimplIlluminanceMeasurementCluster Illuminance { get; } = new SimplIlluminanceMeasurementCluster();
 
-        public int GateLines => Count(_console.ToString(), "Licence has expired - cannot update data");
+        public string ConsoleText => _console.ToString();
+        public int GateLines => Count(ConsoleText, "Licence has expired - cannot update data");
 
         public static int Count(string text, string part)
         {
@@ -89,22 +92,22 @@ namespace Zenvatix.Tests
         [Fact]
         public void GroupsCommandsReachTheDevice()
         {
-            _clusters.Groups.AddGroup(5, "Kitchen");
-            _clusters.Device.WaitFor("Groups added 5 \"Kitchen\"");
+            _clusters.Groups.AddGroup(300, "Kitchen");
+            _clusters.Device.WaitFor("Groups added 300 \"Kitchen\"");
             _clusters.WaitForResult("Add Group - Success");
-            _clusters.Groups.RemoveGroup(5);
-            _clusters.Device.WaitFor("Groups removed 5");
+            _clusters.Groups.RemoveGroup(300);
+            _clusters.Device.WaitFor("Groups removed 300");
             _clusters.WaitForResult("Remove Group - Success");
         }
 
         [Fact]
         public void ScenesCommandsReachTheDevice()
         {
-            _clusters.Scenes.AddScene(2, 7, 10, "Evening");
-            _clusters.Device.WaitFor("ScenesManagement added scene 7 of group 2");
+            _clusters.Scenes.AddScene(300, 7, 10, "Evening");
+            _clusters.Device.WaitFor("ScenesManagement added scene 7 of group 300");
             _clusters.WaitForResult("Add Scene - Success");
-            _clusters.Scenes.RecallScene(2, 7, 0);
-            _clusters.Device.WaitFor("ScenesManagement recalled scene 7 of group 2");
+            _clusters.Scenes.RecallScene(300, 7, 0);
+            _clusters.Device.WaitFor("ScenesManagement recalled scene 7 of group 300");
             _clusters.WaitForResult("Recall Scene - Success");
         }
 
@@ -116,6 +119,17 @@ namespace Zenvatix.Tests
             _clusters.Device.Type("event Switch 1");
             _clusters.WaitUntil(() => presses == 1, "InitialPress");
             _clusters.ReportStopsAtTheGate("set Switch 1 1");
+        }
+
+        [Fact]
+        public void AnAlarmEventWithNoHandlerAssignedIsPassedOver()
+        {
+            int presses = 0;
+            _clusters.Switch.InitialPressEvent = () => Interlocked.Increment(ref presses);
+            _clusters.Device.Type("event BooleanStateConfiguration 0");
+            _clusters.Device.Type("event Switch 1");
+            _clusters.WaitUntil(() => presses == 1, "InitialPress");
+            Assert.DoesNotContain("Error handling message received", _clusters.ConsoleText);
         }
 
         [Fact]

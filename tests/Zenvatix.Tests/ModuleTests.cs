@@ -156,8 +156,8 @@ namespace Zenvatix.Tests
 
         [Fact]
         public void Thermostat() => Run("stat=016:1:1",
-            new[] { "MOVEMODE# 1", "AMOUNT# 2", "SETPOINTRAISELOWER" },
-            new[] { "Thermostat 0x0011 = 2620" },
+            new[] { "MOVEMODE# 1", "AMOUNT# 65534", "SETPOINTRAISELOWER" },
+            new[] { "Thermostat 0x0011 = 2580" },
             new[] { "Setpoint Raise Lower" });
 
         [Fact]

@@ -213,33 +213,33 @@ namespace midaLio
             return result;
         }
         /// <summary>
-        /// Entry point for every raw frame from the connection. As async void, exceptions escaping
-        /// before the try block are not observed by callers. Session id 0 marks an unsecured frame,
-        /// which is only treated as a possible check-in and never decrypted with the session key.
+        /// Entry point for every raw frame from the connection. As async void, its failures are
+        /// logged here, as no caller observes them. Session id 0 marks an unsecured frame, which is
+        /// only treated as a possible check-in and never decrypted with the session key.
         /// </summary>
         internal async void FilterMessage(byte[] frameBytes)
         {
-            MessageFrame messageFrame = new MessageFrame(frameBytes);
-            if (SafeDataConversions.ConvertToUshort(messageFrame.SessionId) == 0)
-            {
-                this.TryHandleCheckIn(messageFrame);
-                return;
-            }
-            else
-            {
-                // A repeated message counter on consecutive secured frames is taken as the peer
-                // not having seen our last request, so the stored request payload is sent again on
-                // the same exchange. The frame is still decoded and dispatched afterwards.
-                if (this.lastFrame != null && this.lastFrame.MessageCounter.SequenceEqual(messageFrame.MessageCounter))
-                {
-                    this.SendPendingRequest();
-                }
-                // Only the most recent secured frame is kept, so duplicate detection compares
-                // adjacent frames, not a history window.
-                this.lastFrame = messageFrame;
-            }
             try
             {
+                MessageFrame messageFrame = new MessageFrame(frameBytes);
+                if (SafeDataConversions.ConvertToUshort(messageFrame.SessionId) == 0)
+                {
+                    this.TryHandleCheckIn(messageFrame);
+                    return;
+                }
+                else
+                {
+                    // A repeated message counter on consecutive secured frames is taken as the peer
+                    // not having seen our last request, so the stored request payload is sent again on
+                    // the same exchange. The frame is still decoded and dispatched afterwards.
+                    if (this.lastFrame != null && this.lastFrame.MessageCounter.SequenceEqual(messageFrame.MessageCounter))
+                    {
+                        this.SendPendingRequest();
+                    }
+                    // Only the most recent secured frame is kept, so duplicate detection compares
+                    // adjacent frames, not a history window.
+                    this.lastFrame = messageFrame;
+                }
                 // The node id bytes are passed as the nonce source in machine byte order from
                 // BitConverter, which is little-endian on the supported platform.
                 messageFrame.Payload.DecodePayload(Decryption.DecryptPayload(messageFrame, this.EncryptionKeys.R2iKey, true, BitConverter.GetBytes(this.GetDevice().NodeId)));
@@ -269,12 +269,19 @@ namespace midaLio
         /// <summary>
         /// Resends the last request payload on the exchange of the duplicated frame. The exchange
         /// id is read little-endian from its first two bytes. The returned frame is discarded, and
-        /// as async void any failure is unobserved.
+        /// as async void a failure is logged here.
         /// </summary>
         private async void SendPendingRequest()
         {
-            ushort num = BitConverter.ToUInt16(this.lastFrame.Payload.ExchangeId, 0);
-            MessageFrame messageFrame = await this.GetExchangeManager().JoinExchange(this.GetConnection(), num).SendRequestAsync(this.GetRequestPayload(), Array.Empty<OpCodes>());
+            try
+            {
+                ushort num = BitConverter.ToUInt16(this.lastFrame.Payload.ExchangeId, 0);
+                MessageFrame messageFrame = await this.GetExchangeManager().JoinExchange(this.GetConnection(), num).SendRequestAsync(this.GetRequestPayload(), Array.Empty<OpCodes>());
+            }
+            catch (Exception ex)
+            {
+                Logger.Error("Matter/ConnectedDevice", "SendPendingRequest", string.Format("Error resending the last request: {0}", ex), new object[0]);
+            }
         }
         private async void HandleSubscriptionTimeout()
         {

@@ -32,26 +32,25 @@ namespace Zenvatix.SimplSharp.Matter.Clusters
         /// </summary>
         public async void AddGroup(ushort groupId, string groupName)
         {
-            // The group id is narrowed to a byte before the request is built.
-            await AddGroupFuture((byte)groupId, groupName);
+            await AddGroupFuture(groupId, groupName);
         }
 
 
         public async void ViewGroup(ushort groupId)
         {
-            await ViewGroupFuture((byte)groupId);
+            await ViewGroupFuture(groupId);
         }
 
 
         public async void GetGroupMembership(ushort groupId)
         {
-            await GetGroupMembershipFuture((byte)groupId);
+            await GetGroupMembershipFuture(groupId);
         }
 
 
         public async void RemoveGroup(ushort groupId)
         {
-            await RemoveGroupFuture((byte)groupId);
+            await RemoveGroupFuture(groupId);
         }
 
 
@@ -65,7 +64,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters
         public async void AddGroupIfIdentifying(ushort groupId, string groupName)
         {
             // The name is passed through unchanged, as in AddGroup.
-            await AddGroupIfIdentifyingFuture((byte)groupId, groupName);
+            await AddGroupIfIdentifyingFuture(groupId, groupName);
         }
     }
 }

@@ -24,22 +24,22 @@ namespace Zenvatix.SimplSharp.Matter.Clusters
             ProcessCommandResult(name, response);
         }
 
-        private Task AddGroupFuture(byte groupId, string groupName) =>
+        private Task AddGroupFuture(ushort groupId, string groupName) =>
             Send(GroupsCommand.AddGroup, Fields(new TlvUnsignedInteger(groupId, Tag(0)), new TlvUtf8String(groupName, Tag(1))), "Add Group");
 
-        private Task ViewGroupFuture(byte groupId) =>
+        private Task ViewGroupFuture(ushort groupId) =>
             Send(GroupsCommand.ViewGroup, Fields(new TlvUnsignedInteger(groupId, Tag(0))), "View Group");
 
-        private Task GetGroupMembershipFuture(byte groupId) =>
+        private Task GetGroupMembershipFuture(ushort groupId) =>
             Send(GroupsCommand.GetGroupMembership, Fields(new TlvArray(Tag(0)) { Children = { new TlvUnsignedInteger(groupId) } }), "Get Group Membership");
 
-        private Task RemoveGroupFuture(byte groupId) =>
+        private Task RemoveGroupFuture(ushort groupId) =>
             Send(GroupsCommand.RemoveGroup, Fields(new TlvUnsignedInteger(groupId, Tag(0))), "Remove Group");
 
         private Task RemoveAllGroupsFuture() =>
             Send(GroupsCommand.RemoveAllGroups, Fields(), "Remove All Groups");
 
-        private Task AddGroupIfIdentifyingFuture(byte groupId, string groupName) =>
+        private Task AddGroupIfIdentifyingFuture(ushort groupId, string groupName) =>
             Send(GroupsCommand.AddGroupIfIdentifying, Fields(new TlvUnsignedInteger(groupId, Tag(0)), new TlvUtf8String(groupName, Tag(1))), "Add Group If Identifying");
     }
 }

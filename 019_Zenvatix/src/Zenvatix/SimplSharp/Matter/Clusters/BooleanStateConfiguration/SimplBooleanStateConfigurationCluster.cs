@@ -148,12 +148,11 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.BooleanStateConfiguration
             switch ((BooleanConfigEvent)eventId)
             {
                 case BooleanConfigEvent.AlarmsStateChanged:
-                    // Invoked without a null check, so an event arriving before SIMPL has assigned
-                    // this delegate throws a NullReferenceException.
-                    AlarmsStateChangedEvent();
+                    // An event arriving before SIMPL has assigned the delegate is passed over.
+                    AlarmsStateChangedEvent?.Invoke();
                     break;
                 case BooleanConfigEvent.SensorFault:
-                    SensorFaultEvent();
+                    SensorFaultEvent?.Invoke();
                     break;
             }
         }

@@ -24,7 +24,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ScenesManagement
             ProcessCommandResult(name, response);
         }
 
-        private Task AddSceneAsync(byte groupId, byte sceneId, ushort transitionTime, string sceneName)
+        private Task AddSceneAsync(ushort groupId, byte sceneId, ushort transitionTime, string sceneName)
         {
             TlvStructure fields = Fields(groupId, sceneId, transitionTime);
             fields.Children.Add(new TlvUtf8String(sceneName, new TlvTag(TagControl.ContextSpecific, 3)));
@@ -32,25 +32,25 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.ScenesManagement
             return Send(ScenesManagementCommand.AddScene, fields, "Add Scene");
         }
 
-        private Task ViewSceneAsync(byte groupId, byte sceneId) =>
+        private Task ViewSceneAsync(ushort groupId, byte sceneId) =>
             Send(ScenesManagementCommand.ViewScene, Fields(groupId, sceneId), "View Scene");
 
-        private Task RemoveSceneAsync(byte groupId, byte sceneId) =>
+        private Task RemoveSceneAsync(ushort groupId, byte sceneId) =>
             Send(ScenesManagementCommand.RemoveScene, Fields(groupId, sceneId), "Remove Scene");
 
-        private Task RemoveAllScenesAsync(byte groupId) =>
+        private Task RemoveAllScenesAsync(ushort groupId) =>
             Send(ScenesManagementCommand.RemoveAllScenes, Fields(groupId), "Remove All Scenes");
 
-        private Task StoreSceneAsync(byte groupId, byte sceneId) =>
+        private Task StoreSceneAsync(ushort groupId, byte sceneId) =>
             Send(ScenesManagementCommand.StoreScene, Fields(groupId, sceneId), "Store Scene");
 
-        private Task RecallSceneAsync(byte groupId, byte sceneId, ushort transitionTime) =>
+        private Task RecallSceneAsync(ushort groupId, byte sceneId, ushort transitionTime) =>
             Send(ScenesManagementCommand.RecallScene, Fields(groupId, sceneId, transitionTime), "Recall Scene");
 
-        private Task GetSceneMembershipAsync(byte groupId) =>
+        private Task GetSceneMembershipAsync(ushort groupId) =>
             Send(ScenesManagementCommand.GetSceneMembership, Fields(groupId), "Get Scene Membership");
 
-        private Task CopySceneAsync(byte mode, byte groupIdentifierFrom, byte sceneIdentifierFrom, byte groupIdentifierTo, byte sceneIdentifierTo) =>
+        private Task CopySceneAsync(byte mode, ushort groupIdentifierFrom, byte sceneIdentifierFrom, ushort groupIdentifierTo, byte sceneIdentifierTo) =>
             Send(ScenesManagementCommand.CopyScene, Fields(mode, groupIdentifierFrom, sceneIdentifierFrom, groupIdentifierTo, sceneIdentifierTo), "Copy Scene");
     }
 }

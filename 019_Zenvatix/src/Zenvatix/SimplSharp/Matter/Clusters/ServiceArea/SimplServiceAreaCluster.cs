@@ -100,9 +100,11 @@ public class SimplServiceAreaCluster : ASimplCluster, IDataProcessor
                 return;
             }
 
-            // Any child that lacks the expected nesting throws, and the catch below then drops the
+            // Each report holds the whole list, so it replaces the areas of the one before. Any
+            // child that lacks the expected nesting throws, and the catch below then drops the
             // whole report. Areas added before that child stay in the dictionary but are not
             // displayed.
+            _supportedAreas.Clear();
             foreach (var child in container.Children)
             {
                 var childContainer = child as ATlvContainer;

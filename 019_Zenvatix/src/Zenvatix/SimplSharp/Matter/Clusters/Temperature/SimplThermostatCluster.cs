@@ -120,14 +120,14 @@ public class SimplThermostatCluster : ASimplCluster, IDataProcessor
     }
 
     /// <summary>
-    /// The amount parameter is a ushort, so only zero or positive steps can be requested from here.
-    /// It is still encoded as a signed integer under context tag 1.
+    /// The amount parameter is the analog's 16-bit two's-complement value, so 65535 asks for a step
+    /// of -1; it is encoded as a signed integer under context tag 1.
     /// </summary>
     public async void SetpointRaiseLowerAsync(ushort mode, ushort amount)
     {
         var container = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
         container.Children.Add(new TlvUnsignedInteger(mode, new TlvTag(TagControl.ContextSpecific, 0)));
-        container.Children.Add(new TlvSignedInteger(amount, new TlvTag(TagControl.ContextSpecific, 1)));
+        container.Children.Add(new TlvSignedInteger((short)amount, new TlvTag(TagControl.ContextSpecific, 1)));
 
         var msg = await SendCommandAsync((byte)ThermostatCommand.SetpointRaiseLower, container, "Setpoint Raise Lower");
 
