@@ -63,13 +63,13 @@ public class TimedRequestMessage
     }
 
     /// <summary>
-    /// Returns the header and payload with no encryption. This path uses InvokeRequestMessage as
-    /// the opcode, while the encrypted path uses TimedRequest.
+    /// Returns the header and payload with no encryption, under the TimedRequest opcode as the
+    /// encrypted path.
     /// </summary>
     public byte[] GetFullBytes()
     {
         var exchangeFlags = ExchangeFlags.I | _exchangeFlags;
-        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.InvokeRequestMessage, _exchangeId, 1);
+        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.TimedRequest, _exchangeId, 1);
         var header = payloadHeader.ToBytes();
         var payload = header.Concat(GetTlvBytes()).ToArray();
         return GetHeaderBytes().Concat(payload).ToArray();
