@@ -231,14 +231,15 @@ namespace MatterDevice
             }
             var keys = Crypto.CreateSessionKeys(_sharedSecret,
                 _ipk.Concat(SHA256.HashData(_sigma1.Concat(_sigma2).Concat(sigma3).ToArray())).ToArray(), "SessionKeys");
+            ulong controllerNodeId = initiatorNocFields["6-17"].ConvertToUlong();
             _node.AddSession(new Session
             {
                 LocalId = _caseResponderSessionId, PeerId = _caseInitiatorSessionId, NodeId = _fabric.NodeId,
-                PeerNodeId = initiatorNocFields["6-17"].ConvertToUlong(),
+                PeerNodeId = controllerNodeId,
                 I2R = keys.I2rKey, R2I = keys.R2iKey, AttestationChallenge = keys.DeviceAttestationChallenge,
             });
-            _fabric.Resumptions[Convert.ToHexString(_resumptionId)] = (_sharedSecret, initiatorNocFields["6-17"].ConvertToUlong());
-            Console.WriteLine($"device: CASE session {_caseResponderSessionId} established with node {initiatorNocFields["6-17"].ConvertToUlong():X16}");
+            _fabric.Resumptions[Convert.ToHexString(_resumptionId)] = (_sharedSecret, controllerNodeId);
+            Console.WriteLine($"device: CASE session {_caseResponderSessionId} established with node {controllerNodeId:X16}");
             return Status(request, 0, 0);
         }
     }

@@ -130,11 +130,6 @@ namespace Zenvatix.Matter.Core.Pase.Messages
 			};
 			return TlvSerialiser.Serialise(sequence);
 		}
-		private ushort ReverseInitiatorSessionIdBytes(ushort initiatorSessionId)
-		{
-			// Reversing the two bytes swaps them whatever the machine byte order is.
-			return BitConverter.ToUInt16(BitConverter.GetBytes(initiatorSessionId).Reverse().ToArray(), 0);
-		}
 		#endregion
 		/// <summary>
 		/// Returns a string representation of the PBKDF parameter request message
