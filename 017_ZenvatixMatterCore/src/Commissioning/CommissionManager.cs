@@ -60,6 +60,7 @@ public class CommissionManager : ICommissionManager, IDisposable
         try
         {
             ProgressUpdate?.Invoke("Connecting to Device");
+            _connection?.Dispose();
             _connection = ConnectionManager.CreateConnection(ipAddress, port);
 
             if (_connection == null)
@@ -169,16 +170,14 @@ public class CommissionManager : ICommissionManager, IDisposable
     private async Task<bool> TryCompleteCommissioning()
     {
         // This whole exchange is retried, and each try sends its own CommissioningComplete and
-        // ack.
+        // ack. The counter starts from this fixed value once, so a retry goes on from the last try.
+        _exchangeManager.SetMessageCounter(213758388);
         return await RetryHelper.RetryAsync(async () => await SendCommissioningComplete(), "CC");
     }
 
     private async Task<bool> SendCommissioningComplete()
     {
-        // Every try starts from this same fixed counter value.
-        uint localMessageCounter = 213758388;
         Exchange exchange = _exchangeManager.CreateExchange(_connection);
-        exchange.ChangeMessageCounter(localMessageCounter);
 
         TlvStructure commandFields = new TlvStructure(new TlvTag(TagControl.ContextSpecific, 1));
         byte[] commissionComplete = MessageBuilder.BuildInvokeRequest(_caseResult, exchange,
@@ -210,7 +209,7 @@ public class CommissionManager : ICommissionManager, IDisposable
 
     /// <summary>
     /// Reads one endpoint at a time, in PartsList order. A failed read stops the loop and no
-    /// partial list is returned.
+    /// partial list is returned; an endpoint whose cluster list is not a container is left out.
     /// </summary>
     private async Task<List<EndpointInfo>?> GetEndpointInfo(DeviceGeneralInformation generalInformation)
     {
@@ -218,6 +217,8 @@ public class CommissionManager : ICommissionManager, IDisposable
         foreach (int endpoint in generalInformation.PartsList)
         {
             ATlvContainer clusterListContainer = await GetClusterList(endpoint);
+            if (clusterListContainer == null)
+                continue;
             EndpointInfo endpointInfo = new EndpointInfo()
             {
                 EndpointId = endpoint,

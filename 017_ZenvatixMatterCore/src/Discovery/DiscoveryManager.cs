@@ -277,8 +277,8 @@ namespace Zenvatix.Matter.Core.Discovery
         /// </summary>
         private string GenerateDeviceKey(DiscoveredDevice device)
         {
-            // 去重策略：IP 地址 + 设备名
-            return $"ip_{device.IpAddress}_{device.DeviceName}";
+            // Keyed by device name alone, so one device announced over IPv4 and IPv6 is one entry.
+            return $"name_{device.DeviceName}";
         }
 
         /// <summary>

@@ -106,6 +106,8 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
             {
 
                 _responseCompletion = new TaskCompletionSource<MessageFrame>();
+                // Each request gets the configured timeout, counted from its send.
+                _timeoutTimer.Interval = Timeout.TotalMilliseconds;
                 await _connection.SendAsync(request);
                 
   
@@ -187,7 +189,7 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
 
             Logger.Debug(MOD, "HandleResponse", $"Exchange {_exchangeId}: Handle response Frame");
             _responseCompletion.TrySetResult(frame);
-            return false;
+            return true;
 
         }
         /// <summary>
@@ -240,7 +242,7 @@ namespace Zenvatix.Matter.Core.Connection.Exchange
             {
                 return;
             }
-            Logger.Warning(MOD, "OnTimeout", $"Exchange {_exchangeId}: Timeout after {DEFAULT_TIMEOUT_MS}ms");
+            Logger.Warning(MOD, "OnTimeout", $"Exchange {_exchangeId}: Timeout after {Timeout.TotalMilliseconds}ms");
 
             _responseCompletion.TrySetException(new TimeoutException($"Exchange {_exchangeId} timed out"));
             OnTimeoutOccurred?.Invoke();

@@ -35,6 +35,7 @@ public class InvokeRequestResponse
         catch (Exception e)
         {
             Logger.Warning(MOD, nameof(Decode), $"Failed to Decode Payload: {e.Message}");
+            throw;
         }
     }
 

@@ -58,6 +58,11 @@ public class PacketHeader
             
             bytes.AddRange(destBytes);
         }
+
+        if (MessageFlag.HasFlag(MessageFlags.DSIZ2))
+        {
+            bytes.AddRange(BitConverter.GetBytes((ushort)DestNodeId));
+        }
         
         // Finalize and return
         return bytes.ToArray();

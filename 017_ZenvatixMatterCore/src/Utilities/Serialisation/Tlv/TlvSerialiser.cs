@@ -533,7 +533,7 @@ namespace Zenvatix.Matter.Core.Utilities.Serialisation.Tlv
                 int peek = s.ReadByte();
                 if (peek < 0)
                 {
-                    break; 
+                    throw new EndOfStreamException();
                 }
 
                 s.Position = posBefore;
@@ -686,7 +686,7 @@ namespace Zenvatix.Matter.Core.Utilities.Serialisation.Tlv
                 case TagControl.Anonymous:
                     return new TlvTag(control, 0);
                 case TagControl.ContextSpecific:
-                    return new TlvTag(control, (ulong)(s.ReadByte()));
+                    return new TlvTag(control, ReadUIntLE(s, 1));
                 case TagControl.CommonProfile:
                     return new TlvTag(control, ReadUIntLE(s, tagLen));
                 case TagControl.ImplicitProfile:
