@@ -101,14 +101,12 @@ namespace midaLio
                     // Requires _connection to be set beforehand; both public callers assign it
                     // first.
                     var caseResult = await new CaseResume().CaseResumption(_exchangeManager, _connection, resumptionId, sharedSecret, nodeId);
-                    // The handler is detached only on success; when CaseResumption throws, it
-                    // stays subscribed, so later frames on this connection still reach the
-                    // exchange manager.
                     _connection.DataReceived -= handleIncomingFrameHandler;
                     return caseResult;
                 }
                 catch (Exception ex)
                 {
+                    _connection.DataReceived -= handleIncomingFrameHandler;
                     Logger.Warning("Matter/ControlManager",
                         nameof(EstablishCaseResumeSessionAsync),
                         $"Failed CASE handshake! {ex.Message}");
