@@ -256,7 +256,6 @@ namespace Crestron.Logos { }
 namespace Crestron.Logos.SplusObjects.DigitalInputInterlock { }
 namespace Crestron.Logos.SplusObjects.DigitalOutputInterlock { }
 namespace Crestron.Logos.SplusObjects.BufferInputInterlock { }
-namespace Crestron.Logos.SplusLibraries { }
 
 namespace Crestron.Logos.SplusLibrary
 {

@@ -1,6 +1,6 @@
 using System;
 using Crestron.Logos.SplusObjects;
-using Crestron.Logos.SplusLibraries;
+using Crestron.Logos.SplusLibrary;
 using Crestron.SimplSharp;
 using Zenvatix.SimplSharp.Matter;
 using Zenvatix.SimplSharp.Matter.Clusters.BooleanStateConfiguration;
@@ -122,7 +122,7 @@ namespace UserModule_BOOLEAN_STATE_CONFIGURATION_CLUSTER_V1_01
                     // Nothing here waits on the async call. Any outcome reaches SIMPL only through
                     // the result delegates registered in FunctionMain, and only if the cluster
                     // raises them.
-                    G_CLUSTER . SuppressAlarmCommandAsync ( (ushort)( ALARMSTOSUPPRESS__POUND__  .UshortValue ) ) ; 
+                    G_CLUSTER . SuppressAlarmCommandAsync ( ALARMSTOSUPPRESS__POUND__  .UshortValue ) ; 
                     
             }
             catch(Exception e) { ObjectCatchHandler(e); }
@@ -146,7 +146,7 @@ namespace UserModule_BOOLEAN_STATE_CONFIGURATION_CLUSTER_V1_01
                 __context__.SourceCodeLine = 105;
                 // The call is not awaited, so two quick pushes can put two commands in flight at
                 // once.
-                G_CLUSTER . EnableDisableAlarmCommandAsync ( (ushort)( ALARMSTOENABLEDISABLE__POUND__  .UshortValue ) ) ; 
+                G_CLUSTER . EnableDisableAlarmCommandAsync ( ALARMSTOENABLEDISABLE__POUND__  .UshortValue ) ; 
                 
         }
         catch(Exception e) { ObjectCatchHandler(e); }
@@ -207,8 +207,7 @@ public void ONSENSORFAULTEVENT ( )
     
 
 /// <summary>
-/// Copies the value straight through. Both sides are ushort, so the cast never narrows or changes
-/// the number.
+/// Copies the value straight through; both sides are ushort.
 /// </summary>
 public void ONCURRSENSITIVITYLEVEL ( ushort CURRLEVEL ) 
     { 
@@ -216,7 +215,7 @@ public void ONCURRSENSITIVITYLEVEL ( ushort CURRLEVEL )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 122;
-        CURRENTSENSITIVITYLEVEL_FB__POUND__.Value = (ushort) ( CURRLEVEL ) ; 
+        CURRENTSENSITIVITYLEVEL_FB__POUND__.Value = CURRLEVEL ; 
         
         }
         
@@ -234,7 +233,7 @@ public void ONSUPPORTEDSENSITIVITYLEVEL ( ushort SUPPORTEDLEVEL )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 127;
-        SUPPORTEDSENSITIVITYLEVELS_FB__POUND__.Value = (ushort) ( SUPPORTEDLEVEL ) ; 
+        SUPPORTEDSENSITIVITYLEVELS_FB__POUND__.Value = SUPPORTEDLEVEL ; 
         
         }
         
@@ -252,7 +251,7 @@ public void ONDEFAULTSENSITIVITYLEVEL ( ushort DEFAULTLEVEL )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 132;
-        DEFAULTSENSITIVITYLEVEL_FB__POUND__.Value = (ushort) ( DEFAULTLEVEL ) ; 
+        DEFAULTSENSITIVITYLEVEL_FB__POUND__.Value = DEFAULTLEVEL ; 
         
         }
         
@@ -274,7 +273,7 @@ public void ONALARMSACTIVE ( ushort ALARMSACTIVE )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 137;
-        ALARMSACTIVE_FB__POUND__.Value = (ushort) ( ALARMSACTIVE ) ; 
+        ALARMSACTIVE_FB__POUND__.Value = ALARMSACTIVE ; 
         
         }
         
@@ -292,7 +291,7 @@ public void ONALARMSSUPPRESSED ( ushort ALARMSSUPPRESSED )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 142;
-        ALARMSSUPPRESSED_FB__POUND__.Value = (ushort) ( ALARMSSUPPRESSED ) ; 
+        ALARMSSUPPRESSED_FB__POUND__.Value = ALARMSSUPPRESSED ; 
         
         }
         
@@ -310,7 +309,7 @@ public void ONALARMSENABLED ( ushort ALARMSENABLED )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 147;
-        ALARMSENABLED_FB__POUND__.Value = (ushort) ( ALARMSENABLED ) ; 
+        ALARMSENABLED_FB__POUND__.Value = ALARMSENABLED ; 
         
         }
         
@@ -328,7 +327,7 @@ public void ONALARMSSUPPORTED ( ushort ALARMSSUPPORTED )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 152;
-        ALARMSSUPPORTED_FB__POUND__.Value = (ushort) ( ALARMSSUPPORTED ) ; 
+        ALARMSSUPPORTED_FB__POUND__.Value = ALARMSSUPPORTED ; 
         
         }
         
@@ -373,7 +372,7 @@ public void ONCOMMANDENUM ( ushort ENUM )
         { 
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 162;
-        COMMANDRESULT_FB__POUND__.Value = (ushort) ( ENUM ) ; 
+        COMMANDRESULT_FB__POUND__.Value = ENUM ; 
         
         }
         
@@ -423,7 +422,7 @@ public override object FunctionMain (  object __obj__ )
         __context__.SourceCodeLine = 187;
         // Both IDs are fixed parameters. To point the module at another device or endpoint, change
         // the parameters and restart the program.
-        G_CLUSTER . Initialise ( (ushort)( DEVICEID.Value ), (ushort)( ENDPOINTID.Value )) ; 
+        G_CLUSTER . Initialise ( DEVICEID.Value, ENDPOINTID.Value) ; 
         
         
         
