@@ -899,15 +899,15 @@ namespace UserModule_COLOUR_CONTROL_CLUSTER_V1_01
                     G_CLUSTER.SupportsColourTemperatureDisplay = new IntDisplayDelegate(ONSUPPORTSCOLOURTEMPERATURE);
 
                     context.SourceCodeLine = 300;
-                    ((ASimplCluster)G_CLUSTER).CommandResultDisplay = new StringDisplayDelegate(ONCOMMANDRESULT);
+                    G_CLUSTER.CommandResultDisplay = new StringDisplayDelegate(ONCOMMANDRESULT);
                     context.SourceCodeLine = 301;
-                    ((ASimplCluster)G_CLUSTER).CommandEnumDisplay = new IntDisplayDelegate(ONCOMMANDENUM);
+                    G_CLUSTER.CommandEnumDisplay = new IntDisplayDelegate(ONCOMMANDENUM);
                     context.SourceCodeLine = 303;
                     // Initialise reads DEVICEID and ENDPOINTID, so it must come after this wait.
                     // Moving it earlier could send values that are not yet settled.
                     WaitForInitializationComplete();
                     context.SourceCodeLine = 304;
-                    ((ASimplCluster)G_CLUSTER).Initialise(DEVICEID.Value, ENDPOINTID.Value);
+                    G_CLUSTER.Initialise(DEVICEID.Value, ENDPOINTID.Value);
                 }
                 catch (Exception ex)
                 {
