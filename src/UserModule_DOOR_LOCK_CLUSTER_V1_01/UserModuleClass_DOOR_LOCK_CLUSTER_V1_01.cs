@@ -247,7 +247,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 139;
-                LOCKSTATE_FB__POUND__  .Value = (ushort)(LOCKSTATE) ; 
+                LOCKSTATE_FB__POUND__  .Value = LOCKSTATE ; 
                 
                 
             }
@@ -262,7 +262,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 144;
-                LOCKTYPE_FB__POUND__  .Value = (ushort)(LOCKTYPE) ; 
+                LOCKTYPE_FB__POUND__  .Value = LOCKTYPE ; 
                 
                 
             }
@@ -281,7 +281,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 149;
-                ACTUATORENABLED_FB  .Value = (ushort)(ACTUATORENABLED) ; 
+                ACTUATORENABLED_FB  .Value = ACTUATORENABLED ; 
                 
                 
             }
@@ -296,7 +296,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 154;
-                DOORSTATE_FB__POUND__  .Value = (ushort)(DOORSTATE) ; 
+                DOORSTATE_FB__POUND__  .Value = DOORSTATE ; 
                 
                 
             }
@@ -311,7 +311,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 159;
-                OPENPERIOD_FB__POUND__  .Value = (ushort)(OPENPERIOD) ; 
+                OPENPERIOD_FB__POUND__  .Value = OPENPERIOD ; 
                 
                 
             }
@@ -326,7 +326,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 164;
-                AUTORELOCKTIME_FB__POUND__  .Value = (ushort)(AUTORELOCKTIME) ; 
+                AUTORELOCKTIME_FB__POUND__  .Value = AUTORELOCKTIME ; 
                 
                 
             }
@@ -341,7 +341,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 169;
-                OPERATINGMODE_FB__POUND__  .Value = (ushort)(OPERATINGMODE) ; 
+                OPERATINGMODE_FB__POUND__  .Value = OPERATINGMODE ; 
                 
                 
             }
@@ -360,7 +360,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 174;
-                SUPPORTS_NORMALOPERATINGMODE_FB  .Value = (ushort)(SUPPORTSNORMAL) ; 
+                SUPPORTS_NORMALOPERATINGMODE_FB  .Value = SUPPORTSNORMAL ; 
                 
                 
             }
@@ -375,7 +375,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 179;
-                SUPPORTS_VACATIONOPERATINGMODE_FB  .Value = (ushort)(SUPPORTSVACATION) ; 
+                SUPPORTS_VACATIONOPERATINGMODE_FB  .Value = SUPPORTSVACATION ; 
                 
                 
             }
@@ -390,7 +390,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 184;
-                SUPPORTS_PRIVACYOPERATINGMODE_FB  .Value = (ushort)(SUPPORTSPRIVACY) ; 
+                SUPPORTS_PRIVACYOPERATINGMODE_FB  .Value = SUPPORTSPRIVACY ; 
                 
                 
             }
@@ -405,7 +405,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 189;
-                SUPPORTS_NOREMOTELOCKUNLOCKMODE_FB  .Value = (ushort)(SUPPORTSNOREMOTELOCKUNLOCK) ; 
+                SUPPORTS_NOREMOTELOCKUNLOCKMODE_FB  .Value = SUPPORTSNOREMOTELOCKUNLOCK ; 
                 
                 
             }
@@ -420,7 +420,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 194;
-                SUPPORTS_PASSAGEMODE_FB  .Value = (ushort)(SUPPORTSPASSAGE) ; 
+                SUPPORTS_PASSAGEMODE_FB  .Value = SUPPORTSPASSAGE ; 
                 
                 
             }
@@ -459,7 +459,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 204;
-                COMMANDRESULT_FB__POUND__  .Value = (ushort)(ENUM) ; 
+                COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
                 
                 
             }
@@ -514,7 +514,7 @@ namespace UserModule_DOOR_LOCK_CLUSTER_V1_01
             // The cluster is created in LogosSimplSharpInitialize, so G_CLUSTER is already set
             // here; every push handler below also depends on that, and a push arriving before this
             // call reaches a cluster that has not been given its device and endpoint yet.
-            G_CLUSTER.Initialise((ushort)( DEVICEID  .Value ), (ushort)( ENDPOINTID  .Value )) ; 
+            G_CLUSTER.Initialise(DEVICEID  .Value, ENDPOINTID  .Value) ; 
             
             
         }
