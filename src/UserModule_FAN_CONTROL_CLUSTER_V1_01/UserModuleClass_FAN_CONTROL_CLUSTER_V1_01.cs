@@ -61,7 +61,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
                 // skip-off flags from the digital inputs, so their current levels at the moment of
                 // the push decide the step. Each is passed as a ushort, so a high digital input
                 // arrives as 1 and a low one as 0.
-                G_CLUSTER . StepCommandAsync ( (ushort)( DIRECTION__POUND__  .UshortValue ) , (ushort)( WRAP  .Value ) , (ushort)( LOWESTOFFVALUE  .Value ) ) ; 
+                G_CLUSTER . StepCommandAsync ( DIRECTION__POUND__  .UshortValue , WRAP  .Value , LOWESTOFFVALUE  .Value ) ; 
                 
             }
             catch (Exception __e__)
@@ -89,7 +89,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 104;
-            FANMODE_FB__POUND__ . Value = (ushort) ( FANMODE ) ; 
+            FANMODE_FB__POUND__ . Value = FANMODE ; 
             
             
             }
@@ -107,7 +107,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 109;
-            FANMODESEQUENCE_FB__POUND__ . Value = (ushort) ( FANMODESEQUENCE ) ; 
+            FANMODESEQUENCE_FB__POUND__ . Value = FANMODESEQUENCE ; 
             
             
             }
@@ -125,7 +125,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 114;
-            PERCENTSETTING_FB__POUND__ . Value = (ushort) ( PERCENTSETTING ) ; 
+            PERCENTSETTING_FB__POUND__ . Value = PERCENTSETTING ; 
             
             
             }
@@ -143,7 +143,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 119;
-            PERCENTCURRENT_FB__POUND__ . Value = (ushort) ( PERCENTCURRENT ) ; 
+            PERCENTCURRENT_FB__POUND__ . Value = PERCENTCURRENT ; 
             
             
             }
@@ -161,7 +161,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 124;
-            SPEEDMAX_FB__POUND__ . Value = (ushort) ( SPEEDMAX ) ; 
+            SPEEDMAX_FB__POUND__ . Value = SPEEDMAX ; 
             
             
             }
@@ -179,7 +179,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 129;
-            SPEEDSETTING_FB__POUND__ . Value = (ushort) ( SPEEDSETTING ) ; 
+            SPEEDSETTING_FB__POUND__ . Value = SPEEDSETTING ; 
             
             
             }
@@ -197,7 +197,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 134;
-            SPEEDCURRENT_FB__POUND__ . Value = (ushort) ( SPEEDCURRENT ) ; 
+            SPEEDCURRENT_FB__POUND__ . Value = SPEEDCURRENT ; 
             
             
             }
@@ -215,7 +215,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 139;
-            AIRFLOWDIRECTION_FB__POUND__ . Value = (ushort) ( AIRFLOWDIRECTION ) ; 
+            AIRFLOWDIRECTION_FB__POUND__ . Value = AIRFLOWDIRECTION ; 
             
             
             }
@@ -261,7 +261,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             { 
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 149;
-            COMMANDRESULT_FB__POUND__ . Value = (ushort) ( ENUM ) ; 
+            COMMANDRESULT_FB__POUND__ . Value = ENUM ; 
             
             
             }
@@ -282,25 +282,25 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             // Every feedback delegate is assigned before Initialise is called, so values reported
             // by the cluster during or right after initialisation already have a handler; moving
             // these below Initialise could drop the first reports.
-            G_CLUSTER . FanModeDisplay = (ushort __FanMode__) => ONFANMODE( __FanMode__) ; 
+            G_CLUSTER . FanModeDisplay = new IntDisplayDelegate( ONFANMODE ) ; 
             __context__.SourceCodeLine = 161;
-            G_CLUSTER . FanModeSequenceDisplay = (ushort __FanModeSequence__) => ONFANMODESEQUENCE( __FanModeSequence__) ; 
+            G_CLUSTER . FanModeSequenceDisplay = new IntDisplayDelegate( ONFANMODESEQUENCE ) ; 
             __context__.SourceCodeLine = 162;
-            G_CLUSTER . PercentSettingDisplay = (ushort __PercentSetting__) => ONPERCENTSETTING( __PercentSetting__) ; 
+            G_CLUSTER . PercentSettingDisplay = new IntDisplayDelegate( ONPERCENTSETTING ) ; 
             __context__.SourceCodeLine = 163;
-            G_CLUSTER . PercentCurrentDisplay = (ushort __PercentCurrent__) => ONPERCENTCURRENT( __PercentCurrent__) ; 
+            G_CLUSTER . PercentCurrentDisplay = new IntDisplayDelegate( ONPERCENTCURRENT ) ; 
             __context__.SourceCodeLine = 164;
-            G_CLUSTER . SpeedMaxDisplay = (ushort __SpeedMax__) => ONSPEEDMAX( __SpeedMax__) ; 
+            G_CLUSTER . SpeedMaxDisplay = new IntDisplayDelegate( ONSPEEDMAX ) ; 
             __context__.SourceCodeLine = 165;
-            G_CLUSTER . SpeedSettingDisplay = (ushort __SpeedSetting__) => ONSPEEDSETTING( __SpeedSetting__) ; 
+            G_CLUSTER . SpeedSettingDisplay = new IntDisplayDelegate( ONSPEEDSETTING ) ; 
             __context__.SourceCodeLine = 166;
-            G_CLUSTER . SpeedCurrentDisplay = (ushort __SpeedCurrent__) => ONSPEEDCURRENT( __SpeedCurrent__) ; 
+            G_CLUSTER . SpeedCurrentDisplay = new IntDisplayDelegate( ONSPEEDCURRENT ) ; 
             __context__.SourceCodeLine = 167;
-            G_CLUSTER . AirflowDirectionDisplay = (ushort __AirflowDirection__) => ONAIRFLOWDIRECTION( __AirflowDirection__) ; 
+            G_CLUSTER . AirflowDirectionDisplay = new IntDisplayDelegate( ONAIRFLOWDIRECTION ) ; 
             __context__.SourceCodeLine = 169;
-            G_CLUSTER . CommandResultDisplay = (SimplSharpString __ResultMessage__) => ONCOMMANDRESULT( __ResultMessage__) ; 
+            G_CLUSTER . CommandResultDisplay = new StringDisplayDelegate( ONCOMMANDRESULT ) ; 
             __context__.SourceCodeLine = 170;
-            G_CLUSTER . CommandEnumDisplay = (ushort __Enum__) => ONCOMMANDENUM( __Enum__) ; 
+            G_CLUSTER . CommandEnumDisplay = new IntDisplayDelegate( ONCOMMANDENUM ) ; 
             __context__.SourceCodeLine = 172;
             
             // Initialise must not run until the framework reports initialization complete, because
@@ -310,7 +310,7 @@ namespace UserModule_FAN_CONTROL_CLUSTER_V1_01
             __context__.SourceCodeLine = 173;
             // The cluster is bound to one device and endpoint pair taken from the module
             // parameters; both are ushort values, so the range is 0 to 65535.
-            G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ) , (ushort)( ENDPOINTID  .Value ) ) ; 
+            G_CLUSTER . Initialise ( DEVICEID  .Value , ENDPOINTID  .Value ) ; 
             
             
             }
