@@ -96,7 +96,7 @@ namespace UserModule_RVC_RUN_MODE_CLUSTER_V1_01
                 // The analog value is sent as the target mode number and the call does not wait
                 // for the result; the outcome comes back later through ONCOMMANDENUM and
                 // ONCOMMANDRESULT.
-                G_CLUSTER . ChangeToModeAsync ( (ushort)( MODE__POUND___AnalogInput  .UshortValue ) ) ; 
+                G_CLUSTER . ChangeToModeAsync ( MODE__POUND___AnalogInput  .UshortValue ) ; 
                 
                 
             }
@@ -120,7 +120,7 @@ namespace UserModule_RVC_RUN_MODE_CLUSTER_V1_01
             
             
             __context__.SourceCodeLine = 108;
-            CURRENTMODE_FB__POUND___AnalogOutput  .Value = (ushort) ( CURRENTMODE ) ; 
+            CURRENTMODE_FB__POUND___AnalogOutput  .Value = CURRENTMODE ; 
             
             
         }
@@ -137,7 +137,7 @@ public void ONSTARTUPMODE (  ushort STARTUPMODE )
             
             
             __context__.SourceCodeLine = 113;
-            STARTUPMODE_FB__POUND___AnalogOutput  .Value = (ushort) ( STARTUPMODE ) ; 
+            STARTUPMODE_FB__POUND___AnalogOutput  .Value = STARTUPMODE ; 
             
             
         }
@@ -154,7 +154,7 @@ public void ONONMODE (  ushort ONMODE )
             
             
             __context__.SourceCodeLine = 118;
-            ONMODE_FB__POUND___AnalogOutput  .Value = (ushort) ( ONMODE ) ; 
+            ONMODE_FB__POUND___AnalogOutput  .Value = ONMODE ; 
             
             
         }
@@ -190,7 +190,7 @@ public void ONLISTMODE (  SimplSharpString MODENAME , ushort IDX )
                 // IDX is zero-based but the output array is indexed from 1, so mode index 0 lands
                 // on output 1 and index 49 on output 50; dropping the +1 would shift every name
                 // down one slot.
-                AVAILABLEMODE_StringOutput [ (int)(IDX + 1)]  .UpdateValue ( TEMP  ) ; 
+                AVAILABLEMODE_StringOutput [ IDX + 1]  .UpdateValue ( TEMP  ) ; 
                 } 
             
             
@@ -232,7 +232,7 @@ public void ONCOMMANDENUM (  ushort ENUM )
             
             
             __context__.SourceCodeLine = 138;
-            COMMANDRESULT_FB__POUND___AnalogOutput  .Value = (ushort) ( ENUM ) ; 
+            COMMANDRESULT_FB__POUND___AnalogOutput  .Value = ENUM ; 
             
             
         }
@@ -271,7 +271,7 @@ public override object FunctionMain (  object __obj__ )
             __context__.SourceCodeLine = 158;
             // The parameters are narrowed to ushort; these are the device and endpoint the cluster
             // binds to.
-            G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ), (ushort)( ENDPOINTID  .Value ) ) ; 
+            G_CLUSTER . Initialise ( DEVICEID  .Value, ENDPOINTID  .Value ) ; 
             
             
         }
