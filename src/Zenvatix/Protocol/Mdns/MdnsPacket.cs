@@ -320,10 +320,10 @@ namespace Zenvatix.Protocol.Mdns
             UInt16 labelOutLength = 0;
 
             ReadName(buffer, ref offset, labelOut, ref labelOutLength);
-            var labelOutLen = new byte[labelOutLength];
-            Array.Copy(labelOut, labelOutLen, labelOutLength);
+            var label = new byte[labelOutLength];
+            Array.Copy(labelOut, label, labelOutLength);
 
-            ResourceRecord resourceRecord = new ResourceRecord(labelOutLen);
+            ResourceRecord resourceRecord = new ResourceRecord(label);
 
             UInt16 type = ReadUInt16(buffer, ref offset);
             // Type and class are read only to move past them; the question keeps just its name.
@@ -341,8 +341,8 @@ namespace Zenvatix.Protocol.Mdns
                 byte[] labelOut = new byte[512];
                 UInt16 labelOutLength = 0;
                 ReadName(buffer, ref offset, labelOut, ref labelOutLength);
-                byte[] labelOutLen = new byte[labelOutLength];
-                Array.Copy(labelOut, labelOutLen, labelOutLength);
+                byte[] label = new byte[labelOutLength];
+                Array.Copy(labelOut, label, labelOutLength);
                 
 
                 ResourceRecordType type = (ResourceRecordType)ReadUInt16(buffer, ref offset);
@@ -359,27 +359,27 @@ namespace Zenvatix.Protocol.Mdns
                     case ResourceRecordType.A:
                         byte[] adrOut = new byte[4];
                         Array.Copy(buffer, offset, adrOut, 0, 4);
-                        resourceRecord = new ResourceRecordA(labelOutLen, adrOut);
+                        resourceRecord = new ResourceRecordA(label, adrOut);
                         offset += 4;
                         break;
                     case ResourceRecordType.AAAA:
                         byte[] ip6AdrOut = new byte[ADDRESS_LENGTH];
                         Array.Copy(buffer, offset, ip6AdrOut, 0, ADDRESS_LENGTH);
-                        resourceRecord = new ResourceRecordAaaa(labelOutLen, ip6AdrOut);
+                        resourceRecord = new ResourceRecordAaaa(label, ip6AdrOut);
                         offset += ADDRESS_LENGTH;
                         break;
                     case ResourceRecordType.PTR:
-                        resourceRecord = new ResourceRecordPtr(labelOutLen, null);
+                        resourceRecord = new ResourceRecordPtr(label, null);
                         byte[] lblOut = new byte[512];
                         UInt16 lblOutLen = 0;
                         ReadName(buffer, ref offset, lblOut, ref lblOutLen);
-                        byte[] lblOutLn = new byte[lblOutLen];
-                        Array.Copy(lblOut, lblOutLn, lblOutLen);
-                        ((ResourceRecordPtr)resourceRecord).PtrLabel = lblOutLn;
+                        byte[] ptrLabel = new byte[lblOutLen];
+                        Array.Copy(lblOut, ptrLabel, lblOutLen);
+                        ((ResourceRecordPtr)resourceRecord).PtrLabel = ptrLabel;
                         break;
                     case ResourceRecordType.TXT:
                         UInt16 rLen = 0;
-                        resourceRecord = new ResourceRecordTxt(labelOutLen);
+                        resourceRecord = new ResourceRecordTxt(label);
                         // Each string is a length byte plus data, so it uses rdLen + 1 bytes of
                         // RDLENGTH.
                         while(rLen < len)
@@ -406,19 +406,19 @@ namespace Zenvatix.Protocol.Mdns
                         byte[] tgtOut = new byte[512];
                         UInt16 tgtLen = 0;
                         ReadName(buffer, ref offset, tgtOut, ref tgtLen);
-                        byte[] tgtOutLen = new byte[tgtLen];
-                        Array.Copy(tgtOut, tgtOutLen, tgtLen);
-                        resourceRecord = new ResourceRecordSrv(labelOutLen, port, tgtOutLen);
+                        byte[] target = new byte[tgtLen];
+                        Array.Copy(tgtOut, target, tgtLen);
+                        resourceRecord = new ResourceRecordSrv(label, port, target);
                         ((ResourceRecordSrv)resourceRecord).Priority = priority;
                         ((ResourceRecordSrv)resourceRecord).Weight = weight;
                         break;
                     case ResourceRecordType.NSEC:
-                        resourceRecord = new ResourceRecordNsec(labelOutLen, null);
+                        resourceRecord = new ResourceRecordNsec(label, null);
                         byte[] nsecOut = new byte[512];
                         UInt16 nsecLen = 0;
                         ReadName(buffer, ref offset, nsecOut, ref nsecLen);
-                        byte[] nsecOutLen = new byte[nsecLen];
-                        Array.Copy(nsecOut, nsecOutLen, nsecLen);
+                        byte[] nsecName = new byte[nsecLen];
+                        Array.Copy(nsecOut, nsecName, nsecLen);
                         // Window number, read only to move past it.
                         _ = buffer[offset++];
                         var bitMapLen = buffer[offset++];

@@ -47,9 +47,9 @@ namespace Zenvatix.Protocol.Mdns
             Initialise(iface);
         }
         
-        private void Initialise(NetworkInterface face)
+        private void Initialise(NetworkInterface iface)
         {
-            _nic = face;
+            _nic = iface;
 
             foreach (var service in _services)
             {
@@ -158,7 +158,7 @@ namespace Zenvatix.Protocol.Mdns
             }
         }
 
-        private void OnPollTimerExpired(object sender, ElapsedEventArgs timerObj)
+        private void OnPollTimerExpired(object sender, ElapsedEventArgs e)
         {
             // Serialises timer-driven sends with each other; direct calls to Discover do not take
             // this lock.
