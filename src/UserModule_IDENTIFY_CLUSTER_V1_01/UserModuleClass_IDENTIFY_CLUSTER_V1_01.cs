@@ -51,7 +51,7 @@ namespace UserModule_IDENTIFY_CLUSTER_V1_01
                     // arrives later through ONCOMMANDENUM and ONCOMMANDRESULT. The identify time
                     // is read at the moment of the push, so the analog input must already hold its
                     // value.
-                    G_CLUSTER.  IdentifyCommandAsync ( (ushort)( IDENTIFYTIME__POUND__  .UshortValue )) ; 
+                    G_CLUSTER.  IdentifyCommandAsync ( IDENTIFYTIME__POUND__  .UshortValue) ; 
                     }
                 
                 
@@ -75,7 +75,7 @@ namespace UserModule_IDENTIFY_CLUSTER_V1_01
                 // Same pattern as IDENTIFY: fire and forget, with the result coming back through
                 // the command feedback delegates. The effect id is sampled from the analog input
                 // at push time.
-                G_CLUSTER.  TriggerEffectCommandAsync ( (ushort)( EFFECTID__POUND__  .UshortValue )) ; 
+                G_CLUSTER.  TriggerEffectCommandAsync ( EFFECTID__POUND__  .UshortValue) ; 
                 }
             
             
@@ -97,7 +97,7 @@ public void ONIDENTIFYTIME ( ushort IDENTIFYTIME )
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 110;
-        IDENTIFYTIME_FB__POUND__  .Value = (ushort) (IDENTIFYTIME) ; 
+        IDENTIFYTIME_FB__POUND__  .Value = IDENTIFYTIME ; 
         
         }
         
@@ -111,7 +111,7 @@ public void ONIDENTIFYTYPE ( ushort IDENTIFYTYPE )
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 115;
-        IDENTIFYTYPE_FB__POUND__  .Value = (ushort) (IDENTIFYTYPE) ; 
+        IDENTIFYTYPE_FB__POUND__  .Value = IDENTIFYTYPE ; 
         
         }
         
@@ -149,7 +149,7 @@ public void ONCOMMANDENUM ( ushort ENUM )
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 125;
-        COMMANDRESULT_FB__POUND__  .Value = (ushort) (ENUM) ; 
+        COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
         
         }
         
@@ -175,7 +175,7 @@ private void FUNCTIONMAIN (  SplusExecutionContext __context__ )
     __context__.SourceCodeLine = 143;
     // Binds this cluster instance to one device and endpoint, both taken from the fixed module
     // parameters. Changing them needs a program reload, not a signal change.
-    G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ), (ushort)( ENDPOINTID  .Value )) ; 
+    G_CLUSTER . Initialise ( DEVICEID  .Value, ENDPOINTID  .Value) ; 
     
     }
     
