@@ -78,7 +78,7 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 103;
-                CURRENTLEVEL_FB__POUND__  .Value = (ushort) ( CURRENTLEVEL ) ; 
+                CURRENTLEVEL_FB__POUND__  .Value = CURRENTLEVEL ; 
                 
             }
             finally { ObjectFinallyHandler(); }
@@ -90,7 +90,7 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 108;
-                REMAININGTIME_FB__POUND__  .Value = (ushort) ( REMAININGTIME ) ; 
+                REMAININGTIME_FB__POUND__  .Value = REMAININGTIME ; 
                 
             }
             finally { ObjectFinallyHandler(); }
@@ -102,7 +102,7 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 113;
-                MINLEVEL_FB__POUND__  .Value = (ushort) ( MINLEVEL ) ; 
+                MINLEVEL_FB__POUND__  .Value = MINLEVEL ; 
                 
             }
             finally { ObjectFinallyHandler(); }
@@ -114,7 +114,7 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 118;
-                MAXLEVEL_FB__POUND__  .Value = (ushort) ( MAXLEVEL ) ; 
+                MAXLEVEL_FB__POUND__  .Value = MAXLEVEL ; 
                 
             }
             finally { ObjectFinallyHandler(); }
@@ -142,7 +142,7 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 128;
-                COMMANDRESULT_FB__POUND__  .Value = (ushort) ( ENUM ) ; 
+                COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
                 
             }
             finally { ObjectFinallyHandler(); }
@@ -164,7 +164,7 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
                 // MOVEWITHONOFF is passed as 0 or 1, choosing whether the move also switches the
                 // endpoint on or off. The call is asynchronous, so success or failure arrives
                 // later through ONCOMMANDRESULT and ONCOMMANDENUM, not here.
-                G_CLUSTER . MoveToLevelCommandAsync ( (ushort)( LEVEL__POUND__  .UshortValue ) , (ushort)( TRANSITIONTIME__POUND__  .UshortValue ) , (ushort)( MOVEWITHONOFF  .Value ) ) ; 
+                G_CLUSTER . MoveToLevelCommandAsync ( LEVEL__POUND__  .UshortValue , TRANSITIONTIME__POUND__  .UshortValue , MOVEWITHONOFF  .Value ) ; 
                 
                 
             }
@@ -202,10 +202,9 @@ namespace UserModule_LEVEL_CONTROL_CLUSTER_V1_01
                 // hold their configured values.
                 WaitForInitializationComplete ( ) ; 
                 __context__.SourceCodeLine = 148;
-                // Binds this cluster instance to one Matter device and endpoint; both parameters
-                // are narrowed to ushort, so each instance of the module drives exactly one
-                // endpoint.
-                G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ) , (ushort)( ENDPOINTID  .Value ) ) ; 
+                // Binds this cluster instance to one Matter device and endpoint, so each instance
+                // of the module drives exactly one endpoint.
+                G_CLUSTER . Initialise ( DEVICEID  .Value , ENDPOINTID  .Value ) ; 
                 
                 
             }
