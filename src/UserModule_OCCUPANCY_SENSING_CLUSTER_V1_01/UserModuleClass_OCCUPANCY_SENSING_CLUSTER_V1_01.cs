@@ -43,7 +43,7 @@ namespace UserModule_OCCUPANCY_SENSING_CLUSTER_V1_01
                 __context__.SourceCodeLine = 93;
                 // Any nonzero value drives the digital output high, so the cluster may report
                 // occupancy as 0 or 1 without extra mapping.
-                OCCUPIED_FB.Value = (int) ( OCCUPIED ) ; 
+                OCCUPIED_FB.Value = OCCUPIED ; 
             }
             finally { ObjectFinallyHandler(); }
         }
@@ -56,7 +56,7 @@ namespace UserModule_OCCUPANCY_SENSING_CLUSTER_V1_01
             __context__.SourceCodeLine = 98;
             // The sensor type is passed to the analog output unchanged, with no range check or
             // translation in this module.
-            OCCUPANCYSENSORTYPE_FB__POUND__.Value = (ushort) ( SENSORTYPE ) ; 
+            OCCUPANCYSENSORTYPE_FB__POUND__.Value = SENSORTYPE ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -69,7 +69,7 @@ namespace UserModule_OCCUPANCY_SENSING_CLUSTER_V1_01
             __context__.SourceCodeLine = 103;
             // Hold time is a ushort, so the output covers 0 to 65535 in whatever unit the cluster
             // reports.
-            HOLDTIME_FB__POUND__.Value = (ushort) ( HOLDTIME ) ; 
+            HOLDTIME_FB__POUND__.Value = HOLDTIME ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -94,7 +94,7 @@ namespace UserModule_OCCUPANCY_SENSING_CLUSTER_V1_01
             // that are only dependable once the module's initialization is complete.
             WaitForInitializationComplete ( ) ; 
             __context__.SourceCodeLine = 119;
-            G_CLUSTER . Initialise ( (ushort)( DEVICEID.Value ), (ushort)( ENDPOINTID.Value ) ) ; 
+            G_CLUSTER . Initialise ( DEVICEID.Value, ENDPOINTID.Value ) ; 
             
             
         }
