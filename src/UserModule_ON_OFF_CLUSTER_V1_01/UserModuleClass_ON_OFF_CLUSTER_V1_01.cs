@@ -171,7 +171,7 @@ namespace UserModule_ON_OFF_CLUSTER_V1_01
                 // Both analog values are read when the push happens, so set the effect identifier
                 // and variant before pulsing OFFWITHEFFECT. A value changed later applies only to
                 // the next push.
-                G_CLUSTER . OffWithEffectCommandAsync ( (ushort)( ONOFFEFFECTIDENTIFIER__POUND__  .UshortValue ) , (ushort)( EFFECTVARIANT__POUND__  .UshortValue ) ) ; 
+                G_CLUSTER . OffWithEffectCommandAsync ( ONOFFEFFECTIDENTIFIER__POUND__  .UshortValue , EFFECTVARIANT__POUND__  .UshortValue ) ; 
             
             
         }
@@ -252,7 +252,7 @@ object ONWITHTIMEDOFF_OnPush_5 ( Object __EventInfo__ )
             // ONTIME and OFFWAITTIME are likewise read at push time, so they must be set before
             // ONWITHTIMEDOFF goes high. If an input was never driven, its current value is sent,
             // which may be zero.
-            G_CLUSTER . OnWithTimedOffCommandAsync ( (ushort)( ONTIME__POUND__  .UshortValue ) , (ushort)( OFFWAITTIME__POUND__  .UshortValue ) ) ; 
+            G_CLUSTER . OnWithTimedOffCommandAsync ( ONTIME__POUND__  .UshortValue , OFFWAITTIME__POUND__  .UshortValue ) ; 
         
         
     }
@@ -283,7 +283,7 @@ public void ONONOFF ( ushort ONOFF )
         __context__.SourceCodeLine = 131;
         // A digital output takes any non-zero value as high, so the reported state does not need
         // to be exactly 1.
-        ONOFF_FB  .Value = (ushort) ( ONOFF ) ; 
+        ONOFF_FB  .Value = ONOFF ; 
         
         
     }
@@ -306,7 +306,7 @@ public void ONGLOBALSCENESCONTROL ( ushort GLOBALSCENESCONTROL )
         
         
         __context__.SourceCodeLine = 136;
-        GLOBALSCENESCONTROL_FB  .Value = (ushort) ( GLOBALSCENESCONTROL ) ; 
+        GLOBALSCENESCONTROL_FB  .Value = GLOBALSCENESCONTROL ; 
         
         
     }
@@ -328,7 +328,7 @@ public void ONONTIME ( ushort ONTIME )
         
         
         __context__.SourceCodeLine = 141;
-        ONTIME_FB__POUND__  .Value = (ushort) ( ONTIME ) ; 
+        ONTIME_FB__POUND__  .Value = ONTIME ; 
         
         
     }
@@ -350,7 +350,7 @@ public void ONOFFWAITTIME ( ushort OFFWAITTIME )
         
         
         __context__.SourceCodeLine = 146;
-        OFFWAITTIME_FB__POUND__  .Value = (ushort) ( OFFWAITTIME ) ; 
+        OFFWAITTIME_FB__POUND__  .Value = OFFWAITTIME ; 
         
         
     }
@@ -373,7 +373,7 @@ public void ONSTARTUPONOFF ( ushort STARTUPONOFF )
         
         
         __context__.SourceCodeLine = 151;
-        STARTUPONOFF_FB__POUND__  .Value = (ushort) ( STARTUPONOFF ) ; 
+        STARTUPONOFF_FB__POUND__  .Value = STARTUPONOFF ; 
         
         
     }
@@ -418,7 +418,7 @@ public void ONCOMMANDENUM ( ushort ENUM )
         
         
         __context__.SourceCodeLine = 161;
-        COMMANDRESULT_FB__POUND__  .Value = (ushort) ( ENUM ) ; 
+        COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
         
         
     }
@@ -437,24 +437,23 @@ public override object FunctionMain (  object __obj__ )
         
         
         __context__.SourceCodeLine = 173;
-        // The casts bind the handlers below to the library's delegate types, so each handler must
-        // keep the delegate's signature: one ushort, or one SimplSharpString for the command
-        // result.
-        G_CLUSTER . OnOffDisplay = (Zenvatix.SimplSharp.Matter.IntDisplayDelegate)ONONOFF; 
+        // Each handler below must keep its delegate's signature: one ushort, or one
+        // SimplSharpString for the command result.
+        G_CLUSTER . OnOffDisplay = new Zenvatix.SimplSharp.Matter.IntDisplayDelegate( ONONOFF ) ; 
         __context__.SourceCodeLine = 174;
-        G_CLUSTER . GlobalSceneControlDisplay = (Zenvatix.SimplSharp.Matter.IntDisplayDelegate)ONGLOBALSCENESCONTROL; 
+        G_CLUSTER . GlobalSceneControlDisplay = new Zenvatix.SimplSharp.Matter.IntDisplayDelegate( ONGLOBALSCENESCONTROL ) ; 
         __context__.SourceCodeLine = 175;
-        G_CLUSTER . OnTimeDisplay = (Zenvatix.SimplSharp.Matter.IntDisplayDelegate)ONONTIME; 
+        G_CLUSTER . OnTimeDisplay = new Zenvatix.SimplSharp.Matter.IntDisplayDelegate( ONONTIME ) ; 
         __context__.SourceCodeLine = 176;
-        G_CLUSTER . OffWaitTimeDisplay = (Zenvatix.SimplSharp.Matter.IntDisplayDelegate)ONOFFWAITTIME; 
+        G_CLUSTER . OffWaitTimeDisplay = new Zenvatix.SimplSharp.Matter.IntDisplayDelegate( ONOFFWAITTIME ) ; 
         __context__.SourceCodeLine = 177;
-        G_CLUSTER . StartUpOnOffDisplay = (Zenvatix.SimplSharp.Matter.IntDisplayDelegate)ONSTARTUPONOFF; 
-        // CommandResultDisplay and CommandEnumDisplay are set through the ASimplCluster base type,
-        // and the delegates above through SimplOnOffCluster.
+        G_CLUSTER . StartUpOnOffDisplay = new Zenvatix.SimplSharp.Matter.IntDisplayDelegate( ONSTARTUPONOFF ) ; 
+        // CommandResultDisplay and CommandEnumDisplay belong to the ASimplCluster base type, the
+        // delegates above to SimplOnOffCluster.
         __context__.SourceCodeLine = 179;
-        ( (Zenvatix.SimplSharp.Matter.ASimplCluster)G_CLUSTER ).CommandResultDisplay = (Zenvatix.SimplSharp.Matter.StringDisplayDelegate)ONCOMMANDRESULT; 
+        G_CLUSTER . CommandResultDisplay = new Zenvatix.SimplSharp.Matter.StringDisplayDelegate( ONCOMMANDRESULT ) ; 
         __context__.SourceCodeLine = 180;
-        ( (Zenvatix.SimplSharp.Matter.ASimplCluster)G_CLUSTER ).CommandEnumDisplay = (Zenvatix.SimplSharp.Matter.IntDisplayDelegate)ONCOMMANDENUM; 
+        G_CLUSTER . CommandEnumDisplay = new Zenvatix.SimplSharp.Matter.IntDisplayDelegate( ONCOMMANDENUM ) ; 
         // Every display delegate is assigned before this wait and before Initialise, so values the
         // cluster reports as it connects reach the outputs instead of being lost.
         __context__.SourceCodeLine = 182;
@@ -462,7 +461,7 @@ public override object FunctionMain (  object __obj__ )
         // Initialise runs once, after WaitForInitializationComplete, so DEVICEID and ENDPOINTID
         // hold their configured values and are not read early.
         __context__.SourceCodeLine = 183;
-        ( (Zenvatix.SimplSharp.Matter.ASimplCluster)G_CLUSTER ).Initialise ( (ushort)( DEVICEID.Value) , (ushort)( ENDPOINTID.Value) ) ; 
+        G_CLUSTER . Initialise ( DEVICEID.Value , ENDPOINTID.Value ) ; 
         
         
     }
