@@ -55,7 +55,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 
                 __context__.SourceCodeLine = 96;
-                STATUS_FB__POUND__  .Value = (ushort) ( STATUS ) ; 
+                STATUS_FB__POUND__  .Value = STATUS ; 
             }
             finally { ObjectFinallyHandler(); }
         }
@@ -70,7 +70,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 101;
-            BATPERCENTREMAINING_FB__POUND__  .Value = (ushort) ( BATPERCENTREMAINING ) ; 
+            BATPERCENTREMAINING_FB__POUND__  .Value = BATPERCENTREMAINING ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -85,7 +85,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 106;
-            BATTIMEREMAINING_FB__POUND__  .Value = (ushort) ( BATTIMEREMAINING ) ; 
+            BATTIMEREMAINING_FB__POUND__  .Value = BATTIMEREMAINING ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -100,7 +100,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 111;
-            BATCHARGELEVEL_FB__POUND__  .Value = (ushort) ( BATCHARGELEVEL ) ; 
+            BATCHARGELEVEL_FB__POUND__  .Value = BATCHARGELEVEL ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -116,7 +116,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 116;
-            BATPRESENT_FB__POUND__  .Value = (ushort) ( BATPRESENT ) ; 
+            BATPRESENT_FB__POUND__  .Value = BATPRESENT ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -131,7 +131,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 121;
-            BATCHARGESTATE_FB__POUND__  .Value = (ushort) ( BATCHARGESTATE ) ; 
+            BATCHARGESTATE_FB__POUND__  .Value = BATCHARGESTATE ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -146,7 +146,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 126;
-            BATTIMETOFULLCHARGE_FB__POUND__  .Value = (ushort) ( BATTIMETOFULLCHARGE ) ; 
+            BATTIMETOFULLCHARGE_FB__POUND__  .Value = BATTIMETOFULLCHARGE ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -161,7 +161,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             
             __context__.SourceCodeLine = 131;
-            BATCHARGINGCURRENT_FB__POUND__  .Value = (ushort) ( BATCHARGINGCURRENT ) ; 
+            BATCHARGINGCURRENT_FB__POUND__  .Value = BATCHARGINGCURRENT ; 
         }
         finally { ObjectFinallyHandler(); }
         }
@@ -203,7 +203,7 @@ namespace UserModule_POWER_SOURCE_CLUSTER_V1_01
             // Initialise runs only after every display delegate is assigned, so any value the
             // cluster reports during or right after initialisation already has an output to land
             // on.
-            G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ), (ushort)( ENDPOINTID  .Value )) ; 
+            G_CLUSTER . Initialise ( DEVICEID  .Value, ENDPOINTID  .Value) ; 
             
         }
         catch(Exception e) { ObjectCatchHandler(e); }
