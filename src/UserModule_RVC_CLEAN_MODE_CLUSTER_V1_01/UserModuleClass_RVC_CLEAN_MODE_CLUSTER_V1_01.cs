@@ -66,7 +66,7 @@ namespace UserModule_RVC_CLEAN_MODE_CLUSTER_V1_01
         {
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 106;
-            CURRENTMODE_FB__POUND__  .Value = (ushort) ( CURRENTMODE ) ; 
+            CURRENTMODE_FB__POUND__  .Value = CURRENTMODE ; 
             
         }
         
@@ -80,7 +80,7 @@ namespace UserModule_RVC_CLEAN_MODE_CLUSTER_V1_01
         {
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 111;
-            STARTUPMODE_FB__POUND__  .Value = (ushort) ( STARTUPMODE ) ; 
+            STARTUPMODE_FB__POUND__  .Value = STARTUPMODE ; 
             
         }
         
@@ -94,7 +94,7 @@ namespace UserModule_RVC_CLEAN_MODE_CLUSTER_V1_01
         {
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 116;
-            ONMODE_FB__POUND__  .Value = (ushort) ( ONMODE ) ; 
+            ONMODE_FB__POUND__  .Value = ONMODE ; 
             
         }
         
@@ -165,7 +165,7 @@ namespace UserModule_RVC_CLEAN_MODE_CLUSTER_V1_01
         {
             SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
             __context__.SourceCodeLine = 136;
-            COMMANDRESULT_FB__POUND__  .Value = (ushort) ( ENUM ) ; 
+            COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
             
         }
         
