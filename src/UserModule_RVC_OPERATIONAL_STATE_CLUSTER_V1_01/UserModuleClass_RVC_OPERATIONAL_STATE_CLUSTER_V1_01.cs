@@ -54,7 +54,7 @@ namespace UserModule_RVC_OPERATIONAL_STATE_CLUSTER_V1_01
                 // SourceCodeLine records which S+ source line is running, for the framework's
                 // error reporting.
                 __context__.SourceCodeLine = 98;
-                ((ASimplOperationalStateCluster)G_CLUSTER).PauseAsync( ) ; 
+                G_CLUSTER.PauseAsync( ) ; 
                 
             }
             catch(Exception e) { ObjectCatchHandler(e); }
@@ -72,7 +72,7 @@ namespace UserModule_RVC_OPERATIONAL_STATE_CLUSTER_V1_01
             SplusExecutionContext __context__ = SplusThreadStartCode(__EventInfo__);
             
             __context__.SourceCodeLine = 103;
-            ((ASimplOperationalStateCluster)G_CLUSTER).StopAsync( ) ; 
+            G_CLUSTER.StopAsync( ) ; 
             
         }
         catch(Exception e) { ObjectCatchHandler(e); }
@@ -90,7 +90,7 @@ private object START_OnPush_2(object __EventInfo__)
         SplusExecutionContext __context__ = SplusThreadStartCode(__EventInfo__);
         
         __context__.SourceCodeLine = 108;
-        ((ASimplOperationalStateCluster)G_CLUSTER).StartAsync( ) ; 
+        G_CLUSTER.StartAsync( ) ; 
         
     }
     catch(Exception e) { ObjectCatchHandler(e); }
@@ -109,7 +109,7 @@ private object RESUME_OnPush_3(object __EventInfo__)
         SplusExecutionContext __context__ = SplusThreadStartCode(__EventInfo__);
         
         __context__.SourceCodeLine = 113;
-        ((ASimplOperationalStateCluster)G_CLUSTER).ResumeAsync( ) ; 
+        G_CLUSTER.ResumeAsync( ) ; 
         
     }
     catch(Exception e) { ObjectCatchHandler(e); }
@@ -128,7 +128,6 @@ private object GOHOME_OnPush_4(object __EventInfo__)
         SplusExecutionContext __context__ = SplusThreadStartCode(__EventInfo__);
         
         __context__.SourceCodeLine = 118;
-        // Called on G_CLUSTER directly, with no base-type cast like the other commands.
         G_CLUSTER . GoHomeAsync ( ) ; 
         
     }
@@ -181,7 +180,7 @@ public void ONCURRENTPHASE ( SimplSharpString CURRENTPHASE )
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 133;
-        ((CrestronString)CURRENTPHASE_FB__DOLLAR__).UpdateValue( CURRENTPHASE .ToString()) ; 
+        CURRENTPHASE_FB__DOLLAR__.UpdateValue( CURRENTPHASE .ToString()) ; 
         
     }
     finally { ObjectFinallyHandler(); }
@@ -194,7 +193,7 @@ public void ONCOMMANDRESULT ( SimplSharpString RESULTMESSAGE )
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         
         __context__.SourceCodeLine = 138;
-        ((CrestronString)COMMANDRESULT_FB__DOLLAR__).UpdateValue( RESULTMESSAGE .ToString()) ; 
+        COMMANDRESULT_FB__DOLLAR__.UpdateValue( RESULTMESSAGE .ToString()) ; 
         
     }
     finally { ObjectFinallyHandler(); }
@@ -227,23 +226,23 @@ public override object FunctionMain (  object __obj__ )
         SplusExecutionContext __context__ = SplusFunctionMainStartCode();
         
         __context__.SourceCodeLine = 154;
-        ((ASimplOperationalStateCluster)G_CLUSTER).OperationalStateDisplay = new IntDisplayDelegate( ONOPERATIONALSTATE ) ; 
+        G_CLUSTER.OperationalStateDisplay = new IntDisplayDelegate( ONOPERATIONALSTATE ) ; 
         __context__.SourceCodeLine = 155;
-        ((ASimplOperationalStateCluster)G_CLUSTER).CurrentPhaseDisplay = new StringDisplayDelegate( ONCURRENTPHASE ) ; 
+        G_CLUSTER.CurrentPhaseDisplay = new StringDisplayDelegate( ONCURRENTPHASE ) ; 
         __context__.SourceCodeLine = 156;
-        ((ASimplOperationalStateCluster)G_CLUSTER).OperationalErrorDisplay = new IntDisplayDelegate( ONOPERATIONALERROR ) ; 
+        G_CLUSTER.OperationalErrorDisplay = new IntDisplayDelegate( ONOPERATIONALERROR ) ; 
         // CommandResultDisplay and CommandEnumDisplay are set through ASimplCluster, while the
         // state, phase and error delegates are set through ASimplOperationalStateCluster.
         __context__.SourceCodeLine = 158;
-        ((ASimplCluster)G_CLUSTER).CommandResultDisplay = new StringDisplayDelegate( ONCOMMANDRESULT ) ; 
+        G_CLUSTER.CommandResultDisplay = new StringDisplayDelegate( ONCOMMANDRESULT ) ; 
         __context__.SourceCodeLine = 159;
-        ((ASimplCluster)G_CLUSTER).CommandEnumDisplay = new IntDisplayDelegate( ONCOMMANDENUM ) ; 
+        G_CLUSTER.CommandEnumDisplay = new IntDisplayDelegate( ONCOMMANDENUM ) ; 
         __context__.SourceCodeLine = 161;
         // Initialise reads DEVICEID and ENDPOINTID, so it has to wait until parameter values have
         // been loaded.
         WaitForInitializationComplete ( ) ; 
         __context__.SourceCodeLine = 162;
-        ((ASimplCluster)G_CLUSTER). Initialise( (ushort)( DEVICEID .Value ), (ushort)( ENDPOINTID .Value )) ; 
+        G_CLUSTER. Initialise( DEVICEID .Value, ENDPOINTID .Value) ; 
         
     }
     catch(Exception __Exception__) { ObjectCatchHandler(__Exception__); }
