@@ -113,7 +113,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 __context__.SourceCodeLine = 110;
                 // Skip, add and remove all act on whatever value AREA# holds when the button is
                 // pushed, so set the area number before pulsing the input.
-                G_CLUSTER . SkipAreaAsync ( (ushort)( AREA__POUND__  .UshortValue )) ; 
+                G_CLUSTER . SkipAreaAsync ( AREA__POUND__  .UshortValue) ; 
 
             }
             catch(Exception e) { ObjectCatchHandler(e); }
@@ -131,7 +131,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 __context__.SourceCodeLine = 115;
                 // Add and remove only change the selection list, and nothing is sent until
                 // SELECTAREAS is pushed.
-                G_CLUSTER . AddArea ( (ushort)( AREA__POUND__  .UshortValue )) ; 
+                G_CLUSTER . AddArea ( AREA__POUND__  .UshortValue) ; 
 
             }
             catch(Exception e) { ObjectCatchHandler(e); }
@@ -147,7 +147,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 SplusExecutionContext __context__ = SplusThreadStartCode(__SignalEventArg__);
 
                 __context__.SourceCodeLine = 120;
-                G_CLUSTER . RemoveArea ( (ushort)( AREA__POUND__  .UshortValue )) ; 
+                G_CLUSTER . RemoveArea ( AREA__POUND__  .UshortValue) ; 
 
             }
             catch(Exception e) { ObjectCatchHandler(e); }
@@ -183,7 +183,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
 
                 __context__.SourceCodeLine = 130;
-                CURRENTAREA_FB__POUND__  . Value = (ushort) ( CURRENTAREA ) ; 
+                CURRENTAREA_FB__POUND__  . Value = CURRENTAREA ; 
 
             }
             finally { ObjectFinallyHandler(); }
@@ -198,7 +198,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 __context__.SourceCodeLine = 135;
                 // The output is 16 bits wide, so the time reported here is only what fits in a
                 // ushort.
-                ESTIMATEDENDTIME_FB__POUND__  . Value = (ushort) ( ESTIMATEDENDTIME ) ; 
+                ESTIMATEDENDTIME_FB__POUND__  . Value = ESTIMATEDENDTIME ; 
 
             }
             finally { ObjectFinallyHandler(); }
@@ -226,9 +226,9 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                     __context__.SourceCodeLine = 143;
                     __SPLS_TMPVAR__QUICKAREA_1__  .UpdateValue ( DESC  .ToString() ) ; 
                     __context__.SourceCodeLine = 144;
-                    (AREANAME[ (IDX + 1) ]  as Crestron.Logos.SplusObjects.StringOutput)  .UpdateValue( __SPLS_TMPVAR__QUICKAREA_1__ ) ; 
+                    AREANAME[ (IDX + 1) ]  .UpdateValue( __SPLS_TMPVAR__QUICKAREA_1__ ) ; 
                     __context__.SourceCodeLine = 145;
-                    (AREAID[ (IDX + 1) ]  as Crestron.Logos.SplusObjects.AnalogOutput)  . Value = (ushort) ( ID ) ; 
+                    AREAID[ (IDX + 1) ]  . Value = ID ; 
                     } 
                 
                 
@@ -259,7 +259,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
 
                 __context__.SourceCodeLine = 156;
-                COMMANDRESULT_FB__POUND__  . Value = (ushort) ( ENUM ) ; 
+                COMMANDRESULT_FB__POUND__  . Value = ENUM ; 
 
             }
             finally { ObjectFinallyHandler(); }
@@ -290,7 +290,7 @@ namespace UserModule_SERVICE_AREA_CLUSTER_V1_01
                 __context__.SourceCodeLine = 175;
                 // The device and endpoint IDs are fixed parameters, so the cluster binds to one
                 // endpoint for the life of the program.
-                G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value) , (ushort)( ENDPOINTID  .Value) ) ; 
+                G_CLUSTER . Initialise ( DEVICEID  .Value , ENDPOINTID  .Value ) ; 
 
             }
             catch (Exception e) { ObjectCatchHandler(e); }
