@@ -98,7 +98,7 @@ namespace UserModule_THERMOSTAT_CLUSTER_V1_01
         __context__.SourceCodeLine = 105;
         // The value is passed through unchanged, so the output carries whatever scale and units
         // the cluster supplies.
-        LOCALTEMPERATURE_FB__POUND__  .Value = (ushort) ( LOCALTEMP ) ; 
+        LOCALTEMPERATURE_FB__POUND__  .Value = LOCALTEMP ; 
         
         
         }
@@ -113,7 +113,7 @@ public void ONOUTDOORTEMPERATURE ( ushort OUTDOORTEMP )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 110;
-        OUTDOORTEMPERATURE_FB__POUND__  .Value = (ushort) ( OUTDOORTEMP ) ; 
+        OUTDOORTEMPERATURE_FB__POUND__  .Value = OUTDOORTEMP ; 
         
         
         }
@@ -128,7 +128,7 @@ public void ONABSMINHEATSETPOINTLIMIT ( ushort ABSMINHEATSETPOINTLIMIT )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 115;
-        ABSMINHEATSETPOINTLIMIT_FB__POUND__  .Value = (ushort) ( ABSMINHEATSETPOINTLIMIT ) ; 
+        ABSMINHEATSETPOINTLIMIT_FB__POUND__  .Value = ABSMINHEATSETPOINTLIMIT ; 
         
         
         }
@@ -143,7 +143,7 @@ public void ONABSMAXHEATSETPOINTLIMIT ( ushort ABSMAXHEATSETPOINTLIMIT )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 120;
-        ABSMAXHEATSETPOINTLIMIT_FB__POUND__  .Value = (ushort) ( ABSMAXHEATSETPOINTLIMIT ) ; 
+        ABSMAXHEATSETPOINTLIMIT_FB__POUND__  .Value = ABSMAXHEATSETPOINTLIMIT ; 
         
         
         }
@@ -158,7 +158,7 @@ public void ONABSMINCOOLSETPOINTLIMIT ( ushort ABSMINCOOLSETPOINTLIMIT )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 125;
-        ABSMINCOOLSETPOINTLIMIT_FB__POUND__  .Value = (ushort) ( ABSMINCOOLSETPOINTLIMIT ) ; 
+        ABSMINCOOLSETPOINTLIMIT_FB__POUND__  .Value = ABSMINCOOLSETPOINTLIMIT ; 
         
         
         }
@@ -173,7 +173,7 @@ public void ONABSMAXCOOLSETPOINTLIMIT ( ushort ABSMAXCOOLSETPOINTLIMIT )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 130;
-        ABSMAXCOOLSETPOINTLIMIT_FB__POUND__  .Value = (ushort) ( ABSMAXCOOLSETPOINTLIMIT ) ; 
+        ABSMAXCOOLSETPOINTLIMIT_FB__POUND__  .Value = ABSMAXCOOLSETPOINTLIMIT ; 
         
         
         }
@@ -188,7 +188,7 @@ public void ONOCCUPIEDCOOLSETTINGPOINT ( ushort OCCUPIEDCOOLSETTINGPOINT )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 135;
-        OCCUPIEDCOOLSETTINGPOINT_FB__POUND__  .Value = (ushort) ( OCCUPIEDCOOLSETTINGPOINT ) ; 
+        OCCUPIEDCOOLSETTINGPOINT_FB__POUND__  .Value = OCCUPIEDCOOLSETTINGPOINT ; 
         
         
         }
@@ -203,7 +203,7 @@ public void ONOCCUPIEDHEATSETTINGPOINT ( ushort OCCUPIEDHEATSETTINGPOINT )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 140;
-        OCCUPIEDHEATSETTINGPOINT_FB__POUND__  .Value = (ushort) ( OCCUPIEDHEATSETTINGPOINT ) ; 
+        OCCUPIEDHEATSETTINGPOINT_FB__POUND__  .Value = OCCUPIEDHEATSETTINGPOINT ; 
         
         
         }
@@ -218,7 +218,7 @@ public void ONCONTROLSEQUENCEOFOPERATION ( ushort CONTROLSEQUENCEOFOPERATION )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 145;
-        CONTROLSEQUENCEOFOPERATION_FB__POUND__  .Value = (ushort) ( CONTROLSEQUENCEOFOPERATION ) ; 
+        CONTROLSEQUENCEOFOPERATION_FB__POUND__  .Value = CONTROLSEQUENCEOFOPERATION ; 
         
         
         }
@@ -233,7 +233,7 @@ public void ONSYSTEMMODE ( ushort SYSTEMMODE )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 150;
-        SYSTEMMODE_FB__POUND__  .Value = (ushort) ( SYSTEMMODE ) ; 
+        SYSTEMMODE_FB__POUND__  .Value = SYSTEMMODE ; 
         
         
         }
@@ -254,7 +254,7 @@ public void ONCOMMANDRESULT ( SimplSharpString RESULTMESSAGE )
         __context__.SourceCodeLine = 155;
         // The string is written whole on each call, so a new result always replaces the previous
         // message rather than appending to it.
-        COMMANDRESULT_FB__DOLLAR__  .UpdateValue ( ((object)(RESULTMESSAGE)).ToString() ) ; 
+        COMMANDRESULT_FB__DOLLAR__  .UpdateValue ( RESULTMESSAGE.ToString() ) ; 
         
         
         }
@@ -272,7 +272,7 @@ public void ONCOMMANDENUM ( ushort ENUM )
         {
         SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
         __context__.SourceCodeLine = 160;
-        COMMANDRESULT_FB__POUND__  .Value = (ushort) ( ENUM ) ; 
+        COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
         
         
         }
@@ -318,7 +318,7 @@ public override object FunctionMain (  object __obj__  )
         __context__.SourceCodeLine = 186;
         // DEVICEID and ENDPOINTID are read once, here, after initialization completes; changing
         // either parameter later has no effect until the program restarts.
-        G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ) , (ushort)( ENDPOINTID  .Value )) ; 
+        G_CLUSTER . Initialise ( DEVICEID  .Value , ENDPOINTID  .Value) ; 
         
         
     }
