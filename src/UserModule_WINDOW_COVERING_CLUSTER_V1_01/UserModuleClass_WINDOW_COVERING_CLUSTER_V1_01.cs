@@ -238,9 +238,8 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusThreadStartCode( eventParams );
                 __context__.SourceCodeLine = 121;
-                // UshortValue already spans 0 to 65535, so the cast changes nothing. Any range
-                // limit on lift positions is left to the cluster.
-                G_CLUSTER . GoToLiftCommandAsync ( (ushort)( LIFTVALUE__POUND__  .UshortValue )) ; 
+                // Any range limit on lift positions is left to the cluster.
+                G_CLUSTER . GoToLiftCommandAsync ( LIFTVALUE__POUND__  .UshortValue) ; 
                 
                 
             }
@@ -265,7 +264,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusThreadStartCode( eventParams );
                 __context__.SourceCodeLine = 126;
-                G_CLUSTER . GoToLiftPercentageCommandAsync ( (ushort)( LIFTPERCENTAGE__POUND__  .UshortValue )) ; 
+                G_CLUSTER . GoToLiftPercentageCommandAsync ( LIFTPERCENTAGE__POUND__  .UshortValue) ; 
                 
                 
             }
@@ -290,7 +289,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusThreadStartCode( eventParams );
                 __context__.SourceCodeLine = 131;
-                G_CLUSTER . GoToTiltCommandAsync ( (ushort)( TILTVALUE__POUND__  .UshortValue )) ; 
+                G_CLUSTER . GoToTiltCommandAsync ( TILTVALUE__POUND__  .UshortValue) ; 
                 
                 
             }
@@ -314,7 +313,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
             {
                 SplusExecutionContext __context__ = SplusThreadStartCode( eventParams );
                 __context__.SourceCodeLine = 136;
-                G_CLUSTER . GoToTiltPercentageCommandAsync ( (ushort)( TILTPERCENTAGE__POUND__  .UshortValue )) ; 
+                G_CLUSTER . GoToTiltPercentageCommandAsync ( TILTPERCENTAGE__POUND__  .UshortValue) ; 
                 
                 
             }
@@ -338,7 +337,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 __context__.SourceCodeLine = 141;
                 // The value is copied straight to the output without scaling or translation. The
                 // meaning of each number is defined by the cluster.
-                TYPE_FB__POUND__  .Value = (ushort) ( TYPE ) ; 
+                TYPE_FB__POUND__  .Value = TYPE ; 
                 
                 
                 }
@@ -356,7 +355,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 146;
-                CURRENTPOSITIONLIFT_FB__POUND__  .Value = (ushort) ( CURRENTPOSITIONLIFT ) ; 
+                CURRENTPOSITIONLIFT_FB__POUND__  .Value = CURRENTPOSITIONLIFT ; 
                 
                 
                 }
@@ -374,7 +373,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 151;
-                CURRENTPOSITIONTILT_FB__POUND__  .Value = (ushort) ( CURRENTPOSITIONTILT ) ; 
+                CURRENTPOSITIONTILT_FB__POUND__  .Value = CURRENTPOSITIONTILT ; 
                 
                 
                 }
@@ -392,7 +391,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 156;
-                CURRENTPOSITIONLIFTPERCENTAGE_FB__POUND__  .Value = (ushort) ( CURRENTPOSITIONLIFTPERCENTAGE ) ; 
+                CURRENTPOSITIONLIFTPERCENTAGE_FB__POUND__  .Value = CURRENTPOSITIONLIFTPERCENTAGE ; 
                 
                 
                 }
@@ -410,7 +409,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 161;
-                CURRENTPOSITIONTILTPERCENTAGE_FB__POUND__  .Value = (ushort) ( CURRENTPOSITIONTILTPERCENTAGE ) ; 
+                CURRENTPOSITIONTILTPERCENTAGE_FB__POUND__  .Value = CURRENTPOSITIONTILTPERCENTAGE ; 
                 
                 
                 }
@@ -428,7 +427,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 166;
-                OPERATIONALSTATUS_FB__POUND__  .Value = (ushort) ( OPERATIONALSTATUS ) ; 
+                OPERATIONALSTATUS_FB__POUND__  .Value = OPERATIONALSTATUS ; 
                 
                 
                 }
@@ -450,7 +449,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 171;
-                TARGETPOSITIONLIFTPERCENT100THS_FB__POUND__  .Value = (ushort) ( TARGETPOSITIONLIFTPERCENT100THS ) ; 
+                TARGETPOSITIONLIFTPERCENT100THS_FB__POUND__  .Value = TARGETPOSITIONLIFTPERCENT100THS ; 
                 
                 
                 }
@@ -468,7 +467,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 176;
-                TARGETPOSITIONTILTPERCENT100THS_FB__POUND__  .Value = (ushort) ( TARGETPOSITIONTILTPERCENT100THS ) ; 
+                TARGETPOSITIONTILTPERCENT100THS_FB__POUND__  .Value = TARGETPOSITIONTILTPERCENT100THS ; 
                 
                 
                 }
@@ -486,7 +485,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 181;
-                ENDPRODUCTTYPE_FB__POUND__  .Value = (ushort) ( ENDPRODUCTTYPE ) ; 
+                ENDPRODUCTTYPE_FB__POUND__  .Value = ENDPRODUCTTYPE ; 
                 
                 
                 }
@@ -508,7 +507,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 186;
-                CURRENTPOSITIONLIFTPERCENT100THS_FB__POUND__  .Value = (ushort) ( CURRENTPOSITIONLIFTPERCENT100THS ) ; 
+                CURRENTPOSITIONLIFTPERCENT100THS_FB__POUND__  .Value = CURRENTPOSITIONLIFTPERCENT100THS ; 
                 
                 
                 }
@@ -526,7 +525,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 191;
-                CURRENTPOSITIONTILTPERCENT100THS_FB__POUND__  .Value = (ushort) ( CURRENTPOSITIONTILTPERCENT100THS ) ; 
+                CURRENTPOSITIONTILTPERCENT100THS_FB__POUND__  .Value = CURRENTPOSITIONTILTPERCENT100THS ; 
                 
                 
                 }
@@ -549,7 +548,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 196;
-                SAFETYSTATUS_FB__POUND__  .Value = (ushort) ( SAFETYSTATUS ) ; 
+                SAFETYSTATUS_FB__POUND__  .Value = SAFETYSTATUS ; 
                 
                 
                 }
@@ -571,7 +570,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 201;
-                MOTORDIRECTIONREVERSED_FB  .Value = (ushort) ( MOTORDIRECTIONREVERSED ) ; 
+                MOTORDIRECTIONREVERSED_FB  .Value = MOTORDIRECTIONREVERSED ; 
                 
                 
                 }
@@ -589,7 +588,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 206;
-                CALIBRATIONMODE_FB  .Value = (ushort) ( CALIBRATIONMODE ) ; 
+                CALIBRATIONMODE_FB  .Value = CALIBRATIONMODE ; 
                 
                 
                 }
@@ -607,7 +606,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 211;
-                MAINTENANCEMODE_FB  .Value = (ushort) ( MAINTENANCEMODE ) ; 
+                MAINTENANCEMODE_FB  .Value = MAINTENANCEMODE ; 
                 
                 
                 }
@@ -625,7 +624,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 216;
-                LEDFEEDBACK_FB  .Value = (ushort) ( LEDFEEDBACK ) ; 
+                LEDFEEDBACK_FB  .Value = LEDFEEDBACK ; 
                 
                 
                 }
@@ -647,7 +646,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 221;
-                SAFETYSTATUS_REMOTELOCKOUT_FB  .Value = (ushort) ( REMOTELOCKOUT ) ; 
+                SAFETYSTATUS_REMOTELOCKOUT_FB  .Value = REMOTELOCKOUT ; 
                 
                 
                 }
@@ -665,7 +664,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 226;
-                SAFETYSTATUS_TAMPERDETECTION_FB  .Value = (ushort) ( TAMPERDETECTION ) ; 
+                SAFETYSTATUS_TAMPERDETECTION_FB  .Value = TAMPERDETECTION ; 
                 
                 
                 }
@@ -683,7 +682,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 231;
-                SAFETYSTATUS_FAILEDCOMMUNICATION_FB  .Value = (ushort) ( FAILEDCOMMUNICATION ) ; 
+                SAFETYSTATUS_FAILEDCOMMUNICATION_FB  .Value = FAILEDCOMMUNICATION ; 
                 
                 
                 }
@@ -701,7 +700,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 236;
-                SAFETYSTATUS_POSITIONFAILURE_FB  .Value = (ushort) ( POSITIONFAILURE ) ; 
+                SAFETYSTATUS_POSITIONFAILURE_FB  .Value = POSITIONFAILURE ; 
                 
                 
                 }
@@ -719,7 +718,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 241;
-                SAFETYSTATUS_THERMALPROTECTION_FB  .Value = (ushort) ( THERMALPROTECTION ) ; 
+                SAFETYSTATUS_THERMALPROTECTION_FB  .Value = THERMALPROTECTION ; 
                 
                 
                 }
@@ -737,7 +736,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 246;
-                SAFETYSTATUS_OBSTACLEDETECTED_FB  .Value = (ushort) ( OBSTACLEDETECTED ) ; 
+                SAFETYSTATUS_OBSTACLEDETECTED_FB  .Value = OBSTACLEDETECTED ; 
                 
                 
                 }
@@ -755,7 +754,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 251;
-                SAFETYSTATUS_POWER_FB  .Value = (ushort) ( STATUSPOWER ) ; 
+                SAFETYSTATUS_POWER_FB  .Value = STATUSPOWER ; 
                 
                 
                 }
@@ -773,7 +772,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 256;
-                SAFETYSTATUS_STOPINPUT_FB  .Value = (ushort) ( STOPINPUT ) ; 
+                SAFETYSTATUS_STOPINPUT_FB  .Value = STOPINPUT ; 
                 
                 
                 }
@@ -791,7 +790,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 261;
-                SAFETYSTATUS_MOTORJAMMED_FB  .Value = (ushort) ( MOTORJAMMED ) ; 
+                SAFETYSTATUS_MOTORJAMMED_FB  .Value = MOTORJAMMED ; 
                 
                 
                 }
@@ -809,7 +808,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 266;
-                SAFETYSTATUS_HARDWAREFAILURE_FB  .Value = (ushort) ( HARDWAREFAILURE ) ; 
+                SAFETYSTATUS_HARDWAREFAILURE_FB  .Value = HARDWAREFAILURE ; 
                 
                 
                 }
@@ -827,7 +826,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 271;
-                SAFETYSTATUS_MANUALOPERATION_FB  .Value = (ushort) ( MANUALOPERATION ) ; 
+                SAFETYSTATUS_MANUALOPERATION_FB  .Value = MANUALOPERATION ; 
                 
                 
                 }
@@ -845,7 +844,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 276;
-                SAFETYSTATUS_PROTECTION_FB  .Value = (ushort) ( STATUSPROTECTION ) ; 
+                SAFETYSTATUS_PROTECTION_FB  .Value = STATUSPROTECTION ; 
                 
                 
                 }
@@ -889,7 +888,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 { 
                 SplusExecutionContext __context__ = SplusSimplSharpDelegateThreadStartCode();
                 __context__.SourceCodeLine = 286;
-                COMMANDRESULT_FB__POUND__  .Value = (ushort) ( ENUM ) ; 
+                COMMANDRESULT_FB__POUND__  .Value = ENUM ; 
                 
                 
                 }
@@ -986,7 +985,7 @@ namespace UserModule_WINDOW_COVERING_CLUSTER_V1_01
                 __context__.SourceCodeLine = 333;
                 // Both identifiers are passed through unchanged as ushort. Their range is 0 to
                 // 65535, and no validation happens here.
-                G_CLUSTER . Initialise ( (ushort)( DEVICEID  .Value ), (ushort)( ENDPOINTID  .Value )) ; 
+                G_CLUSTER . Initialise ( DEVICEID  .Value, ENDPOINTID  .Value) ; 
                 
                 
             }
