@@ -43,7 +43,7 @@ namespace Zenvatix.Matter.Shared
         {
             PrintLogLine("");
             PrintLogLine("");
-            PrintLogLine("" + message + "");
+            PrintLogLine(message);
             PrintLogLine("");
             PrintLogLine("");
         }
