@@ -11,6 +11,7 @@ using Zenvatix.Matter.Core.Commissioning.Case.Status;
 using Zenvatix.Matter.Core.Commissioning.OperationalCredentials;
 using Zenvatix.Matter.Core.Connection.Exchange;
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Cryptography;
 using Zenvatix.Matter.Core.Pase.Connection.Transport;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
@@ -157,7 +158,7 @@ public class CaseManager
     internal static byte[] Message(Exchange exchange, OpCodes opCode, byte[] payload, uint ackedCounter)
     {
         ExchangeFlags flags = ackedCounter == 0 ? ExchangeFlags.I : ExchangeFlags.I | ExchangeFlags.A;
-        var payloadHeader = new PayloadHeader(flags, opCode, exchange.ExchangeId, 0, ackedCounter);
+        var payloadHeader = new PayloadHeader(flags, opCode, exchange.ExchangeId, (ushort)ProtocolType.SecureChannel, ackedCounter);
         var packetHeader = new PacketHeader(MessageFlags.S, 0, exchange.GetNextMessageCounter(), 0, CoreNodeCertificate.CoreNodeId);
         return packetHeader.ToBytes().Concat(payloadHeader.ToBytes()).Concat(payload).ToArray();
     }

@@ -53,7 +53,7 @@ namespace Zenvatix.Matter.Core.Discovery
         /// <param name="timeoutSeconds">发现超时时间（秒）</param>
         /// <param name="cancellationToken">取消令牌</param>
         /// <returns>发现的Matter设备集合</returns>
-        public async Task<IEnumerable<DiscoveredDevice>> DiscoverDevicesAsync(int timeoutSeconds = 30, CancellationToken cancellationToken = default)
+        public async Task<IEnumerable<DiscoveredDevice>> DiscoverDevicesAsync(int timeoutSeconds = Constants.DISCOVERY_TIMEOUT_SECONDS, CancellationToken cancellationToken = default)
         {
             if (_disposed)
                 throw new ObjectDisposedException(nameof(DiscoveryManager));
@@ -164,8 +164,8 @@ namespace Zenvatix.Matter.Core.Discovery
                 // 启动持续的 mDNS 浏览（会持续运行直到被取消）
                 var tasks = new[]
                 {
-                    _mdnsClient.StartBrowsingAsync("_matter._tcp.local", cancellationToken),
-                    _mdnsClient.StartBrowsingAsync("_matterc._udp.local", cancellationToken)
+                    _mdnsClient.StartBrowsingAsync(Constants.MATTER_SERVICE_TYPE, cancellationToken),
+                    _mdnsClient.StartBrowsingAsync(Constants.COMMISSIONABLE_SERVICE_TYPE, cancellationToken)
                 };
 
                 // Completes only when both browse tasks end. Cancellation is rethrown to the

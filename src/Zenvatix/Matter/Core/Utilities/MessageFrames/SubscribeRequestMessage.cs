@@ -1,4 +1,5 @@
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
@@ -105,7 +106,7 @@ public class SubscribeRequestMessage
     public byte[] GetEncryptedPayloadBytes()
     {
         var exchangeFlags = ExchangeFlags.I | _exchangeFlags;
-        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.SubscribeRequestMessage, _exchangeId, 1);
+        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.SubscribeRequestMessage, _exchangeId, (ushort)ProtocolType.InteractionModel);
         var header = payloadHeader.ToBytes();
         var payload = header.Concat(GetTlvBytes()).ToArray();
         // The nonce inputs were captured from the header at construction, so they must match the

@@ -119,9 +119,9 @@ namespace Zenvatix.Matter.Core.Commissioning.OperationalCredentials
             _encodedCsrPublicKey = ((ECPublicKeyParameters)_csr.GetPublicKey()).Q.GetEncoded(false);
 
             byte[] hash;
-            using (SHA1 mySHA1 = SHA1.Create())
+            using (SHA1 sha1 = SHA1.Create())
             {
-                hash = mySHA1.ComputeHash(_encodedCsrPublicKey);
+                hash = sha1.ComputeHash(_encodedCsrPublicKey);
             }
 
             // SHA-1 output is exactly 20 bytes, so Take(20) keeps the whole digest.

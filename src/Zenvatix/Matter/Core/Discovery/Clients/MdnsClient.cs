@@ -106,7 +106,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 {
                     try
                     {
-                        string[] serviceTypes = { "_matter._tcp.local", "_matterc._udp.local" };
+                        string[] serviceTypes = { Constants.MATTER_SERVICE_TYPE, Constants.COMMISSIONABLE_SERVICE_TYPE };
                         MdnsManager.Initialise(serviceTypes, 10000); // 10 second timeout
                         return Task.CompletedTask;
                     }
@@ -122,7 +122,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 // Wait for discovery until the caller's token ends it, or 30 seconds when it cannot
                 try
                 {
-                    await Task.Delay(cancellationToken.CanBeCanceled ? Timeout.InfiniteTimeSpan : TimeSpan.FromSeconds(30), cancellationToken);
+                    await Task.Delay(cancellationToken.CanBeCanceled ? Timeout.InfiniteTimeSpan : TimeSpan.FromSeconds(Constants.DISCOVERY_TIMEOUT_SECONDS), cancellationToken);
                 }
                 catch (OperationCanceledException)
                 {
@@ -200,7 +200,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 {
                     try
                     {
-                        string[] serviceTypes = { "_matter._tcp.local", "_matterc._udp.local" };
+                        string[] serviceTypes = { Constants.MATTER_SERVICE_TYPE, Constants.COMMISSIONABLE_SERVICE_TYPE };
                         // Both Matter types are always initialised; the requested type is applied
                         // afterwards by ServiceMatchesType.
                         MdnsManager.Initialise(serviceTypes, 10000); // 10 second timeout
@@ -216,7 +216,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 MdnsManager.MdnsUpdate += OnMdnsUpdate;
 
                 // Wait for discovery with timeout
-                await Task.Delay(TimeSpan.FromSeconds(30), cancellationToken);
+                await Task.Delay(TimeSpan.FromSeconds(Constants.DISCOVERY_TIMEOUT_SECONDS), cancellationToken);
 
                 // Get discovered services and filter by type
                 foreach (ServiceDescriptionEventArgs service in MdnsManager.Services)
@@ -298,7 +298,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 {
                     try
                     {
-                        string[] serviceTypes = { "_matter._tcp.local", "_matterc._udp.local" };
+                        string[] serviceTypes = { Constants.MATTER_SERVICE_TYPE, Constants.COMMISSIONABLE_SERVICE_TYPE };
                         MdnsManager.Initialise(serviceTypes, 10000); // 10 second timeout
                         return Task.CompletedTask;
                     }
@@ -321,7 +321,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                     // StopBrowsing only clears _isBrowsing. This loop sees that within about a
                     // second and then runs the cleanup in the finally. Cancellation instead makes
                     // Task.Delay throw.
-                    await Task.Delay(1000, cancellationToken);
+                    await Task.Delay(Timing.CANCELLATION_CHECK_INTERVAL_MS, cancellationToken);
                 }
             }
             catch (OperationCanceledException)
@@ -390,12 +390,12 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 return false;
 
             // Matter-specific service filtering using proper DNS-SD service types
-            if (requestedServiceType == "_matterc._udp.local")
+            if (requestedServiceType == Constants.COMMISSIONABLE_SERVICE_TYPE)
             {
                 // Only match actual Matter commissionable services
                 return service.Type.Contains("_matterc");
             }
-            else if (requestedServiceType == "_matter._tcp.local")
+            else if (requestedServiceType == Constants.MATTER_SERVICE_TYPE)
             {
                 // Only match actual Matter operational services
                 return service.Type.Contains("_matter") && !service.Type.Contains("_matterc");
@@ -414,7 +414,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             try
             {
                 // Determine if device is commissioned based on service type and characteristics
-                bool isCommissioned = serviceType == "_matter._tcp.local";
+                bool isCommissioned = serviceType == Constants.MATTER_SERVICE_TYPE;
 
                 if (isCommissioned)
                 {
@@ -441,7 +441,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
         private DiscoveredDevice? CreateCommissionedDevice(ServiceDescriptionEventArgs service)
         {
             // Extract device identification from service name
-            string deviceName = service.HostName ?? "Unknown Device";
+            string deviceName = service.HostName ?? Constants.MatterDefaults.UNKNOWN_DEVICE_NAME;
             // IPv6 wins when both addresses are present. A record with neither is dropped and
             // never tracked or reported.
             IPAddress? ipAddress = service.AddressV6 ?? service.Address;
@@ -465,7 +465,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 .WithIsCommissioned(true);
 
             // Parse commissioned device specific fields
-            if (txtRecords.TryGetValue("D", out string? discriminatorStr) &&
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.DISCRIMINATOR, out string? discriminatorStr) &&
                 ushort.TryParse(discriminatorStr, out ushort discriminator))
             {
                 // Reached only for a decimal value within 0–65535, zero included. Anything else
@@ -473,13 +473,13 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 builder.WithDiscriminator(discriminator);
             }
 
-            if (txtRecords.TryGetValue("VP", out string? vendorProdStr))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.VENDOR_PRODUCT, out string? vendorProdStr))
             {
                 var parts = vendorProdStr.Split('+');
                 // The value must be exactly two decimal numbers joined by '+', each within
                 // 0–65535. "65521+32768" gives vendor 65521 and product 32768, while "1+2+3" or
                 // "70000+1" sets neither. Zero is accepted here, unlike in TryParseVendorProduct.
-                if (parts.Length == 2 &&
+                if (parts.Length == Constants.MatterTxtFields.VENDOR_PRODUCT_PARTS_COUNT &&
                     ushort.TryParse(parts[0], out ushort vendorId) &&
                     ushort.TryParse(parts[1], out ushort productId))
                 {
@@ -487,7 +487,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 }
             }
 
-            if (txtRecords.TryGetValue("DT", out string? deviceType))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.DEVICE_TYPE, out string? deviceType))
             {
                 builder.WithDeviceType(deviceType);
             }
@@ -500,7 +500,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
         /// </summary>
         private DiscoveredDevice? CreateCommissionableDevice(ServiceDescriptionEventArgs service)
         {
-            string deviceName = service.HostName ?? "Unknown Device";
+            string deviceName = service.HostName ?? Constants.MatterDefaults.UNKNOWN_DEVICE_NAME;
             var txtRecords = service.Text ?? new Dictionary<string, string>();
 
             // The Keys and Values of one Dictionary enumerate in the same order, so the n-th
@@ -526,7 +526,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             }
 
             // Extract device type with fallback
-            string deviceType = txtRecords.ContainsKey("DT") ? txtRecords["DT"] : "Unknown Device Type";
+            string deviceType = txtRecords.ContainsKey(Constants.MatterTxtFields.DEVICE_TYPE) ? txtRecords[Constants.MatterTxtFields.DEVICE_TYPE] : Constants.MatterDefaults.UNKNOWN_DEVICE_TYPE;
 
             var builder = DiscoveredDevice.Create()
                 .WithDeviceName(deviceName)
@@ -551,22 +551,22 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
         /// </summary>
         private void ParseOptionalFields(Dictionary<string, string> txtRecords, DiscoveredDevice.Builder builder)
         {
-            if (txtRecords.TryGetValue("CM", out string? commissioningMode))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.COMMISSIONING_MODE, out string? commissioningMode))
             {
                 builder.WithCommissioningMode(commissioningMode);
             }
 
-            if (txtRecords.TryGetValue("DN", out string? deviceInstanceName))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.DEVICE_INSTANCE_NAME, out string? deviceInstanceName))
             {
                 builder.WithDeviceInstanceName(deviceInstanceName);
             }
 
-            if (txtRecords.TryGetValue("RI", out string? rotatingDeviceId))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.ROTATING_DEVICE_ID, out string? rotatingDeviceId))
             {
                 builder.WithRotatingDeviceId(rotatingDeviceId);
             }
 
-            if (txtRecords.TryGetValue("PH", out string? pairingHintStr) &&
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.PAIRING_HINT, out string? pairingHintStr) &&
                 ushort.TryParse(pairingHintStr, out ushort pairingHint))
             {
                 // PH and CW are kept only when they parse as decimal 0–65535. The other keys are
@@ -574,18 +574,18 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
                 builder.WithPairingHint(pairingHint);
             }
 
-            if (txtRecords.TryGetValue("CW", out string? commissioningWindowStr) &&
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.COMMISSIONING_WINDOW, out string? commissioningWindowStr) &&
                 ushort.TryParse(commissioningWindowStr, out ushort commissioningWindow))
             {
                 builder.WithCommissioningWindow(commissioningWindow);
             }
 
-            if (txtRecords.TryGetValue("TH", out string? threadNetworkData))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.THREAD_NETWORK_DATA, out string? threadNetworkData))
             {
                 builder.WithThreadNetworkData(threadNetworkData);
             }
 
-            if (txtRecords.TryGetValue("W", out string? wifiNetworkData))
+            if (txtRecords.TryGetValue(Constants.MatterTxtFields.WIFI_NETWORK_DATA, out string? wifiNetworkData))
             {
                 builder.WithWifiNetworkData(wifiNetworkData);
             }
@@ -598,7 +598,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
         {
             discriminator = 0;
 
-            if (!txtRecords.TryGetValue("D", out string? discriminatorStr))
+            if (!txtRecords.TryGetValue(Constants.MatterTxtFields.DISCRIMINATOR, out string? discriminatorStr))
             {
                 Logger.Debug(
                     MOD,
@@ -629,7 +629,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             vendorId = 0;
             productId = 0;
 
-            if (!txtRecords.TryGetValue("VP", out string? vendorProdStr))
+            if (!txtRecords.TryGetValue(Constants.MatterTxtFields.VENDOR_PRODUCT, out string? vendorProdStr))
             {
                 Logger.Debug(
                     MOD,
@@ -641,7 +641,7 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             var parts = vendorProdStr.Split('+');
             // The outputs may be partly set when this fails: "5+x" leaves vendorId 5 and productId
             // 0. Callers must ignore them on false.
-            if (parts.Length != 2 ||
+            if (parts.Length != Constants.MatterTxtFields.VENDOR_PRODUCT_PARTS_COUNT ||
                 !ushort.TryParse(parts[0], out vendorId) ||
                 !ushort.TryParse(parts[1], out productId) ||
                 vendorId == 0 || productId == 0)
@@ -697,13 +697,13 @@ namespace Zenvatix.Matter.Core.Discovery.Clients
             // Matter-specific service type detection using proper DNS-SD service types
             if (service.Type?.Contains("_matterc") == true)
             {
-                return "_matterc._udp.local"; // Commissionable Matter devices
+                return Constants.COMMISSIONABLE_SERVICE_TYPE; // Commissionable Matter devices
             }
             else
             {
                 // Also reached when Type is null or names some other service, so such records are
                 // converted as commissioned devices.
-                return "_matter._tcp.local"; // Operational Matter devices (including commissioned)
+                return Constants.MATTER_SERVICE_TYPE; // Operational Matter devices (including commissioned)
             }
         }
 

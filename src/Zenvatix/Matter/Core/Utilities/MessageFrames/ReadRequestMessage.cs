@@ -1,4 +1,5 @@
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
@@ -73,7 +74,7 @@ public class ReadRequestMessage
     private byte[] GetEncryptedPayloadBytes()
     {
         var exchangeFlags = ExchangeFlags.I | ExchangeFlags.R;
-        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.ReadRequestMessage, _exchangeId, 1);
+        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.ReadRequestMessage, _exchangeId, (ushort)ProtocolType.InteractionModel);
         var header = payloadHeader.ToBytes();
         var payload = header.Concat(GetTlvBytes()).ToArray();
 

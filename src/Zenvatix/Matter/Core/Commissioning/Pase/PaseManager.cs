@@ -9,6 +9,7 @@ using Zenvatix.Matter.Core.Connection.Session;
 using Zenvatix.Matter.Core.Cryptography;
 using Zenvatix.Matter.Core.Pase.Connection.Transport;
 using Zenvatix.Matter.Core.Pase.Messages;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Utilities;
 using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.MessageFrames;
@@ -59,18 +60,18 @@ public class PaseManager
         byte[] salt = drbg.Generate(SALT_SIZE);
 
         _pbkdfParamReq = new PbkdfParamReq(salt, initiatorSessionId, passcodeId, hasPBKDFParameters);
-        byte[] _pbkdfBytes = _pbkdfParamReq.GetTlvBytes();
+        byte[] pbkdfBytes = _pbkdfParamReq.GetTlvBytes();
 
         ExchangeFlags exchangeFlags = ExchangeFlags.I;
         PayloadHeader payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.PbkdfParamRequest,
-            _exchangeId, protocolId: 0);
+            _exchangeId, protocolId: (ushort)ProtocolType.SecureChannel);
         byte[] payloadHeaderBytes = payloadHeader.ToBytes();
         // PASE messages go out on the unsecured session 0 with destination node 0.
         PacketHeader packetHeader = new PacketHeader(MessageFlags.S, sessionId: 0,
             _exchange.GetNextMessageCounter(), destNodeId: 0, sourceNodeId: _sourceNodeId);
         byte[] packetHeaderBytes = packetHeader.ToBytes();
 
-        byte[] messageBytes = packetHeaderBytes.Concat(payloadHeaderBytes).Concat(_pbkdfBytes).ToArray();
+        byte[] messageBytes = packetHeaderBytes.Concat(payloadHeaderBytes).Concat(pbkdfBytes).ToArray();
 
         return messageBytes;
     }
@@ -82,9 +83,8 @@ public class PaseManager
         _pake1 = new Pake1(pakeValue);
         byte[] pake1Bytes = _pake1.GetTlvBytes();
         ExchangeFlags exchangeFlags = ExchangeFlags.I | ExchangeFlags.A;
-        uint ackedMessageId = _ackedMessageId;
         PayloadHeader payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.PasePake1,
-            _exchangeId, protocolId: 0, ackedMessageCounter: ackedMessageId);
+            _exchangeId, protocolId: (ushort)ProtocolType.SecureChannel, ackedMessageCounter: _ackedMessageId);
 
         byte[] payloadHeaderBytes = payloadHeader.ToBytes();
         PacketHeader packetHeader = new PacketHeader(MessageFlags.S, sessionId: 0,
@@ -102,8 +102,7 @@ public class PaseManager
         byte[] TT = _spake.CreateTT(_pbkdfParamReq, _pbkdfResp, _pake1.PA, _pake2.PB);
         (byte[] ke, byte[] cA, byte[] cB) = _spake.ComputeSecretAndVerifiers(TT, _pake1.PA, _pake2.PB);
         _ke = ke;
-        byte[] cA1 = cA;
-        Pake3 pake3 = new Pake3(cA1);
+        Pake3 pake3 = new Pake3(cA);
         byte[] pake3Bytes = pake3.GetTlvBytes();
         ExchangeFlags exchangeFlags = ExchangeFlags.I | ExchangeFlags.A;
         OpCodes opcode = OpCodes.PasePake3;
@@ -119,9 +118,8 @@ public class PaseManager
             pake3Bytes = status.ToBytes();
         }
 
-        uint ackedMessageId = _ackedMessageId;
         PayloadHeader payloadHeader = new PayloadHeader(exchangeFlags, opcode,
-            _exchangeId, protocolId: 0, ackedMessageCounter: ackedMessageId);
+            _exchangeId, protocolId: (ushort)ProtocolType.SecureChannel, ackedMessageCounter: _ackedMessageId);
         byte[] payloadHeaderBytes = payloadHeader.ToBytes();
         PacketHeader packetHeader = new PacketHeader(MessageFlags.S, sessionId: 0,
             _exchange.GetNextMessageCounter(), destNodeId: 0, sourceNodeId: _sourceNodeId);

@@ -1,4 +1,5 @@
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using System.Linq;
@@ -54,7 +55,7 @@ public class TimedRequestMessage
     public byte[] GetEncryptedPayloadBytes()
     {
         var exchangeFlags = ExchangeFlags.I | _exchangeFlags;
-        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.TimedRequest, _exchangeId, 1);
+        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.TimedRequest, _exchangeId, (ushort)ProtocolType.InteractionModel);
         var header = payloadHeader.ToBytes();
         var payload = header.Concat(GetTlvBytes()).ToArray();
         // The nonce uses the counter and ids read from the header at construction.
@@ -69,7 +70,7 @@ public class TimedRequestMessage
     public byte[] GetFullBytes()
     {
         var exchangeFlags = ExchangeFlags.I | _exchangeFlags;
-        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.TimedRequest, _exchangeId, 1);
+        var payloadHeader = new PayloadHeader(exchangeFlags, OpCodes.TimedRequest, _exchangeId, (ushort)ProtocolType.InteractionModel);
         var header = payloadHeader.ToBytes();
         var payload = header.Concat(GetTlvBytes()).ToArray();
         return GetHeaderBytes().Concat(payload).ToArray();

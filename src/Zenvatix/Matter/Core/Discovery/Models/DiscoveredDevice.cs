@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using Zenvatix.Matter.Shared;
 
 namespace Zenvatix.Matter.Core.Discovery.Models
 {
@@ -161,14 +162,14 @@ namespace Zenvatix.Matter.Core.Discovery.Models
             ProductId = productId;
 
             // Regular string properties use null coalescing to default to "Unknown *"
-            DeviceType = deviceType ?? "Unknown Device Type";
+            DeviceType = deviceType ?? Constants.MatterDefaults.UNKNOWN_DEVICE_TYPE;
 
             // Required properties use explicit null checks
             IpAddress = ipAddress ?? throw new ArgumentNullException(nameof(ipAddress));
 
             // The name and type get placeholder text, while the optional strings below stay null.
             // ToString skips the null or empty ones.
-            DeviceName = deviceName ?? "Unknown Device";
+            DeviceName = deviceName ?? Constants.MatterDefaults.UNKNOWN_DEVICE_NAME;
             Port = port;
             IsCommissioned = isCommissioned;
             DiscoveredAt = discoveredAt;

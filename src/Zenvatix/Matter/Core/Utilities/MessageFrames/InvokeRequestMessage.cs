@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using Zenvatix.Matter.Core.Commissioning.OperationalCredentials;
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 
@@ -88,7 +89,7 @@ public class InvokeRequestMessage
     {
         ExchangeFlags flags = ExchangeFlags.I | _exchangeFlags;
         
-        PayloadHeader payloadHeader = new PayloadHeader(flags, OpCodes.InvokeRequestMessage, _exchangeId, 1, _ackedMessageCounter);
+        PayloadHeader payloadHeader = new PayloadHeader(flags, OpCodes.InvokeRequestMessage, _exchangeId, (ushort)ProtocolType.InteractionModel, _ackedMessageCounter);
         byte[] headerBytes = payloadHeader.ToBytes();
 
         byte[] combined = headerBytes.Concat(GetTlvBytes()).ToArray();

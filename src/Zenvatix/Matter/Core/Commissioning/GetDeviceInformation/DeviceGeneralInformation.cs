@@ -15,7 +15,7 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
 {
     public class DeviceGeneralInformation
     {
-        private const int ROOT_NODE_ID = 0;
+        private const int ROOT_ENDPOINT_ID = 0;
 
         private readonly PaseResult _paseResult;
         private readonly ExchangeManager _exchangeManager;
@@ -88,11 +88,11 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetSupportedFabrics()
         {
             Cluster cluster = Cluster.OperationalCredentials;
-            byte attribute = 0x02;
+            byte attribute = (byte)OperationalCredentialsClusterAttribute.SupportedFabrics;
 
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             SupportedFabrics = TlvConverter.ConvertToUint(reportDataMessage.Data);
@@ -105,10 +105,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetCommissionedFabrics()
         {
             Cluster cluster = Cluster.OperationalCredentials;
-            byte attribute = 0x03;
+            byte attribute = (byte)OperationalCredentialsClusterAttribute.CommissionedFabrics;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             CommissionedFabrics = TlvConverter.ConvertToUint(reportDataMessage.Data);
@@ -120,10 +120,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetPartsList()
         {
             Cluster cluster = Cluster.Descriptor;
-            byte attribute = 0x03;
+            byte attribute = (byte)DescriptorAttributes.PartsList;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             ATlvContainer partsListElement = reportDataMessage.Data as ATlvContainer;
@@ -139,10 +139,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetServersList()
         {
             Cluster cluster = Cluster.Descriptor;
-            byte attribute = 0x01;
+            byte attribute = (byte)DescriptorAttributes.ServerList;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             ATlvContainer serversListElement = reportDataMessage.Data as ATlvContainer;
@@ -160,10 +160,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetVendorId()
         {
             Cluster cluster = Cluster.BasicInformation;
-            byte attribute = 0x02;
+            byte attribute = (byte)BasicInformationClusterAttribute.VendorId;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             VendorId = TlvConverter.ConvertToUshort(reportDataMessage.Data);
@@ -175,10 +175,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetProductId()
         {
             Cluster cluster = Cluster.BasicInformation;
-            byte attribute = 0x04;
+            byte attribute = (byte)BasicInformationClusterAttribute.ProductId;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             ProductId = TlvConverter.ConvertToUshort(reportDataMessage.Data);
@@ -190,10 +190,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetProductName()
         {
             Cluster cluster = Cluster.BasicInformation;
-            byte attribute = 0x03;
+            byte attribute = (byte)BasicInformationClusterAttribute.ProductName;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             ProductName = TlvConverter.ConvertToString(reportDataMessage.Data);
@@ -205,10 +205,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetUniqueId()
         {
             Cluster cluster = Cluster.BasicInformation;
-            byte attribute = 0x12;
+            byte attribute = (byte)BasicInformationClusterAttribute.UniqueId;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             string backup = "NOTSUPPORTED";
@@ -224,10 +224,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetSupportsConcurrent()
         {
             Cluster cluster = Cluster.GeneralCommissioning;
-            byte attribute = 0x04;
+            byte attribute = (byte)GeneralCommissioningClusterAttribute.SupportsConcurrentConnection;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             SupportsConcurrent = TlvConverter.ConvertToBool(reportDataMessage.Data);
@@ -239,10 +239,10 @@ namespace Zenvatix.Matter.Core.Commissioning.GetDeviceInformation
         private async Task GetTimeConstraints()
         {
             Cluster cluster = Cluster.GeneralCommissioning;
-            byte attribute = 0x01;
+            byte attribute = (byte)GeneralCommissioningClusterAttribute.BasicCommissioningInfo;
 
             ReportDataMessage reportDataMessage =
-                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_NODE_ID,
+                await MessageSender.SendStandardReadRequestAsync(_paseResult, _exchangeManager, _connection, ROOT_ENDPOINT_ID,
                     cluster, attribute);
 
             ATlvContainer timeConstraintsElement = reportDataMessage.Data as ATlvContainer;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Zenvatix.Matter.Core.Discovery.Models;
+using Zenvatix.Matter.Shared;
 
 namespace Zenvatix.Matter.Core.Discovery.Interfaces
 {
@@ -14,7 +15,7 @@ namespace Zenvatix.Matter.Core.Discovery.Interfaces
         event EventHandler<DiscoveredDevice> DeviceDiscovered;
         event EventHandler<DiscoveredDevice> DeviceLost;
         IEnumerable<DiscoveredDevice> DiscoveredDevices { get; }
-        Task<IEnumerable<DiscoveredDevice>> DiscoverDevicesAsync(int timeoutSeconds = 30, CancellationToken cancellationToken = default);
+        Task<IEnumerable<DiscoveredDevice>> DiscoverDevicesAsync(int timeoutSeconds = Constants.DISCOVERY_TIMEOUT_SECONDS, CancellationToken cancellationToken = default);
         Task StartContinuousDiscoveryAsync(CancellationToken cancellationToken = default);
         void StopDiscovery();
     }

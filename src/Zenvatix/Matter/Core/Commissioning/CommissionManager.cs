@@ -249,7 +249,7 @@ public class CommissionManager : ICommissionManager, IDisposable
     {
         // Reads Descriptor attribute 1, the server cluster list. When the data is not a container
         // this returns null.
-        byte serverList = 1;
+        byte serverList = (byte)DescriptorAttributes.ServerList;
         ReportDataMessage reportDataMessage =
             await MessageSender.SendStandardReadRequestAsync(_caseResult, _exchangeManager, _connection, endpoint,
                 Cluster.Descriptor, serverList);
@@ -265,7 +265,7 @@ public class CommissionManager : ICommissionManager, IDisposable
         List<ushort> deviceTypes = new List<ushort>();
 
         // Reads Descriptor attribute 0, the device type list. The id is field 0 of each entry.
-        byte deviceTypeListAttribute = 0;
+        byte deviceTypeListAttribute = (byte)DescriptorAttributes.DeviceTypeList;
         ReportDataMessage reportDataMessage =
             await MessageSender.SendStandardReadRequestAsync(_caseResult, _exchangeManager, _connection, endpoint,
                 Cluster.Descriptor, deviceTypeListAttribute);

@@ -1,5 +1,6 @@
 using System.Linq;
 using Zenvatix.Matter.Core.Connection.Protocol;
+using Zenvatix.Matter.Core.Pase.Protocol;
 using Zenvatix.Matter.Core.Utilities.Clusters;
 using Zenvatix.Matter.Core.Utilities.Cryptography;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
@@ -98,7 +99,7 @@ namespace Zenvatix.Matter.Core.Utilities.MessageFrames
             var exchangeFlags = ExchangeFlags.I | ExchangeFlags.R;
             // The exchange flags mark this as an initiator message that asks for an
             // acknowledgement.
-            var protoHeader = new PayloadHeader(exchangeFlags, OpCodes.WriteRequestMessage, _exchangeId, 1, 0);
+            var protoHeader = new PayloadHeader(exchangeFlags, OpCodes.WriteRequestMessage, _exchangeId, (ushort)ProtocolType.InteractionModel, 0);
             var protoHeaderBytes = protoHeader.ToBytes();
             var tlvBytes = GetTlvBytes();
             var payloadBytes = protoHeaderBytes.Concat(tlvBytes).ToArray();
