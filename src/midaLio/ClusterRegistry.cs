@@ -42,7 +42,7 @@ namespace midaLio
         }
 
         /// <summary>Subscribes again to the device with this node id.</summary>
-        public static async Task f(ulong nodeId)
+        public static async Task ResubscribeAsync(ulong nodeId)
         {
             ConnectedDevice device;
             lock (_lock)
@@ -52,7 +52,7 @@ namespace midaLio
         }
 
         /// <summary>Recovers the subscription of a device that checked in.</summary>
-        public static Task ir(ConnectedDevice device) => f(device.GetDevice().NodeId);
+        public static Task RecoverSubscriptionAsync(ConnectedDevice device) => ResubscribeAsync(device.GetDevice().NodeId);
 
         private static async Task ConnectRegisteredAsync()
         {

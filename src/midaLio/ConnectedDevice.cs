@@ -86,7 +86,7 @@ namespace midaLio
         {
             return this.dataReceivedHandler ?? (this.dataReceivedHandler = new EventHandler<DataReceivedEventArgs>(this.OnDataReceived));
         }
-        internal bool AnyEndpointListsCluster()
+        internal bool AnyEndpointListsIcdManagement()
         {
             return GetEndpointClusters().Values.Any(clusters => clusters.Contains(Cluster.IcdManagement));
         }
@@ -95,16 +95,16 @@ namespace midaLio
         /// </summary>
         internal async Task LoadAllClustersAsync()
         {
-            List<ushort> list = await GetEndpointIdsAsync();
-            if (!list.Contains(0))
+            List<ushort> endpointIds = await GetEndpointIdsAsync();
+            if (!endpointIds.Contains(0))
             {
-                list.Insert(0, 0);
+                endpointIds.Insert(0, 0);
             }
 
-            foreach (ushort endpointId in list)
+            foreach (ushort endpointId in endpointIds)
             {
-                Cluster[] value = await ReadClustersAsync(endpointId);
-                GetEndpointClusters()[endpointId] = value;
+                Cluster[] clusters = await ReadClustersAsync(endpointId);
+                GetEndpointClusters()[endpointId] = clusters;
             }
         }
         /// <summary>
@@ -113,9 +113,9 @@ namespace midaLio
         internal Dictionary<ushort, Cluster[]> BuildClusterMap()
         {
             Dictionary<ushort, Cluster[]> dictionary = new Dictionary<ushort, Cluster[]>();
-            foreach (Endpoint q in GetEndpoints().Values)
+            foreach (Endpoint endpoint in GetEndpoints().Values)
             {
-                dictionary.Add(q.hi(), q.hj().Keys.ToArray<Cluster>());
+                dictionary.Add(endpoint.GetId(), endpoint.GetClusters().Keys.ToArray<Cluster>());
             }
             return dictionary;
         }
@@ -125,12 +125,12 @@ namespace midaLio
         /// </summary>
         private List<ushort> ReadUshortList(ATlvContainer container)
         {
-            List<ushort> list = new List<ushort>();
-            foreach (TlvUnsignedInteger tlvUnsignedInteger in container.Children)
+            List<ushort> values = new List<ushort>();
+            foreach (TlvUnsignedInteger value in container.Children)
             {
-                list.Add((ushort)((ATlvPrimitive<ulong>)tlvUnsignedInteger).Value);
+                values.Add((ushort)((ATlvPrimitive<ulong>)value).Value);
             }
-            return list;
+            return values;
 
         }
         /// <summary>
@@ -140,27 +140,27 @@ namespace midaLio
         /// </summary>
         internal void AddClusters(List<ASimplCluster> clusters)
         {
-            foreach (ASimplCluster asimpleCluster in clusters)
+            foreach (ASimplCluster cluster in clusters)
             {
-                if (this.GetDevice().CrestronDeviceId == asimpleCluster.DeviceId)
+                if (this.GetDevice().CrestronDeviceId == cluster.DeviceId)
                 {
-                    if (!this.GetEndpointClusters().ContainsKey(asimpleCluster.Endpoint))
+                    if (!this.GetEndpointClusters().ContainsKey(cluster.Endpoint))
                     {
-                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Endpoint {1}", asimpleCluster.DeviceId, asimpleCluster.Endpoint), new object[0]);
+                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Endpoint {1}", cluster.DeviceId, cluster.Endpoint), new object[0]);
                     }
-                    else if (!this.GetEndpointClusters()[asimpleCluster.Endpoint].Contains(asimpleCluster.Cluster))
+                    else if (!this.GetEndpointClusters()[cluster.Endpoint].Contains(cluster.Cluster))
                     {
-                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Cluster {1}", asimpleCluster.DeviceId, asimpleCluster.Cluster), new object[0]);
+                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Cluster {1}", cluster.DeviceId, cluster.Cluster), new object[0]);
                     }
                     else
                     {
-                        Endpoint q = null;
-                        if (!this.GetEndpoints().TryGetValue(asimpleCluster.Endpoint, out q))
+                        Endpoint endpoint = null;
+                        if (!this.GetEndpoints().TryGetValue(cluster.Endpoint, out endpoint))
                         {
-                            q = new Endpoint(asimpleCluster.Endpoint, this);
-                            this.GetEndpoints().Add(asimpleCluster.Endpoint, q);
+                            endpoint = new Endpoint(cluster.Endpoint, this);
+                            this.GetEndpoints().Add(cluster.Endpoint, endpoint);
                         }
-                        q.f(asimpleCluster);
+                        endpoint.AddCluster(cluster);
                     }
                 }
             }
@@ -172,7 +172,7 @@ namespace midaLio
         private void RecordActivity()
         {
             DateTime utcNow = DateTime.UtcNow;
-            bool flag = false;
+            bool idleTooLong = false;
             lock (this.activityLock)
             {
                 // The first activity, while lastActivity is still MinValue, never counts as a gap.
@@ -180,13 +180,13 @@ namespace midaLio
                 // the 10-minute limit, triggers a resubscribe.
                 if (this.lastActivity != DateTime.MinValue && utcNow - this.lastActivity > SubscriptionIdleLimit)
                 {
-                    flag = true;
+                    idleTooLong = true;
                 }
                 this.lastActivity = utcNow;
             }
             // Devices with the ICD management cluster on any endpoint are skipped here, because
             // their silence is expected and they recover through check-in messages instead.
-            if (flag && !this.AnyEndpointListsCluster())
+            if (idleTooLong && !this.AnyEndpointListsIcdManagement())
             {
                 this.HandleSubscriptionTimeout();
             }
@@ -197,9 +197,8 @@ namespace midaLio
         /// </summary>
         internal TimeSpan GetIdleDuration()
         {
-            object obj = this.activityLock;
             TimeSpan result;
-            lock (obj)
+            lock (this.activityLock)
             {
                 if (this.lastActivity == DateTime.MinValue)
                 {
@@ -243,9 +242,9 @@ namespace midaLio
                 // The node id bytes are passed as the nonce source in machine byte order from
                 // BitConverter, which is little-endian on the supported platform.
                 messageFrame.Payload.DecodePayload(Decryption.DecryptPayload(messageFrame, this.EncryptionKeys.R2iKey, true, BitConverter.GetBytes(this.GetDevice().NodeId)));
-                // Opcode 1 frames do not count as activity, so they never reset the idle timer
+                // Status responses do not count as activity, so they never reset the idle timer
                 // that drives resubscription.
-                if (messageFrame.Payload.ProtocolOpcode != 1)
+                if (messageFrame.Payload.ProtocolOpcode != (byte)OpCodes.StatusResponseMessage)
                 {
                     this.RecordActivity();
                 }
@@ -275,8 +274,8 @@ namespace midaLio
         {
             try
             {
-                ushort num = BitConverter.ToUInt16(this.lastFrame.Payload.ExchangeId, 0);
-                MessageFrame messageFrame = await this.GetExchangeManager().JoinExchange(this.GetConnection(), num).SendRequestAsync(this.GetRequestPayload(), Array.Empty<OpCodes>());
+                ushort exchangeId = BitConverter.ToUInt16(this.lastFrame.Payload.ExchangeId, 0);
+                await this.GetExchangeManager().JoinExchange(this.GetConnection(), exchangeId).SendRequestAsync(this.GetRequestPayload(), Array.Empty<OpCodes>());
             }
             catch (Exception ex)
             {
@@ -287,7 +286,7 @@ namespace midaLio
         {
             try
             {
-                await ClusterRegistry.f(this.GetDevice().NodeId);
+                await ClusterRegistry.ResubscribeAsync(this.GetDevice().NodeId);
             }
             catch (Exception ex)
             {
@@ -303,7 +302,7 @@ namespace midaLio
             try
             {
                 frame.Payload.DecodePayload(frame.Payload.FullPayloadBytes);
-                if (frame.Payload.ProtocolOpcode == 80)
+                if (frame.Payload.ProtocolOpcode == (byte)OpCodes.IcdCheckIn)
                 {
 
                     byte[] icdKey = this.GetDevice().IcdSymmetricKey;
@@ -331,12 +330,12 @@ namespace midaLio
                     this.GetDevice().IcdCheckInCounter = counter;
 
                     Zenvatix.Matter.Shared.Logger.Info("Matter/ConnectedDevice", "TryHandleCheckIn", string.Format("ICD check-in from {0} (counter {1}) - recovering subscription.", this.GetDevice().FriendlyName, counter), Array.Empty<object>());
-                    ClusterRegistry.ir(this);
+                    ClusterRegistry.RecoverSubscriptionAsync(this);
                 }
             }
-            catch (Exception arg)
+            catch (Exception ex)
             {
-                Zenvatix.Matter.Shared.Logger.Error("Matter/ConnectedDevice", "TryHandleCheckIn", "Error handling check-in: " + arg.Message, Array.Empty<object>());
+                Zenvatix.Matter.Shared.Logger.Error("Matter/ConnectedDevice", "TryHandleCheckIn", "Error handling check-in: " + ex.Message, Array.Empty<object>());
             }
         }
         /// <summary>
@@ -346,43 +345,43 @@ namespace midaLio
         /// </summary>
         internal void HandleInitialDataMessage(List<MessageFrame> frames)
         {
-            string text = string.Empty;
-            List<AttributeDataIb> list = new List<AttributeDataIb>();
-            List<EventDataIb> list2 = new List<EventDataIb>();
+            string printedPayloads = string.Empty;
+            List<AttributeDataIb> attributes = new List<AttributeDataIb>();
+            List<EventDataIb> events = new List<EventDataIb>();
             foreach (MessageFrame messageFrame in frames)
             {
-                ATlvContainer atlvContainer = (ATlvContainer)messageFrame.Payload.PayloadStructure;
-                if (atlvContainer == null)
+                ATlvContainer payload = (ATlvContainer)messageFrame.Payload.PayloadStructure;
+                if (payload == null)
                 {
                     Logger.Debug("Matter/ConnectedDevice", "HandleInitialDataMessage", "Payload is: null", new object[0]);
                 }
                 else
                 {
-                    text += TlvPrinter.PrettyPrint(atlvContainer, 0);
-                    ATlvElement atlvElement;
-                    if (atlvContainer.TryGetTlvElement(1UL, out atlvElement))
+                    printedPayloads += TlvPrinter.PrettyPrint(payload, 0);
+                    ATlvElement attributeReportsElement;
+                    if (payload.TryGetTlvElement(1UL, out attributeReportsElement))
                     {
-                        ATlvContainer atlvContainer2 = atlvElement as ATlvContainer;
-                        if (atlvContainer2 != null)
+                        ATlvContainer attributeReports = attributeReportsElement as ATlvContainer;
+                        if (attributeReports != null)
                         {
-                            list.AddRange(this.ReadAttributeUpdates(atlvContainer2));
+                            attributes.AddRange(this.ReadAttributeUpdates(attributeReports));
                         }
                     }
-                    ATlvElement atlvElement2;
-                    if (atlvContainer.TryGetTlvElement(2UL, out atlvElement2))
+                    ATlvElement eventReportsElement;
+                    if (payload.TryGetTlvElement(2UL, out eventReportsElement))
                     {
-                        ATlvContainer atlvContainer3 = atlvElement2 as ATlvContainer;
-                        if (atlvContainer3 != null)
+                        ATlvContainer eventReports = eventReportsElement as ATlvContainer;
+                        if (eventReports != null)
                         {
-                            list2.AddRange(this.ReadEventUpdates(atlvContainer3));
+                            events.AddRange(this.ReadEventUpdates(eventReports));
                         }
                     }
                 }
             }
             // Setting the baseline first means ProcessEvents later dispatches only events numbered
             // above what the initial report contained.
-            this.UpdateLastEventNumber(list2);
-            this.ProcessUpdatedProperties(list);
+            this.UpdateLastEventNumber(events);
+            this.ProcessUpdatedProperties(attributes);
         }
         /// <summary>
         /// Reads event reports. Each child holding tag 1 yields an EventDataIb with the event
@@ -391,78 +390,78 @@ namespace midaLio
         /// </summary>
         private List<EventDataIb> ReadEventUpdates(ATlvContainer container)
         {
-            List<EventDataIb> list = new List<EventDataIb>();
-            foreach (ATlvElement atlvElement in container.Children)
+            List<EventDataIb> events = new List<EventDataIb>();
+            foreach (ATlvElement child in container.Children)
             {
                 try
                 {
-                    ATlvContainer atlvContainer = atlvElement as ATlvContainer;
-                    if (atlvContainer == null)
+                    ATlvContainer report = child as ATlvContainer;
+                    if (report == null)
                     {
                         // The first child that is not a container ends parsing and returns the
                         // events read so far. A parse error in one child is logged and the
                         // remaining children are still read.
-                        return list;
+                        return events;
                     }
-                    ATlvElement atlvElement2;
-                    if (atlvContainer.TryGetTlvElement(0UL, out atlvElement2))
+                    ATlvElement eventStatusElement;
+                    if (report.TryGetTlvElement(0UL, out eventStatusElement))
                     {
                         ATlvElement pathElement;
-                        if ((atlvElement2 as ATlvContainer).TryGetTlvElement(0UL, out pathElement))
+                        if ((eventStatusElement as ATlvContainer).TryGetTlvElement(0UL, out pathElement))
                         {
-                            ATlvContainer atlvContainer2 = pathElement as ATlvContainer;
-                            ATlvElement atlvElement3;
-                            ushort endpoint = atlvContainer2.TryGetTlvElement(1UL, out atlvElement3) ? TlvConverter.ConvertToUshort(atlvElement3) : (ushort)0;
-                            ATlvElement atlvElement4;
-                            Cluster cluster = (Cluster)(atlvContainer2.TryGetTlvElement(2UL, out atlvElement4) ? TlvConverter.ConvertToUshort(atlvElement4) : 0);
-                            ATlvElement atlvElement5;
-                            uint num = (uint)(atlvContainer2.TryGetTlvElement(3UL, out atlvElement5) ? TlvConverter.ConvertToUshort(atlvElement5) : 0);
-                            ATlvElement atlvElement6;
-                            bool isUrgent = atlvContainer2.TryGetTlvElement(4UL, out atlvElement6) && TlvConverter.ConvertToBool(atlvElement6);
-                            new EventPathIB(endpoint, cluster, num, isUrgent);
+                            ATlvContainer statusPath = pathElement as ATlvContainer;
+                            ATlvElement endpointElement;
+                            ushort endpoint = statusPath.TryGetTlvElement(1UL, out endpointElement) ? TlvConverter.ConvertToUshort(endpointElement) : (ushort)0;
+                            ATlvElement clusterElement;
+                            Cluster cluster = (Cluster)(statusPath.TryGetTlvElement(2UL, out clusterElement) ? TlvConverter.ConvertToUshort(clusterElement) : 0);
+                            ATlvElement eventElement;
+                            uint eventId = (uint)(statusPath.TryGetTlvElement(3UL, out eventElement) ? TlvConverter.ConvertToUshort(eventElement) : 0);
+                            ATlvElement urgentElement;
+                            bool isUrgent = statusPath.TryGetTlvElement(4UL, out urgentElement) && TlvConverter.ConvertToBool(urgentElement);
+                            new EventPathIB(endpoint, cluster, eventId, isUrgent);
                         }
                     }
                     else
                     {
-                        ATlvElement atlvElement7;
-                        if (atlvContainer.TryGetTlvElement(1UL, out atlvElement7))
+                        ATlvElement eventDataElement;
+                        if (report.TryGetTlvElement(1UL, out eventDataElement))
                         {
-                            ATlvContainer atlvContainer3 = atlvElement7 as ATlvContainer;
+                            ATlvContainer eventData = eventDataElement as ATlvContainer;
                             EventPathIB eventPathIB = null;
-                            ATlvElement atlvElement8;
-                            if (atlvContainer3.TryGetTlvElement(0UL, out atlvElement8))
+                            ATlvElement eventPathElement;
+                            if (eventData.TryGetTlvElement(0UL, out eventPathElement))
                             {
-                                ATlvContainer atlvContainer4 = atlvElement8 as ATlvContainer;
-                                ATlvElement atlvElement9;
-                                ushort endpoint2 = atlvContainer4.TryGetTlvElement(1UL, out atlvElement9) ? TlvConverter.ConvertToUshort(atlvElement9) : (ushort)0;
-                                ATlvElement atlvElement10;
-                                Cluster cluster2 = (Cluster)(atlvContainer4.TryGetTlvElement(2UL, out atlvElement10) ? TlvConverter.ConvertToUshort(atlvElement10) : 0);
-                                ATlvElement atlvElement11;
-                                uint num2 = (uint)(atlvContainer4.TryGetTlvElement(3UL, out atlvElement11) ? TlvConverter.ConvertToUshort(atlvElement11) : 0);
-                                ATlvElement atlvElement12;
-                                bool isUrgent2 = atlvContainer4.TryGetTlvElement(4UL, out atlvElement12) && TlvConverter.ConvertToBool(atlvElement12);
-                                eventPathIB = new EventPathIB(endpoint2, cluster2, num2, isUrgent2);
+                                ATlvContainer eventPath = eventPathElement as ATlvContainer;
+                                ATlvElement endpointElement;
+                                ushort endpoint = eventPath.TryGetTlvElement(1UL, out endpointElement) ? TlvConverter.ConvertToUshort(endpointElement) : (ushort)0;
+                                ATlvElement clusterElement;
+                                Cluster cluster = (Cluster)(eventPath.TryGetTlvElement(2UL, out clusterElement) ? TlvConverter.ConvertToUshort(clusterElement) : 0);
+                                ATlvElement eventElement;
+                                uint eventId = (uint)(eventPath.TryGetTlvElement(3UL, out eventElement) ? TlvConverter.ConvertToUshort(eventElement) : 0);
+                                ATlvElement urgentElement;
+                                bool isUrgent = eventPath.TryGetTlvElement(4UL, out urgentElement) && TlvConverter.ConvertToBool(urgentElement);
+                                eventPathIB = new EventPathIB(endpoint, cluster, eventId, isUrgent);
                             }
-                            ulong num3 = 0UL;
-                            ATlvElement atlvElement13;
-                            if (atlvContainer3.TryGetTlvElement(1UL, out atlvElement13))
+                            ulong eventNumber = 0UL;
+                            ATlvElement eventNumberElement;
+                            if (eventData.TryGetTlvElement(1UL, out eventNumberElement))
                             {
-                                num3 = TlvConverter.ConvertToUlong(atlvElement13);
+                                eventNumber = TlvConverter.ConvertToUlong(eventNumberElement);
                             }
                             EventPriority eventPriority = EventPriority.DEBUG;
-                            ATlvElement atlvElement14;
-                            if (atlvContainer3.TryGetTlvElement(2UL, out atlvElement14))
+                            ATlvElement priorityElement;
+                            if (eventData.TryGetTlvElement(2UL, out priorityElement))
                             {
-                                eventPriority = (EventPriority)TlvConverter.ConvertToUshort(atlvElement14);
+                                eventPriority = (EventPriority)TlvConverter.ConvertToUshort(priorityElement);
                             }
-                            ATlvContainer atlvContainer5 = null;
-                            ATlvElement atlvElement15;
-                            if (atlvContainer3.TryGetTlvElement(7UL, out atlvElement15))
+                            ATlvContainer data = null;
+                            ATlvElement dataElement;
+                            if (eventData.TryGetTlvElement(7UL, out dataElement))
                             {
-                                atlvContainer5 = (atlvElement15 as ATlvContainer);
+                                data = (dataElement as ATlvContainer);
                             }
-                            EventDataIb item = new EventDataIb(eventPathIB, num3, eventPriority, atlvContainer5);
-                            list.Add(item);
+                            EventDataIb eventDataIb = new EventDataIb(eventPathIB, eventNumber, eventPriority, data);
+                            events.Add(eventDataIb);
                         }
                     }
                 }
@@ -471,7 +470,7 @@ namespace midaLio
                     Logger.Error("Matter/ConnectedDevice", "ReadEventUpdates", string.Format("Failed to parse Event Updates : {0}", ex), new object[0]);
                 }
             }
-            return list;
+            return events;
         }
         /// <summary>
         /// Reads attribute reports. Each child with tag 1 becomes an AttributeDataIb with endpoint
@@ -480,38 +479,38 @@ namespace midaLio
         /// </summary>
         private List<AttributeDataIb> ReadAttributeUpdates(ATlvContainer container)
         {
-            List<AttributeDataIb> list = new List<AttributeDataIb>();
-            foreach (ATlvElement atlvElement in container.Children)
+            List<AttributeDataIb> attributes = new List<AttributeDataIb>();
+            foreach (ATlvElement child in container.Children)
             {
                 try
                 {
-                    ATlvContainer atlvContainer = atlvElement as ATlvContainer;
-                    ATlvElement atlvElement2;
-                    if (atlvContainer != null && atlvContainer.TryGetTlvElement(1UL, out atlvElement2))
+                    ATlvContainer report = child as ATlvContainer;
+                    ATlvElement attributeDataElement;
+                    if (report != null && report.TryGetTlvElement(1UL, out attributeDataElement))
                     {
-                        ATlvContainer atlvContainer2 = atlvElement2 as ATlvContainer;
+                        ATlvContainer attributeData = attributeDataElement as ATlvContainer;
                         ushort endpoint = 0;
                         Cluster cluster = default(Cluster);
                         ushort attribute = 0;
                         ATlvElement data = null;
-                        ATlvElement atlvElement3;
-                        if (atlvContainer2.TryGetTlvElement(1UL, out atlvElement3))
+                        ATlvElement pathElement;
+                        if (attributeData.TryGetTlvElement(1UL, out pathElement))
                         {
-                            ATlvContainer atlvContainer3 = atlvElement3 as ATlvContainer;
-                            ATlvElement atlvElement4;
-                            endpoint = (atlvContainer3.TryGetTlvElement(2UL, out atlvElement4) ? TlvConverter.ConvertToUshort(atlvElement4) : (ushort)0);
-                            ATlvElement atlvElement5;
-                            cluster = ((Cluster)(atlvContainer3.TryGetTlvElement(3UL, out atlvElement5) ? TlvConverter.ConvertToUshort(atlvElement5) : 0));
-                            ATlvElement atlvElement6;
-                            attribute = (atlvContainer3.TryGetTlvElement(4UL, out atlvElement6) ? TlvConverter.ConvertToUshort(atlvElement6) : (ushort)0);
+                            ATlvContainer path = pathElement as ATlvContainer;
+                            ATlvElement endpointElement;
+                            endpoint = (path.TryGetTlvElement(2UL, out endpointElement) ? TlvConverter.ConvertToUshort(endpointElement) : (ushort)0);
+                            ATlvElement clusterElement;
+                            cluster = ((Cluster)(path.TryGetTlvElement(3UL, out clusterElement) ? TlvConverter.ConvertToUshort(clusterElement) : 0));
+                            ATlvElement attributeElement;
+                            attribute = (path.TryGetTlvElement(4UL, out attributeElement) ? TlvConverter.ConvertToUshort(attributeElement) : (ushort)0);
                         }
-                        ATlvElement atlvElement7;
-                        if (atlvContainer2.TryGetTlvElement(2UL, out atlvElement7))
+                        ATlvElement dataElement;
+                        if (attributeData.TryGetTlvElement(2UL, out dataElement))
                         {
-                            data = atlvElement7;
+                            data = dataElement;
                         }
-                        AttributeDataIb item = new AttributeDataIb(endpoint, cluster, attribute, data);
-                        list.Add(item);
+                        AttributeDataIb attributeDataIb = new AttributeDataIb(endpoint, cluster, attribute, data);
+                        attributes.Add(attributeDataIb);
                     }
                 }
                 catch (Exception ex)
@@ -519,7 +518,7 @@ namespace midaLio
                     Logger.Error("Matter/ConnectedDevice", "ReadAttributeUpdates", "Failed to parse Attribute Updates : " + ex.Message, new object[0]);
                 }
             }
-            return list;
+            return attributes;
         }
         /// <summary>
         /// Updates for endpoints with no registered Endpoint are dropped silently. One exception
@@ -531,10 +530,10 @@ namespace midaLio
             {
                 foreach (AttributeDataIb attributeDataIb in attributes)
                 {
-                    Endpoint q;
-                    if (this.GetEndpoints().TryGetValue(attributeDataIb.Endpoint, out q))
+                    Endpoint endpoint;
+                    if (this.GetEndpoints().TryGetValue(attributeDataIb.Endpoint, out endpoint))
                     {
-                        q.f(attributeDataIb.Cluster, attributeDataIb.Attribute, attributeDataIb.Data);
+                        endpoint.ProcessData(attributeDataIb.Cluster, attributeDataIb.Attribute, attributeDataIb.Data);
                     }
                 }
             }
@@ -562,10 +561,10 @@ namespace midaLio
                 else if (eventDataIb.EventNumber > this.lastEventNumber)
                 {
                     this.lastEventNumber = eventDataIb.EventNumber;
-                    Endpoint q;
-                    if (this.GetEndpoints().TryGetValue(eventDataIb.Path.Endpoint, out q))
+                    Endpoint endpoint;
+                    if (this.GetEndpoints().TryGetValue(eventDataIb.Path.Endpoint, out endpoint))
                     {
-                        q.f(eventDataIb.Path.Cluster, eventDataIb.Path.Event, eventDataIb.Data);
+                        endpoint.ProcessEvent(eventDataIb.Path.Cluster, eventDataIb.Path.Event, eventDataIb.Data);
                     }
                 }
             }

@@ -38,7 +38,7 @@ namespace midaLio
                 {
                     // Each call replaces the stored connection without disposing the previous one,
                     // so ReleaseResources only disposes the latest.
-                    _connection = Zenvatix.Matter.Core.Pase.Connection.Management.ConnectionManager.CreateConnection(commissionedDevice.IpAddress, 5540);
+                    _connection = Zenvatix.Matter.Core.Pase.Connection.Management.ConnectionManager.CreateConnection(commissionedDevice.IpAddress, Constants.MATTER_PORT);
                     if (_connection == null)
                     {
                         return null;
@@ -73,7 +73,7 @@ namespace midaLio
             {
                 try
                 {
-                    _connection = Zenvatix.Matter.Core.Pase.Connection.Management.ConnectionManager.CreateConnection(commissionedDevice.IpAddress, 5540);
+                    _connection = Zenvatix.Matter.Core.Pase.Connection.Management.ConnectionManager.CreateConnection(commissionedDevice.IpAddress, Constants.MATTER_PORT);
                     if (_connection == null)
                     {
                         return null;

@@ -20,23 +20,23 @@ internal sealed class Endpoint
     }
 
     /// <summary>The endpoint id.</summary>
-    public ushort hi() => _id;
+    public ushort GetId() => _id;
 
     /// <summary>The registered clusters, by cluster id.</summary>
-    public Dictionary<Cluster, ASimplCluster> hj() => _clusters;
+    public Dictionary<Cluster, ASimplCluster> GetClusters() => _clusters;
 
     /// <summary>Adds a registered cluster.</summary>
-    public void f(ASimplCluster cluster) => _clusters[cluster.Cluster] = cluster;
+    public void AddCluster(ASimplCluster cluster) => _clusters[cluster.Cluster] = cluster;
 
     /// <summary>Hands an attribute report to its cluster.</summary>
-    public void f(Cluster cluster, ushort attributeId, ATlvElement data)
+    public void ProcessData(Cluster cluster, ushort attributeId, ATlvElement data)
     {
         if (_clusters.TryGetValue(cluster, out ASimplCluster simplCluster) && simplCluster is IDataProcessor processor)
             processor.ProcessData(attributeId, data);
     }
 
     /// <summary>Hands an event to its cluster.</summary>
-    public void f(Cluster cluster, uint eventId, ATlvContainer data)
+    public void ProcessEvent(Cluster cluster, uint eventId, ATlvContainer data)
     {
         if (_clusters.TryGetValue(cluster, out ASimplCluster simplCluster) && simplCluster is IEventProcessor processor)
             processor.ProcessEvent(eventId, data);

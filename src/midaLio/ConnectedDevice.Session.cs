@@ -27,7 +27,7 @@ namespace midaLio
         private async Task<List<ushort>> GetEndpointIdsAsync()
         {
             ReportDataMessage report = await MessageSender.SendStandardReadRequestAsync(this, GetExchangeManager(), GetConnection(),
-                0, Cluster.Descriptor, 3);
+                0, Cluster.Descriptor, (byte)DescriptorAttributes.PartsList);
             return ReadUshortList((ATlvContainer)report.Data);
         }
 
@@ -35,7 +35,7 @@ namespace midaLio
         private async Task<Cluster[]> ReadClustersAsync(ushort endpoint)
         {
             ReportDataMessage report = await MessageSender.SendStandardReadRequestAsync(this, GetExchangeManager(), GetConnection(),
-                endpoint, Cluster.Descriptor, 1);
+                endpoint, Cluster.Descriptor, (byte)DescriptorAttributes.ServerList);
             return ReadUshortList((ATlvContainer)report.Data).Select(id => (Cluster)id).ToArray();
         }
 
