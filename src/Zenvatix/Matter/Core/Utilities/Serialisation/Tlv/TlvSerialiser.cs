@@ -171,7 +171,7 @@ namespace Zenvatix.Matter.Core.Utilities.Serialisation.Tlv
 
                 case (TlvType.Boolean):
                     controlOctet |= 0x08;
-                    controlOctet |= (byte)(flag == true ? 0x01 : 0);
+                    controlOctet |= (byte)(flag ? 0x01 : 0);
                     break;
 
                 case (TlvType.Float):
