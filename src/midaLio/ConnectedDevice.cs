@@ -146,11 +146,11 @@ namespace midaLio
                 {
                     if (!this.GetEndpointClusters().ContainsKey(cluster.Endpoint))
                     {
-                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Endpoint {1}", cluster.DeviceId, cluster.Endpoint), new object[0]);
+                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Endpoint {1}", cluster.DeviceId, cluster.Endpoint));
                     }
                     else if (!this.GetEndpointClusters()[cluster.Endpoint].Contains(cluster.Cluster))
                     {
-                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Cluster {1}", cluster.DeviceId, cluster.Cluster), new object[0]);
+                        Logger.Warning("Matter/ConnectedDevice", "AddClusters", string.Format("Device {0} is missing Cluster {1}", cluster.DeviceId, cluster.Cluster));
                     }
                     else
                     {
@@ -262,7 +262,7 @@ namespace midaLio
             }
             catch (Exception ex)
             {
-                Logger.Error("Matter/ConnectedDevice", "FilterMessage", string.Format("Error handling message received: {0}", ex), new object[0]);
+                Logger.Error("Matter/ConnectedDevice", "FilterMessage", string.Format("Error handling message received: {0}", ex));
             }
         }
         /// <summary>
@@ -279,7 +279,7 @@ namespace midaLio
             }
             catch (Exception ex)
             {
-                Logger.Error("Matter/ConnectedDevice", "SendPendingRequest", string.Format("Error resending the last request: {0}", ex), new object[0]);
+                Logger.Error("Matter/ConnectedDevice", "SendPendingRequest", string.Format("Error resending the last request: {0}", ex));
             }
         }
         private async void HandleSubscriptionTimeout()
@@ -290,7 +290,7 @@ namespace midaLio
             }
             catch (Exception ex)
             {
-                Logger.Error("Matter/ConnectedDevice", "HandleSubscriptionTimeout", string.Format("Was unable to resubscribe to device : {0} : {1}", this.GetDevice().FriendlyName, ex), new object[0]);
+                Logger.Error("Matter/ConnectedDevice", "HandleSubscriptionTimeout", string.Format("Was unable to resubscribe to device : {0} : {1}", this.GetDevice().FriendlyName, ex));
             }
         }
         /// <summary>
@@ -310,13 +310,13 @@ namespace midaLio
                     // stored have their check-ins ignored.
                     if (icdKey == null || icdKey.Length != 16)
                     {
-                        Zenvatix.Matter.Shared.Logger.Warning("Matter/ConnectedDevice", "TryHandleCheckIn", "Check-in from " + this.GetDevice().FriendlyName + " but no registration key stored - ignoring.", Array.Empty<object>());
+                        Logger.Warning("Matter/ConnectedDevice", "TryHandleCheckIn", "Check-in from " + this.GetDevice().FriendlyName + " but no registration key stored - ignoring.");
                         return;
                     }
                     uint counter = 0;
                     if (!Zenvatix.Matter.Core.Utilities.Icd.CheckInMessage.TryParse(frame.Payload.PayloadBytes, icdKey, out counter))
                     {
-                        Zenvatix.Matter.Shared.Logger.Warning("Matter/ConnectedDevice", "TryHandleCheckIn", "Could not verify check-in from " + this.GetDevice().FriendlyName + " - ignoring.", Array.Empty<object>());
+                        Logger.Warning("Matter/ConnectedDevice", "TryHandleCheckIn", "Could not verify check-in from " + this.GetDevice().FriendlyName + " - ignoring.");
                         return;
                     }
                     // A counter equal to the stored one is a repeat of an already handled
@@ -329,13 +329,13 @@ namespace midaLio
                     // suppresses a retry for the same counter.
                     this.GetDevice().IcdCheckInCounter = counter;
 
-                    Zenvatix.Matter.Shared.Logger.Info("Matter/ConnectedDevice", "TryHandleCheckIn", string.Format("ICD check-in from {0} (counter {1}) - recovering subscription.", this.GetDevice().FriendlyName, counter), Array.Empty<object>());
+                    Logger.Info("Matter/ConnectedDevice", "TryHandleCheckIn", string.Format("ICD check-in from {0} (counter {1}) - recovering subscription.", this.GetDevice().FriendlyName, counter));
                     ClusterRegistry.RecoverSubscriptionAsync(this);
                 }
             }
             catch (Exception ex)
             {
-                Zenvatix.Matter.Shared.Logger.Error("Matter/ConnectedDevice", "TryHandleCheckIn", "Error handling check-in: " + ex.Message, Array.Empty<object>());
+                Logger.Error("Matter/ConnectedDevice", "TryHandleCheckIn", "Error handling check-in: " + ex.Message);
             }
         }
         /// <summary>
@@ -353,7 +353,7 @@ namespace midaLio
                 ATlvContainer payload = (ATlvContainer)messageFrame.Payload.PayloadStructure;
                 if (payload == null)
                 {
-                    Logger.Debug("Matter/ConnectedDevice", "HandleInitialDataMessage", "Payload is: null", new object[0]);
+                    Logger.Debug("Matter/ConnectedDevice", "HandleInitialDataMessage", "Payload is: null");
                 }
                 else
                 {
@@ -467,7 +467,7 @@ namespace midaLio
                 }
                 catch (Exception ex)
                 {
-                    Logger.Error("Matter/ConnectedDevice", "ReadEventUpdates", string.Format("Failed to parse Event Updates : {0}", ex), new object[0]);
+                    Logger.Error("Matter/ConnectedDevice", "ReadEventUpdates", string.Format("Failed to parse Event Updates : {0}", ex));
                 }
             }
             return events;
@@ -515,7 +515,7 @@ namespace midaLio
                 }
                 catch (Exception ex)
                 {
-                    Logger.Error("Matter/ConnectedDevice", "ReadAttributeUpdates", "Failed to parse Attribute Updates : " + ex.Message, new object[0]);
+                    Logger.Error("Matter/ConnectedDevice", "ReadAttributeUpdates", "Failed to parse Attribute Updates : " + ex.Message);
                 }
             }
             return attributes;
@@ -539,7 +539,7 @@ namespace midaLio
             }
             catch (Exception ex)
             {
-                Logger.Error("Matter/ConnectedDevice", "ProcessUpdatedProperties", string.Format("Failed to process updated properties : {0}", ex), new object[0]);
+                Logger.Error("Matter/ConnectedDevice", "ProcessUpdatedProperties", string.Format("Failed to process updated properties : {0}", ex));
             }
         }
         /// <summary>
@@ -592,7 +592,7 @@ namespace midaLio
         }
         private void HandleExchangeTimeout()
         {
-            Logger.Warning("Matter/ConnectedDevice", "HandleExchangeTimeout", "An exchange timed out. Please retry", new object[0]);
+            Logger.Warning("Matter/ConnectedDevice", "HandleExchangeTimeout", "An exchange timed out. Please retry");
         }
         /// <summary>
         /// True if the subscription session reports either condition. False when no session exists.
@@ -624,7 +624,7 @@ namespace midaLio
         /// The exchange-timeout handler is attached here and never detached in this class. The
         /// resumption id is also copied onto the commissioned device so it persists with it.
         /// </summary>
-        public ConnectedDevice(Zenvatix.Matter.Core.Utilities.Cryptography.EncryptionKeys encryptionKeys, CommissionedDevice device, ushort sessionId, Zenvatix.Matter.Core.Connection.Exchange.ExchangeManager exchangeManager, Zenvatix.Matter.Core.Pase.Connection.Transport.IConnection connection, byte[] resumptionId) : base(sessionId, encryptionKeys, device.NodeId)
+        public ConnectedDevice(EncryptionKeys encryptionKeys, CommissionedDevice device, ushort sessionId, ExchangeManager exchangeManager, IConnection connection, byte[] resumptionId) : base(sessionId, encryptionKeys, device.NodeId)
         {
             this.SetDevice(device);
             this.SetExchangeManager(exchangeManager);

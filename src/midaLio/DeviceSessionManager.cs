@@ -38,16 +38,15 @@ namespace midaLio
                 {
                     // Each call replaces the stored connection without disposing the previous one,
                     // so ReleaseResources only disposes the latest.
-                    _connection = Zenvatix.Matter.Core.Pase.Connection.Management.ConnectionManager.CreateConnection(commissionedDevice.IpAddress, Constants.MATTER_PORT);
+                    _connection = ConnectionManager.CreateConnection(commissionedDevice.IpAddress, Constants.MATTER_PORT);
                     if (_connection == null)
                     {
                         return null;
                     }
-                    var pairCaseResult = await EstablishCaseResumeSessionAsync(
+                    _result = await EstablishCaseResumeSessionAsync(
                         commissionedDevice.ResumptionId, commissionedDevice.SharedSecret, commissionedDevice.NodeId);
                     // A failed handshake returns null here, so the next line throws
                     // NullReferenceException, which the catch below logs, returning null.
-                    _result = pairCaseResult;
                     var controller = new ConnectedDevice(_result.EncryptionKeys, commissionedDevice, _result.SessionId, _exchangeManager, _connection, _result.ResumptionId);
                     // Subscribed after the handshake so frames during resumption go to
                     // OnDataReceived, and traffic on the resumed session goes to the device
@@ -73,7 +72,7 @@ namespace midaLio
             {
                 try
                 {
-                    _connection = Zenvatix.Matter.Core.Pase.Connection.Management.ConnectionManager.CreateConnection(commissionedDevice.IpAddress, Constants.MATTER_PORT);
+                    _connection = ConnectionManager.CreateConnection(commissionedDevice.IpAddress, Constants.MATTER_PORT);
                     if (_connection == null)
                     {
                         return null;
