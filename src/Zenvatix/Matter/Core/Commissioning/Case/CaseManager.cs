@@ -74,7 +74,7 @@ public class CaseManager
             new TlvOctetString(Sign(CoreNodeCertificate.CoreNodeKeys.Private, tbsData3), Tag(3)));
         byte[] sigma3 = Serialise(new TlvOctetString(Encrypt(s3k, "NCASE_Sigma3N", tbeData3), Tag(1)));
         reply = await Send(exchange, OpCodes.CaseSigma3, sigma3, BitConverter.ToUInt32(reply.MessageCounter, 0), OpCodes.StatusResponse);
-        if (reply.Payload.StatusReport.GeneralCodeEnum != 0)
+        if (reply.Payload.StatusReport.GeneralCodeEnum != GeneralCode.Success)
             throw new Exception("CASE: the device refused Sigma3");
         await SendAck(exchange, reply);
 

@@ -164,7 +164,7 @@ public class PaseManager
         if (!_verifierValid)
             throw new Exception("PASE Failed");
         
-        if (response.Payload.StatusReport.GeneralCodeEnum != 0)
+        if (response.Payload.StatusReport.GeneralCodeEnum != GeneralCode.Success)
             throw new Exception("PASE Failed");
 
         // This runs without being awaited, so key derivation goes on while the ack is being sent.

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using Zenvatix.Matter.Core.Connection.Protocol;
 using Zenvatix.Matter.Core.Utilities.Serialisation.Tlv;
 using Zenvatix.Matter.Shared;
 
@@ -82,11 +83,11 @@ public class MessagePayload
         PayloadBytes = span.Slice(position).ToArray();
 
         // Handle known shortcut OpCodes
-        if (ProtocolOpcode == 0x40)
+        if (ProtocolOpcode == (byte)OpCodes.StatusResponse)
         {
             StatusReport = new StatusReport(PayloadBytes);
         }
-        else if (ProtocolOpcode == 0x50)
+        else if (ProtocolOpcode == (byte)OpCodes.IcdCheckIn)
         {
             // No payload needed, just pass through
             return;
