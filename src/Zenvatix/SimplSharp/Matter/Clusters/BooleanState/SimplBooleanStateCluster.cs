@@ -78,11 +78,11 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.BooleanState
                 case 0x00:
                     // The pattern check also guards against a container whose runtime type is not
                     // ATlvContainer, although the parameter is already typed that way.
-                    if (data is ATlvContainer container3)
+                    if (data is ATlvContainer container)
                     {
                         // The new state is read from the event's field tagged 0; an event without
                         // that field raises nothing and leaves the state unchanged.
-                        if (container3.TryGetTlvElement(0, out ATlvElement stateChanged))
+                        if (container.TryGetTlvElement(0, out ATlvElement stateChanged))
                         {
                             // The pulse fires before the stored value is updated, so a handler
                             // reading the display at that moment still sees the previous state.

@@ -171,7 +171,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.BooleanStateConfiguration
             alarmStructure.Children.Add(new TlvUnsignedInteger((byte)alarmsToSuppress, new TlvTag(TagControl.ContextSpecific, 0)));
             // Command ID 0x00 selects SuppressAlarm; the name string is used for logging and
             // result handling.
-            var response = await SendCommandAsync(0x00, alarmStructure, "SuppressAlarm");
+            var response = await SendCommandAsync((byte)BooleanConfigCommand.SuppressAlarm, alarmStructure, "SuppressAlarm");
             ProcessCommandResult("SuppressAlarm", response);
         }
         public async void EnableDisableAlarmCommandAsync(ushort alarmsToEnableDisable)
@@ -184,7 +184,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.BooleanStateConfiguration
             alarmStructure.Children.Add(new TlvUnsignedInteger((byte)alarmsToEnableDisable, new TlvTag(TagControl.ContextSpecific, 0)));
             // Command ID 0x01 selects EnableDisableAlarm; the value sent is the complete set of
             // alarms to leave enabled, not a toggle of individual bits.
-            var response = await SendCommandAsync(0x01, alarmStructure, "EnableDisableAlarm");
+            var response = await SendCommandAsync((byte)BooleanConfigCommand.EnableDisableAlarm, alarmStructure, "EnableDisableAlarm");
             ProcessCommandResult("EnableDisableAlarm", response);
         }
     }

@@ -116,7 +116,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OperationalState
         {
             // The first argument is the command id sent to the device: Pause 0, Stop 1, Start 2,
             // Resume 3.
-            var response = await this.SendCommandAsync(0, ControlStructure, "Pause");
+            var response = await this.SendCommandAsync((byte)OperationalStateCommand.Pause, ControlStructure, "Pause");
             this.ProcessData(response, "Pause");
         }
 
@@ -127,7 +127,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OperationalState
         /// </summary>
         public async void StopAsync()
         {
-            var response = await this.SendCommandAsync(1, ControlStructure, "Stop");
+            var response = await this.SendCommandAsync((byte)OperationalStateCommand.Stop, ControlStructure, "Stop");
             this.ProcessData(response, "Stop");
 
         }
@@ -137,7 +137,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OperationalState
         /// </summary>
         public async void StartAsync()
         {
-            var response = await this.SendCommandAsync(2, ControlStructure, StartCommand);
+            var response = await this.SendCommandAsync((byte)OperationalStateCommand.Start, ControlStructure, StartCommand);
             this.ProcessData(response, StartCommand);
         }
 
@@ -146,7 +146,7 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OperationalState
         /// </summary>
         public async void ResumeAsync()
         {
-            var response = await this.SendCommandAsync(3, ControlStructure, ResumeCommand);
+            var response = await this.SendCommandAsync((byte)OperationalStateCommand.Resume, ControlStructure, ResumeCommand);
             this.ProcessData(response, ResumeCommand);
         }
     }
