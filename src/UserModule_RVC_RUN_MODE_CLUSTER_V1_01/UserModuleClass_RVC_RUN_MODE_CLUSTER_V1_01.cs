@@ -269,8 +269,7 @@ public override object FunctionMain (  object __obj__ )
             // after the module has finished initializing.
             WaitForInitializationComplete ( ) ; 
             __context__.SourceCodeLine = 158;
-            // The parameters are narrowed to ushort; these are the device and endpoint the cluster
-            // binds to.
+            // These are the device and endpoint the cluster binds to.
             G_CLUSTER . Initialise ( DEVICEID  .Value, ENDPOINTID  .Value ) ; 
             
             
