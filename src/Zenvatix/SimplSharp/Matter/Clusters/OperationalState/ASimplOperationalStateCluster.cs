@@ -114,8 +114,6 @@ namespace Zenvatix.SimplSharp.Matter.Clusters.OperationalState
         /// </summary>
         public async void PauseAsync()
         {
-            // The first argument is the command id sent to the device: Pause 0, Stop 1, Start 2,
-            // Resume 3.
             var response = await this.SendCommandAsync((byte)OperationalStateCommand.Pause, ControlStructure, "Pause");
             this.ProcessData(response, "Pause");
         }
